@@ -1,0 +1,115 @@
+using System;
+using System.Text;
+using System.Linq;
+using System.Collections.Generic;
+using System.Globalization;
+using System.ComponentModel;
+
+namespace IXNORIA
+{
+  public static class Utilities
+  {
+
+    private static readonly char[] HTTPHeaderAllowedSpecial = {':' ,';','+','-','/','\\','?','.','!','_','*','@','$'};
+
+    private static readonly char[] BannedCharacters = new char[]
+      { '\x0' , '\x01' , '\x02' , '\x03' , '\x04' , '\x05' , '\x06' , '\x07',
+        '\x08' , '\t' , '\n' , '\x0B' , '\x0C' , '\r' , '\x0E' , '\x0F',
+        '\x10' , '\x11' , '\x12' , '\x13' , '\x14' , '\x15' , '\x16' , '\x17',
+        '\x18' , '\x19' , '\x1A' , '\x1B' , '\x1C' , '\x1D' , '\x1E' , '\x1F',
+        '"' , '&' , '\'' , '*' , ':', ';' , '<' , '>' , '\x5C' , '`' , '|' , '\x7F' , '%' };
+
+    private static readonly char[] BannedFromFileSystem = new char[]{'+',',','.','/','=','?','[',']','^','{','}','~'};
+
+    public static Encoding StringEncoding
+    {
+      get
+      {
+        return Encoding.ASCII;
+      }
+    }
+
+    public static CultureInfo ApplicationOutputCulture
+    {
+      get
+      {
+        return CultureInfo.InvariantCulture;
+      }
+    }
+
+    public static bool LegalCharacters(string str, Utilities.CharactersToCheck validate = Utilities.CharactersToCheck.Standard)
+    {
+      bool flag = false;
+      // Null input leaves the result false.
+      if (str != null)
+      {
+        char[] chArray1 = str.ToCharArray();
+        // Round-tripping through ASCII turns every non-ASCII character into '?', so the comparison
+        // fails for any non-ASCII input; a '?' typed by the user survives unchanged.
+        char[] chars = Utilities.StringEncoding.GetChars(Utilities.StringEncoding.GetBytes(str));
+        flag = ((IEnumerable<char>) chArray1).SequenceEqual<char>((IEnumerable<char>) chars);
+        if (flag)
+        {
+          if (validate == Utilities.CharactersToCheck.FileName)
+          {
+                char[] source1 = Array.FindAll<char>(chars, (Predicate<char>) (c => !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && !((IEnumerable<char>)Utilities.BannedFromFileSystem).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c))));
+            char[] source2 = Array.FindAll<char>(chars, (Predicate<char>) (c => c == '.'));
+            char[] source3 = Array.FindAll<char>(chars, (Predicate<char>) (c => c == '/'));
+            // The name needs exactly one '.'. The '.' and '/' are counted apart because both are
+            // excluded from source1.
+            if (source2.Length == 1 && source1.Length + source2.Length + source3.Length == chars.Length)
+              flag = str.Split(new string[1]{ "/" }, StringSplitOptions.RemoveEmptyEntries).Length == source3.Length + 1 && str.IndexOf('.') - str.LastIndexOf('/') > 1;
+            else
+              flag = false;
+          }
+          else
+          {
+            char[] chArray2 = new char[1];
+            if (validate == Utilities.CharactersToCheck.Standard)
+              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
+            else if (validate == Utilities.CharactersToCheck.HTTPHeader)
+              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || ((IEnumerable<char>) Utilities.HTTPHeaderAllowedSpecial).Contains<char>(c)));
+            else if (validate == Utilities.CharactersToCheck.Notes)
+              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => ((IEnumerable<char>) Environment.NewLine).Contains<char>(c) || char.IsWhiteSpace(c) || !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
+                flag = chArray2.Length == chars.Length;
+          }
+        }
+      }
+      return flag;
+    }
+
+    public static bool IntegerNumericsOnly(string str)
+    {
+      bool flag = true;
+      if (str != null)
+      {
+        char[] chars = Utilities.StringEncoding.GetChars(Utilities.StringEncoding.GetBytes(str));
+        // An empty string passes, since 0 digits equals 0 characters. Non-ASCII digits become '?'
+        // and fail.
+        if (Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsDigit(c))).Length != chars.Length)
+          flag = false;
+      }
+      else
+        flag = false;
+      return flag;
+    }
+
+    public static string GetEnumDescription(Enum value)
+    {
+      // The value must name a single defined member; otherwise GetField finds no field.
+      var DXMetadata =(DescriptionAttribute[])(value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false));
+      if (DXMetadata != null && DXMetadata.Length > 0)
+        return DXMetadata[0].Description;
+      // Members without a Description fall back to their name.
+      return value.ToString();
+    }
+
+    public enum CharactersToCheck
+    {
+      Standard,
+      FileName,
+      Notes,
+      HTTPHeader,
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace DXMXML
+{
+    /// <summary>
+    /// Whether a file has changed.
+    /// </summary>
+    public enum FileStatus
+    {
+        Changed,
+        Unchanged
+    }
+}
