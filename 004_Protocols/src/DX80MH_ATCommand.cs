@@ -48,7 +48,7 @@ namespace Protocols
     {
       get
       {
-        return PacketFormat.ASCII;
+        return PacketFormat.Text;
       }
       set
       {

@@ -281,7 +281,7 @@ namespace Protocols
         public PacketFormat MessageFormat
         {
             get; set;
-        }
+        } = PacketFormat.Binary;
 
         /// <summary>
         /// Validates the last response received. This must must always be called after every transaction to verify data interity. 

@@ -224,7 +224,7 @@ namespace Protocols
         /// <value></value>
         public PacketFormat MessageFormat {
             get; set;
-        }
+        } = PacketFormat.Binary;
 
         /// <summary>
         /// Version 1.0.4. used to push a state against RX. Set to the starting address of the requested read or write. Serves as a conversation id.
@@ -271,7 +271,7 @@ namespace Protocols
                     // Design constraing - currently ASCII nor Binary message formats stolen from MODBUS can be used here.
                     PacketFormat pktfmt = this.MessageFormat;
                     if(pktfmt == PacketFormat.Binary) {
-                    } else if (pktfmt == PacketFormat.ASCII) {
+                    } else if (pktfmt == PacketFormat.Text) {
                         throw new NotImplementedException ("Modbus ASCII processesing not implemented.");
                     }
                     // An object validation call
@@ -516,11 +516,10 @@ namespace Protocols
         private static bool ValidateCommandCode (byte txcmd, byte rxcmd)
         {
             bool result = false;
-            // These three not-equal tests joined by || are true for every input, so this method
-            // always returns true and the comparison in the else branch never runs.
-            if ( txcmd != (byte) Command.SystemStatus ||
-                 txcmd != (byte) Command.WriteSystemControl || 
-                 txcmd != (byte) Command.ReadSystemControl ) {
+            // System control replies carry ACK/NACK or a status in the function code byte.
+            if ( txcmd == (byte) Command.SystemStatus ||
+                 txcmd == (byte) Command.WriteSystemControl || 
+                 txcmd == (byte) Command.ReadSystemControl ) {
                 result = true;
             }
             else {

@@ -413,6 +413,7 @@ namespace Protocols
 				}
 				return response.ToString(); 
 			}
+			set { throw new NotImplementedException(); }
 		}
 
 		public List<byte> TXMessageBin
@@ -452,6 +453,7 @@ namespace Protocols
 				}
 				return response.ToString();
 			}
+			set { throw new NotImplementedException(); }
 		}
 
 		public List<byte> RXMessageBin
@@ -541,12 +543,10 @@ namespace Protocols
 								result = ConnectionAction.Repeat;
 							break;
 						case Command.ReadUserPSF:
-							// Any non-empty reply leads to Proceed here, so the NACK branch below
-							// is never reached.
-							if ( RXData.Count >= 1 )
-								result = ConnectionAction.Proceed;
-							else if ( RXData.Count == 1 && RXData[0] == NACK )
+							if ( RXData.Count == 1 && RXData[0] == NACK )
 								result = ConnectionAction.Stop;
+							else if ( RXData.Count >= 1 )
+								result = ConnectionAction.Proceed;
 							else
 								result = ConnectionAction.Repeat;
 							break;
@@ -559,12 +559,10 @@ namespace Protocols
 								result = ConnectionAction.Repeat;
 							break;
 						case Command.ReadDipSwitchConfig:
-							// As with ReadUserPSF, the NACK branch below is never reached because
-							// any data already leads to Proceed.
-							if ( RXData.Count >= 1 )
-								result = ConnectionAction.Proceed;
-							else if ( RXData.Count == 1 && RXData[0] == NACK )
+							if ( RXData.Count == 1 && RXData[0] == NACK )
 								result = ConnectionAction.Stop;
+							else if ( RXData.Count >= 1 )
+								result = ConnectionAction.Proceed;
 							else
 								result = ConnectionAction.Repeat;
 							break;

@@ -154,15 +154,14 @@ namespace Protocols
 			get
 			{
 				StringBuilder response = new StringBuilder();
-				foreach ( Byte b in _TXbinaryCommand )
+				// TXMessageBin pads the frame and puts the checksum at index 4.
+				foreach ( Byte b in TXMessageBin )
 				{
 					response.Append( b.ToString( "X2", CultureInfo.InvariantCulture.NumberFormat ) );
 				}
-				// The checksum is appended as text even if the packet already holds one at index
-				// 4, so a full 5 byte packet shows six bytes.
-				response.Append( CalculateChecksum( _TXbinaryCommand ).ToString( "X2", CultureInfo.InvariantCulture.NumberFormat ) );
 				return response.ToString();
 			}
+			set { throw new NotImplementedException(); }
 		}
 
 		public List<byte> TXMessageBin
@@ -199,9 +198,9 @@ namespace Protocols
 				{
 					response.Append( b.ToString( "X2", CultureInfo.InvariantCulture.NumberFormat ) );
 				}
-				response.Append( CalculateChecksum( _RXbinaryCommand ).ToString( "X2", CultureInfo.InvariantCulture.NumberFormat ) );
 				return response.ToString();
 			}
+			set { throw new NotImplementedException(); }
 		}
 
 		public List<byte> RXMessageBin

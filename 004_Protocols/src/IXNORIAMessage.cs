@@ -427,10 +427,10 @@ namespace Protocols
                     // reply cannot be read as a success word.
                     foreach (IXNORIAErrors er in Enum.GetValues(typeof(IXNORIAErrors)))
                     {
-                        if ((er != IXNORIAErrors.NONE) && (er != IXNORIAErrors.SUCCESS) && (value.Contains(er.GetDescriptionFromEnumValue())))
+                        if ((er != IXNORIAErrors.NONE) && (er != IXNORIAErrors.SUCCESS) && (value.Contains(IXNORIA.Utilities.GetEnumDescription(er))))
                         {
                             RXCommandEnum = APICommand.None;
-                            theReceipt = er.GetDescriptionFromEnumValue();
+                            theReceipt = IXNORIA.Utilities.GetEnumDescription(er);
                             RXErrorCode = er;
                             break;
                         }
@@ -490,10 +490,8 @@ namespace Protocols
                                     }
                                     else
                                     {
-                                        // With fewer than three fields, the header is removed and
-                                        // the text from index 7 of the remainder becomes the
-                                        // single payload item.
-                                        _rxMessage = _rxMessage.Remove(0, 7);
+                                        // With fewer than three fields, the text after the header
+                                        // becomes the single payload item.
                                         _RXpayload.Clear();
                                         _RXpayload.Add(_rxMessage.Substring(7));
                                     }
@@ -633,7 +631,7 @@ namespace Protocols
                 // regardless of case. NONE and SUCCESS are not excluded here, and the first enum
                 // value whose description appears in the text is returned. With no match, the
                 // result is NONE. A null input throws.
-                if (theVal.ToUpper().Contains(er.GetDescriptionFromEnumValue()))
+                if (theVal.ToUpper().Contains(IXNORIA.Utilities.GetEnumDescription(er)))
                 {
                     result = er;
                     break;
@@ -716,7 +714,7 @@ namespace Protocols
         {
             get
             {
-                return PacketFormat.ASCII;
+                return PacketFormat.Text;
             }
             set
             {
@@ -851,7 +849,7 @@ namespace Protocols
                         }
                         // The error word is appended to the payload so callers can read the
                         // failure the same way as a data field.
-                        RXPayload.Add(RXErrorCode.GetDescriptionFromEnumValue());
+                        RXPayload.Add(IXNORIA.Utilities.GetEnumDescription(RXErrorCode));
                         switch (RXErrorCode)
                         {
                             // Timeouts, missing responses and a full queue are treated as

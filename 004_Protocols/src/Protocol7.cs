@@ -48,11 +48,6 @@ namespace Protocols
         ConnectionAction ProcessRX();
     }
 
-    public enum PacketFormat {
-        Binary,
-        ASCII
-    }
-
     /// <summary>
     /// Device-reported codes. The numeric values and Description texts are matched against device
     /// replies, so entries must not be renumbered or renamed.

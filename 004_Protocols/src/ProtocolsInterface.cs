@@ -23,29 +23,4 @@ namespace Protocols
 		Binary,
 		Mixed
 	}
-
-	/// <summary>
-	/// Define valid Synchronous Communications through the Proceed, Stop and Repeat Action State
-	/// Message Formats can be binary, text or mixed as defined by MessageFormat
-	/// </summary>
-	public interface ISynchronousComms
-	{
-		string TXMessage { get; }
-		List<Byte> TXMessageBin { get; set; }
-
-		string RXMessage { get; }
-		List<Byte> RXMessageBin { get; set; }
-
-		bool ExpectsResponse { get; set; }
-
-		Errors TXStatus { get; set; }
-		Errors RXStatus { get; set; }
-		PacketFormat MessageFormat { get; set; }
-
-		/// <summary>
-		/// Compares the last TX packet with the RX packet, so RXMessageBin must be set before this
-		/// is called.
-		/// </summary>
-		ConnectionAction ProcessRX();
-	}
 }
