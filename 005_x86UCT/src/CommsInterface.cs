@@ -26,7 +26,7 @@ namespace x86UCT
             a2400 = 2400,
             a9600 = 9600,
             a19200 = 19200,
-            a38400 = 384000,
+            a38400 = 38400,
             a115200 = 115200
         };
 
@@ -342,10 +342,10 @@ namespace x86UCT
                 // leaves cmd as "CMD000", with no digit after it.
                 switch (transaction.TXCommandEnum)
                 {
-                    case Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters:
+                    case Protocols.DX80ModbusMessage.Command.ReadHolding:
                         cmd += "3"; // remote read
                         break;
-                    case Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters:
+                    case Protocols.DX80ModbusMessage.Command.WriteMultiple:
                         cmd += "4"; // remote write
                         break;
 
@@ -358,7 +358,7 @@ namespace x86UCT
 						    0, // unknown parameter, ignored by baseboard
 						    Timeout.ToString()));
 
-                if (transaction.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters)
+                if (transaction.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                 {
                     // 6 byte header, 2 bytes CRC, little endian
                     byte[] myInts = new byte[2];
@@ -421,21 +421,21 @@ namespace x86UCT
                     case Protocols.PacketFormat.Text:
                         themessage.RXMessage = convertedMessage;
                         break;
-                    case Protocols.PacketFormat.Byte:
+                    case Protocols.PacketFormat.Binary:
                     default:
                         List<char> response = new List<char>(convertedMessage.ToCharArray());
                         while (response.Count != 0)
                         {
                             // The reply is taken as pairs of hex digits. An odd-length string
                             // makes RemoveRange throw ArgumentException, and a non-hex digit
-                            // throws FormatException, which the callers map to DeviceError.
+                            // throws FormatException, which the callers map to BadData.
                             byte aByte = byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
                             themessage.RXMessageBin.Add(aByte);
                             response.RemoveRange(0, 2);
                         }
                         break;
                 }
-                themessage.RXStatus = Errors.OK;
+                themessage.RXStatus = Errors.None;
             }
             else
             {
@@ -497,10 +497,10 @@ namespace x86UCT
 
             switch (themessage.TXCommandEnum)
             {
-                case Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters:
+                case Protocols.DX80ModbusMessage.Command.ReadHolding:
                     preamble += "3";
                     break;
-                case Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters:
+                case Protocols.DX80ModbusMessage.Command.WriteMultiple:
                     preamble += "4";
                     break;
                 default:
@@ -561,14 +561,14 @@ namespace x86UCT
                     sb.Append(((int)themessage.TXCommandEnum).ToString("X2"));
                     switch (themessage.TXCommandEnum)
                     {
-                        case (Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters):
+                        case (Protocols.DX80ModbusMessage.Command.ReadHolding):
                             sb.Append((iCount * 2 /* bytes */).ToString("X2"));
                             foreach (UInt16 u in registerContents)
                             {
                                 sb.Append(u.ToString("X4"));
                             }
                             break;
-                        case (Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters):
+                        case (Protocols.DX80ModbusMessage.Command.WriteMultiple):
                             sb.Append(themessage.TXStartRegister.ToString("X4"));
                             sb.Append(iCount.ToString("X4"));
                             break;
@@ -591,12 +591,12 @@ namespace x86UCT
         /// <returns>Converted message that's been reconfigured</returns>
         private Protocols.Errors ParseIXNORIAError(string raw)
         {
-            Protocols.Errors status = Protocols.Errors.DeviceError;
+            Protocols.Errors status = Protocols.Errors.BadData;
             //
             //  Extract error code from raw message
             //  Error, code.  Check D0C0
             //
-            IXNORIAErrors IXNORIAErrorCode = IXNORIAErrors.Blank;
+            IXNORIAErrors IXNORIAErrorCode = IXNORIAErrors.NONE;
 
             // The first enum name found anywhere in the raw text wins, in declaration order.
             // Because this is a substring test, a short name can match inside a longer one.
@@ -611,17 +611,17 @@ namespace x86UCT
 
             switch (IXNORIAErrorCode)
             {
-                // An OK inside a reply that failed to parse is treated as a full queue, so TXRX
+                // A SUCCESS inside a reply that failed to parse is treated as a full queue, so TXRX
                 // waits 5 s and tries again.
-                case IXNORIAErrors.OK:
+                case IXNORIAErrors.SUCCESS:
                     status = Errors.QFull;
             	    break;
-                case IXNORIAErrors.NoResponseReceived:
-                case IXNORIAErrors.NoPayload:
+                case IXNORIAErrors.NO_RESPONSE:
+                case IXNORIAErrors.NO_PAYLOAD:
                    status = Errors.Timeout;
                     break;
                 default:
-                   status = Errors.DeviceError;
+                   status = Errors.BadData;
                     break;
             }
 
@@ -633,7 +633,7 @@ namespace x86UCT
         /// <param name="theMessage">Message to transmit</param>
         private void SerialTX(ISynchronousComms theMessage)
         {
-            Protocols.Errors TXStatus = Protocols.Errors.OK;
+            Protocols.Errors TXStatus = Protocols.Errors.None;
             if (_thePort.IsOpen)
             {
                 try
@@ -656,7 +656,7 @@ namespace x86UCT
                             case Protocols.PacketFormat.Text:
                                 _thePort.Write(theMessage.TXMessage);
                                 break;
-                            case Protocols.PacketFormat.Byte:
+                            case Protocols.PacketFormat.Binary:
                             default:
                                 _thePort.Write(theMessage.TXMessageBin.ToArray(), 0, theMessage.TXMessageBin.Count);
                                 break;
@@ -689,7 +689,7 @@ namespace x86UCT
                         // write it all out
                         _thePort.Write(nMessage);
                     }
-                    TXStatus = Protocols.Errors.Complete;
+                    TXStatus = Protocols.Errors.Success;
                 }
                 catch (TimeoutException)
                 {
@@ -698,12 +698,12 @@ namespace x86UCT
                 }
                 catch (InvalidOperationException)
                 {
-                    TXStatus = Protocols.Errors.InvalidReference;
+                    TXStatus = Protocols.Errors.InvalidOperation;
                     CommsBuffer.Add("TX Port isn't open");
                 }
                 catch
                 {
-                    TXStatus = Protocols.Errors.DeviceError;
+                    TXStatus = Protocols.Errors.BadData;
                     CommsBuffer.Add("TX Fail");
                 }
             }
@@ -759,7 +759,7 @@ namespace x86UCT
         private void SerialRX(ISynchronousComms theMessage)
         {
             int sleepTime = 25;
-            theMessage.RXStatus = Errors.OK;
+            theMessage.RXStatus = Errors.None;
             if (_thePort.IsOpen)
             {
                 if (EchoCancellation)
@@ -817,7 +817,7 @@ namespace x86UCT
                                 case Protocols.PacketFormat.Text:
                                     theMessage.RXMessage = _thePort.ReadExisting();
                                     break;
-                                case Protocols.PacketFormat.Byte:
+                                case Protocols.PacketFormat.Binary:
                                 default:
                                     theMessage.RXMessageBin.Clear();
                                     while (_thePort.BytesToRead > 0)
@@ -827,7 +827,7 @@ namespace x86UCT
                                     break;
                             }
                             CommsBuffer.Add(DateTime.Now.ToString("HH:mm:ss.fff") + " RX: " + theMessage.RXMessage);
-                            theMessage.RXStatus = Errors.OK;
+                            theMessage.RXStatus = Errors.None;
                         }
                         else
                         {
@@ -841,7 +841,7 @@ namespace x86UCT
                                 }
                                 catch (FormatException)
                                 {
-                                    theMessage.RXStatus = Errors.DeviceError;
+                                    theMessage.RXStatus = Errors.BadData;
                                 }
                             }
                             else
@@ -854,7 +854,7 @@ namespace x86UCT
                     catch (InvalidOperationException)
                     {
                         RXMessageUpdate(theMessage, "InvalidOperation");
-                        theMessage.RXStatus = Errors.ReadFail;
+                        theMessage.RXStatus = Errors.TXFail;
                     }
                 }
                 else // No data to read could be DX80 or a timeout
@@ -881,7 +881,7 @@ namespace x86UCT
             {
                 CommsBuffer.Add("Failed to recieve, port is closed.");
                 RXMessageUpdate(theMessage, "PortClosed");
-                theMessage.RXStatus = Errors.PortClosed;
+                theMessage.RXStatus = Errors.FailedToOpenPort;
             }
         }
         private void RXMessageUpdate(ISynchronousComms Message, string statusString)
@@ -893,7 +893,7 @@ namespace x86UCT
         }
         private void TCPTX(ISynchronousComms theMessage)
         {
-            Protocols.Errors TXStatus = Protocols.Errors.OK;
+            Protocols.Errors TXStatus = Protocols.Errors.None;
             byte[] buffer = new byte[1];
             if (Connection == ConnectionType.TCP_IP)
             {
@@ -902,7 +902,7 @@ namespace x86UCT
                     case Protocols.PacketFormat.Text:
                         buffer = Encoding.ASCII.GetBytes(theMessage.TXMessage);
                         break;
-                    case Protocols.PacketFormat.Byte:
+                    case Protocols.PacketFormat.Binary:
                     default:
                         buffer = theMessage.TXMessageBin.ToArray();
                         break;
@@ -944,12 +944,12 @@ namespace x86UCT
             {
                 _networkStream.Write(buffer, 0, buffer.Length);
                 CommsBuffer.Add(String.Format("{0} TX: {1}", DateTime.Now.ToString("HH:mm:ss.fff"), theMessage.TXMessage));
-                TXStatus = Protocols.Errors.Complete;
+                TXStatus = Protocols.Errors.Success;
             }
             catch (ArgumentException)
             {
                 CommsBuffer.Add("Argument null exception from TCP TX.");
-                TXStatus = Protocols.Errors.ReadFail;
+                TXStatus = Protocols.Errors.TXFail;
             }
             catch (IOException)
             {
@@ -959,7 +959,7 @@ namespace x86UCT
             catch (ObjectDisposedException)
             {
                 CommsBuffer.Add("TCP port doesn't exist.");
-                TXStatus = Protocols.Errors.InvalidReference;
+                TXStatus = Protocols.Errors.InvalidOperation;
             }
 
             theMessage.TXStatus = TXStatus;
@@ -982,14 +982,12 @@ namespace x86UCT
                         case Protocols.PacketFormat.Text:
                             theMessage.RXMessage = Encoding.ASCII.GetString(buffer).Substring(0, bytesRead);
                             break;
-                        case Protocols.PacketFormat.Byte:
+                        case Protocols.PacketFormat.Binary:
                         default:
-                            // In Byte mode the whole buffer is copied, including the zero bytes
-                            // past bytesRead.
-                            theMessage.RXMessageBin = new List<byte>(buffer);
+                            theMessage.RXMessageBin = new List<byte>(buffer.Take(bytesRead));
                             break;
                     }
-                    theMessage.RXStatus = Protocols.Errors.OK;
+                    theMessage.RXStatus = Protocols.Errors.None;
                 }
                 else
                 {
@@ -1002,7 +1000,7 @@ namespace x86UCT
                         }
                         catch (FormatException)
                         {
-                            theMessage.RXStatus = Protocols.Errors.DeviceError;
+                            theMessage.RXStatus = Protocols.Errors.BadData;
                         }
                     }
                     else
@@ -1350,9 +1348,9 @@ namespace x86UCT
             {
                 Backoff = 0;
 
-                ConnectionAction userInput = ConnectionAction.RetryTransmission;
+                ConnectionAction userInput = ConnectionAction.None;
                 // Each pass sends once and receives at most once. A QFull or Timeout reply resets
-                // both statuses to OK and loops again, so one message is tried at most Retries
+                // both statuses to None and loops again, so one message is tried at most Retries
                 // times. Retries is forced to at least 1.
                 for (int i = 0; i < Retries; i++)
                 {
@@ -1367,12 +1365,12 @@ namespace x86UCT
 
                     _SendData(currentMessage);
 
-                    if (currentMessage.TXStatus == Protocols.Errors.Complete) // We published a valid message, also need to confirm via comms adapter
+                    if (currentMessage.TXStatus == Protocols.Errors.Success) // We published a valid message, also need to confirm via comms adapter
                     {
 
                         if (currentMessage.ExpectsResponse == false)
                         {
-                            currentMessage.RXStatus = Protocols.Errors.OK;
+                            currentMessage.RXStatus = Protocols.Errors.None;
                             break;
                         }
 
@@ -1429,8 +1427,8 @@ namespace x86UCT
                                 Thread.Sleep(sleepTarget);
                             }
 
-                            currentMessage.RXStatus = Protocols.Errors.OK;
-                            currentMessage.TXStatus = Protocols.Errors.OK;
+                            currentMessage.RXStatus = Protocols.Errors.None;
+                            currentMessage.TXStatus = Protocols.Errors.None;
                         }
                         else if (currentMessage.RXStatus == Protocols.Errors.Timeout)
                         {
@@ -1483,8 +1481,8 @@ namespace x86UCT
                                 }
                             }
                             Backoff++;
-                            currentMessage.RXStatus = Protocols.Errors.OK;
-                            currentMessage.TXStatus = Protocols.Errors.OK;
+                            currentMessage.RXStatus = Protocols.Errors.None;
+                            currentMessage.TXStatus = Protocols.Errors.None;
                         }
                     }
                     else if (currentMessage.TXStatus == Protocols.Errors.Timeout)
@@ -1526,24 +1524,24 @@ namespace x86UCT
                             if (sleepToken.WaitHandle.WaitOne(sleepTarget))
                             {
                                 CommsBuffer.Add("Action cancelled, sleep terminated");
-                                userInput = ConnectionAction.ExitCommunication;
+                                userInput = ConnectionAction.Stop;
                             }
                             else
                             {
-                                userInput = ConnectionAction.Progress;
+                                userInput = ConnectionAction.Repeat;
                             }
                         }
                         else
                         {
                             Thread.Sleep(sleepTarget);
-                            userInput = ConnectionAction.Progress;
+                            userInput = ConnectionAction.Repeat;
                         }
                     }
                     else
                     {
-                        // Any transmit status other than Complete or Timeout, such as DeviceError
-                        // or InvalidReference, ends the attempts for this message at once.
-                        userInput = ConnectionAction.ExitCommunication;
+                        // Any transmit status other than Success or Timeout, such as BadData
+                        // or InvalidOperation, ends the attempts for this message at once.
+                        userInput = ConnectionAction.Stop;
 
                     }
 
@@ -1556,27 +1554,27 @@ namespace x86UCT
                         }
                     }
                     // This is the user input command
-                    if (userInput == ConnectionAction.LoadFiles)
+                    if (userInput == ConnectionAction.Proceed)
                     {
-                        currentMessage.RXStatus = Protocols.Errors.Complete;
+                        currentMessage.RXStatus = Protocols.Errors.Success;
                         SleepIfNecessary(currentMessage);
                         break;
                     }
-                    else if (userInput == ConnectionAction.Progress)
+                    else if (userInput == ConnectionAction.Repeat)
                     {
                         SleepIfNecessary(currentMessage);
                     }
-                    else if (userInput == ConnectionAction.ExitCommunication)
+                    else if (userInput == ConnectionAction.Stop)
                     {
                         break;
                     }
 
                 }
-                // The outer loop stops after the first message in every case except LoadFiles,
-                // because ExitCommunication, Progress and the initial RetryTransmission all set
-                // messagesComplete. Only a message whose ProcessRX returns LoadFiles lets the next
+                // The outer loop stops after the first message in every case except Proceed,
+                // because Stop, Repeat and the initial None all set
+                // messagesComplete. Only a message whose ProcessRX returns Proceed lets the next
                 // message in the list be sent.
-                if (userInput == ConnectionAction.ExitCommunication || userInput == ConnectionAction.Progress || userInput == ConnectionAction.RetryTransmission)
+                if (userInput == ConnectionAction.Stop || userInput == ConnectionAction.Repeat || userInput == ConnectionAction.None)
                 {
                     messagesComplete = true;
                 }
@@ -1602,7 +1600,7 @@ namespace x86UCT
             {
                 // Serial ports don't have the luxury of knowing when they respond.  This variable is only used for Serial and TCPIP
                 // If there's a wait from PLC implement it here (line silence between messages)
-                if (currentMessage.TXStatus == Protocols.Errors.Complete) // Only wait back off time if we recieved a response
+                if (currentMessage.TXStatus == Protocols.Errors.Success) // Only wait back off time if we recieved a response
                 {
                     if (_RXProcesingTimer.ElapsedMilliseconds < LineSilence) // Target backoff
                     {
