@@ -87,7 +87,7 @@ namespace DXMXML
             set
             {
                 // Out-of-range values fall back to register 1 instead of throwing.
-                if (value < 0 || RegFile.InRange(value, false, false) == RegisterFile.RegisterGroup.Unknown)
+                if (value < 0 || RegFile.InRange(value, false, true) == RegisterFile.RegisterGroup.None)
                 {
                     _sourceRegister = 1;                    
                 }
@@ -105,7 +105,7 @@ namespace DXMXML
             {
                 // Zero, negative values and registers in no known group all fall back to register
                 // 1.
-                if (value > 0 && RegFile.InRange(value, false, false) != RegisterFile.RegisterGroup.Unknown)
+                if (value > 0 && RegFile.InRange(value, false, false) != RegisterFile.RegisterGroup.None)
                 {
                     _destinationRegister = value;
                 }
@@ -267,7 +267,7 @@ namespace DXMXML
         {
             get
             {
-                return (RegFile.InRange(_sourceRegister, false, true) != RegisterFile.RegisterGroup.Unknown);
+                return (RegFile.InRange(_sourceRegister, false, true) != RegisterFile.RegisterGroup.None);
             }
         }
 
@@ -303,7 +303,7 @@ namespace DXMXML
             {
                 if (Decoder.RegFile.InRange(SourceRegister, false, true) == RegisterFile.RegisterGroup.Virtual)
                 {
-                    return new List<string>() { "Decoder operations on virtual registers supported since 1.1" };
+                    return new List<string>() { "Decoder operations on virtual registers supported since 2.0" };
                 }
                 else
                 {

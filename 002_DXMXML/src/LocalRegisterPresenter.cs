@@ -6,7 +6,7 @@ namespace DXMXML
     using System.Globalization;
     using System.Linq;
     using System.Text;
-    using ModbusTCP;
+    using static DXMXML.ModbusTCP;
 
     public class LocalRegisterPresenter : LocalRegister
     {

@@ -688,7 +688,7 @@ namespace DXMXML
             /// </summary>
             public void SetToSparkplugBDefaults(bool isClearing = false)
             {
-                Vendor = 7;
+                Vendor = 4;
                 if (isClearing || Host =="aws.com")
                 {
                     Host = "";
@@ -927,7 +927,7 @@ namespace DXMXML
                     // change notification. TryParse reads a bare number as days, so "90" becomes
                     // 90 days and is clamped to 23:59:59.
                     TimeSpan tempTimer = new TimeSpan();
-                    if (TimeSpan.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCutlture.DateTimeFormat,out tempTimer) )
+                    if (TimeSpan.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCulture.DateTimeFormat,out tempTimer) )
                     {
                         Timer =tempTimer;
                     }

@@ -1871,7 +1871,7 @@ namespace DXMXML
                     }
                     else
                     {
-                        newID = local_regs.Last();
+                        newID = local_regs.First();
                     }
                 }
                 else
@@ -1886,10 +1886,11 @@ namespace DXMXML
                 int vcounter = virtual_regs.IndexOf(regID);
 
                 // Here vcounter is the plain index of regID. Take(vcounter) therefore holds only
-                // the keys before regID, and the reversed list starts one below it.
+                // the keys before regID, and the reversed list starts one below it, so skipping
+                // totalRegs - 1 steps back totalRegs keys.
                 if(System.Linq.Enumerable.Count(virtual_regs.Take(vcounter)) >= totalRegs)
                 {
-                    newID = virtual_regs.Take(vcounter).Reverse().Skip(totalRegs).First();
+                    newID = virtual_regs.Take(vcounter).Reverse().Skip(totalRegs - 1).First();
                 }
                 else if((totalRegs-1) < System.Linq.Enumerable.Count(local_regs))
                 {

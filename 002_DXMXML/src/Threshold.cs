@@ -50,16 +50,16 @@ namespace DXMXML
                 // The rule counts as in use only while every register it depends on is valid in
                 // RegFile. Register 0 never qualifies, and a TestReg rejected by its setter is
                 // stored as -1, so it fails here as well.
-                result = result && RegFile.InRange(this._testReg, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG;
+                result = result && RegFile.InRange(this._testReg, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None;
                 // The comparison register matters only when the condition compares against a
                 // register. With CondState.Value, CondReg is ignored here whatever it holds.
                 if (this._condState == CondState.Register)
                 {
-                    result = result && RegFile.InRange(this.CondReg, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG;
+                    result = result && RegFile.InRange(this.CondReg, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None;
                 }
                 // Unlike the other registers, the result register is checked without the virtual
                 // range, so a virtual result register makes the rule unused.
-                result = result && RegFile.InRange(this.ResultReg, AllowZero: false, CheckForVirtual: false) != RegisterFile.RegisterGroup.NOT_REG;
+                result = result && RegFile.InRange(this.ResultReg, allowVirtualRegisters: false) != RegisterFile.RegisterGroup.None;
                 // The true and false branches are checked only while everything before them
                 // passed.
                 if (result)
@@ -67,7 +67,7 @@ namespace DXMXML
                     switch (this._trueState)
                     {
                         case TFState.Register:
-                            result = result && RegFile.InRange(this.TrueReg, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG;
+                            result = result && RegFile.InRange(this.TrueReg, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None;
                             break;
                         case TFState.Copy:
                             // A "same as source" true output is valid only if the copy mode covers
@@ -89,7 +89,7 @@ namespace DXMXML
                     switch (this._falseState)
                     {
                         case TFState.Register:
-                            result = result && RegFile.InRange(this.FalseReg, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG;
+                            result = result && RegFile.InRange(this.FalseReg, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None;
                             break;
                         case TFState.Copy:
                             // Mirrors the true branch: a "same as source" false output needs copy
@@ -117,7 +117,7 @@ namespace DXMXML
             {
                 // An invalid test register is not ignored like the other register setters. It is
                 // replaced with -1, which later makes InUse false.
-                if (RegFile.InRange(value, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG)
+                if (RegFile.InRange(value, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None)
                 {
                     _testReg = value;
                     return;
@@ -139,7 +139,7 @@ namespace DXMXML
             {
                 // Virtual registers are rejected here. Any invalid value leaves the previous
                 // register in place.
-                if (RegFile.InRange(value, AllowZero: false, CheckForVirtual: false) != RegisterFile.RegisterGroup.NOT_REG)
+                if (RegFile.InRange(value, allowVirtualRegisters: false) != RegisterFile.RegisterGroup.None)
                 {
                     _resultReg = value;
                 }
@@ -189,7 +189,7 @@ namespace DXMXML
             {
                 // Invalid values are dropped silently and the previous register is kept. TrueReg
                 // and FalseReg behave the same way.
-                if (RegFile.InRange(value, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG)
+                if (RegFile.InRange(value, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None)
                 {
                     _condReg = value;
                 }
@@ -336,7 +336,7 @@ namespace DXMXML
             get { return _trueReg; }
             set
             {
-                if (RegFile.InRange(value, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG)
+                if (RegFile.InRange(value, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None)
                 {
                     _trueReg = value;
                 }
@@ -366,7 +366,7 @@ namespace DXMXML
                 }
                 // Names with characters outside the standard set are rejected with an exception,
                 // not cleaned.
-                if (!value.LegalCharacters(IXNORIAConfigUtilities.CharactersToCheck.Standard))
+                if (!IXNORIAConfigUtilities.LegalCharacters(value, IXNORIAConfigUtilities.CharactersToCheck.Standard))
                 {
                     throw new Exception("Invalid characters in name.");
                 }
@@ -395,7 +395,7 @@ namespace DXMXML
                 {
                     // The text is read as hex. For example, "301" is 769, which is NotifyOnTrue |
                     // NotifyOnFalse | EmailRecipient1.
-                    if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCutlture.NumberFormat, out r))
+                    if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCulture.NumberFormat, out r))
                     {
                         // The number goes through a decimal string because Enum.TryParse takes
                         // names or numbers. Undefined bits are kept as they are and are not
@@ -432,7 +432,7 @@ namespace DXMXML
                 uint r = 0;
                 if (!string.IsNullOrWhiteSpace(value))
                 {
-                    if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCutlture.NumberFormat, out r) && r >= 0)
+                    if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCulture.NumberFormat, out r) && r >= 0)
                     {
                         if (Enum.TryParse<LogValue>(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out l))
                         {
@@ -456,7 +456,7 @@ namespace DXMXML
             get { return _falseReg; }
             set
             {
-                if (RegFile.InRange(value, AllowZero: false, CheckForVirtual: true) != RegisterFile.RegisterGroup.NOT_REG)
+                if (RegFile.InRange(value, allowVirtualRegisters: true) != RegisterFile.RegisterGroup.None)
                 {
                     this._falseReg = value;
                 }
@@ -472,7 +472,7 @@ namespace DXMXML
             {
                 // Zero is accepted and means no on-time register. Other values must be non-virtual
                 // registers, and an invalid value also resets it to 0.
-                if (value == 0 || RegFile.InRange(value, AllowZero: false, CheckForVirtual: false) != RegisterFile.RegisterGroup.NOT_REG)
+                if (value == 0 || RegFile.InRange(value, allowVirtualRegisters: false) != RegisterFile.RegisterGroup.None)
                 {
                     this._onTimeReg = value;
                 }
@@ -523,8 +523,8 @@ namespace DXMXML
             {
                 // A virtual test or comparison register raises the requirement to 2.0.0. CondReg
                 // is checked even when the condition uses a value and not a register.
-                if (RegFile.InRange(this.TestReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual ||
-                    RegFile.InRange(this.CondReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual)
+                if (RegFile.InRange(this.TestReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual ||
+                    RegFile.InRange(this.CondReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual)
                 {
                     return new Version("2.0.0"); // virtual registers are only supported in xml version 2.0 and higher
                 }
@@ -548,18 +548,18 @@ namespace DXMXML
         {
             get
             {
-                if (RegFile.InRange(this.TestReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual ||
-                    RegFile.InRange(this.CondReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual)
+                if (RegFile.InRange(this.TestReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual ||
+                    RegFile.InRange(this.CondReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual)
                 {
                     // Adds "test register" and/or "comparison register" depending on which of them
                     // is virtual.
                     StringBuilder message = new StringBuilder();
                     message.Append("Threshold - virtual registers ");
-                    if (RegFile.InRange(this.TestReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual)
+                    if (RegFile.InRange(this.TestReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual)
                     {
                         message.Append("test register ");
                     }
-                    if (RegFile.InRange(this.CondReg, AllowZero: false, CheckForVirtual: true) == RegisterFile.RegisterGroup.Virtual)
+                    if (RegFile.InRange(this.CondReg, allowVirtualRegisters: true) == RegisterFile.RegisterGroup.Virtual)
                     {
                         message.Append("comparison register ");
                     }
