@@ -919,7 +919,7 @@ namespace DXMXML
                         registerFile.LocalRegSet[Convert.ToInt32(cons.Destreg)].ConstOrCounter = LocalRegister.ConstantOrCounter.Constant;
                         registerFile.LocalRegSet[Convert.ToInt32(cons.Destreg)].ConstantValue = cons.Constant.GetValueOrDefault();
                     }
-                    else AddToAppWatcherAction?.Report($"\tConstant rule {constantCount} is invalid");
+                    else AddToAppWatcherAction?.Report($"\tConstant rule {xmlSchema.Constants[0].Rules.IndexOf(cons) + 1} is invalid");
                     // Only valid constants count toward the limit; invalid entries never stop the
                     // loop.
                     if (constantCount >= MAX_NUM_CONSTANTS_OPS)
@@ -1264,7 +1264,7 @@ namespace DXMXML
                         registerFile.LocalRegSet[Convert.ToInt32(cons.Destreg)].ConstOrCounter = LocalRegister.ConstantOrCounter.Constant;
                         registerFile.LocalRegSet[Convert.ToInt32(cons.Destreg)].ConstantValue = cons.Constant.GetValueOrDefault();
                     }
-                    else AddToAppWatcherAction?.Report($"\tConstant rule {constantCount} is invalid");
+                    else AddToAppWatcherAction?.Report($"\tConstant rule {xmlSchema.Constants[0].Rules.IndexOf(cons) + 1} is invalid");
                     // Only valid constants count toward the limit.
                     if (constantCount >= MAX_NUM_CONSTANTS_OPS)
                     {
@@ -1365,7 +1365,7 @@ namespace DXMXML
                 else
                 {
                     var sortedList = query.ToList();
-                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion); });
+                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion); });
                     return sortedList.FirstOrDefault().MinFirmwareVersion;
                 }
             }
@@ -1397,7 +1397,7 @@ namespace DXMXML
                 else
                 {
                     var sortedList = sortedQuery.ToList();
-                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion); });
+                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion); });
                     return sortedList.FirstOrDefault().SourceOfConcern;
                 }
             }
@@ -1429,7 +1429,7 @@ namespace DXMXML
                 else
                 {
                     var sortedList = sortedQuery.ToList();
-                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion); });
+                    sortedList.Sort(delegate (IMinFirmwareVersion x, IMinFirmwareVersion y) { return y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion); });
                     str = sortedList.FirstOrDefault().Verbiage;
                 }
                 return str;

@@ -310,10 +310,9 @@ namespace DXMXML
         {
             get
             {
-                // The date is written as MM/dd/yyyy while the setter parses with the application
-                // output culture, so reading and writing agree only when that culture accepts this
-                // form.
-                return this.StartDateTime.ToString("MM/dd/yyyy");
+                // The date is written as MM/dd/yyyy with "/" in every culture, and the setter parses
+                // with the application output culture.
+                return this.StartDateTime.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             }
 
             set
@@ -322,7 +321,7 @@ namespace DXMXML
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     DateTime tempParsingHolder = default(DateTime);
-                    if (DateTime.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCutlture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out tempParsingHolder))
+                    if (DateTime.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCulture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out tempParsingHolder))
                     {
                         // Only year, month and day are taken from the parsed text; the existing
                         // time of day is kept, so setting the date never moves the start time.
@@ -340,7 +339,7 @@ namespace DXMXML
         {
             get
             {
-                return this.EndDateTime.ToString("MM/dd/yyyy");
+                return this.EndDateTime.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
             }
 
             set
@@ -348,7 +347,7 @@ namespace DXMXML
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     DateTime tempParsingHolder = default(DateTime);
-                    if (DateTime.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCutlture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out tempParsingHolder))
+                    if (DateTime.TryParse(value, IXNORIAConfigUtilities.ApplicationOutputCulture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out tempParsingHolder))
                     {
                         this.EndDateTime = new DateTime(tempParsingHolder.Year, tempParsingHolder.Month, tempParsingHolder.Day, this.EndDateTime.Hour, this.EndDateTime.Minute, this.EndDateTime.Second);
                     }
@@ -379,8 +378,8 @@ namespace DXMXML
                     // to be strictly earlier.
                     DateTime start = default(DateTime);
                     DateTime end = default(DateTime);
-                    if (DateTime.TryParse(this.StartDate, IXNORIAConfigUtilities.ApplicationOutputCutlture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out start) &&
-                        DateTime.TryParse(this.EndDate, IXNORIAConfigUtilities.ApplicationOutputCutlture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out end))
+                    if (DateTime.TryParse(this.StartDate, IXNORIAConfigUtilities.ApplicationOutputCulture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out start) &&
+                        DateTime.TryParse(this.EndDate, IXNORIAConfigUtilities.ApplicationOutputCulture.DateTimeFormat, DateTimeStyles.NoCurrentDateDefault, out end))
                     {
                         inUse = start <= end;
                     }

@@ -552,10 +552,11 @@ namespace DXMXML
             // clients.
             if (ModbusTCPManager.MainClientConfig.InUse)
             {
-                // Make sure the existing Modbus_Tcp element is in place if needed.
+                // Make sure the existing Modbus_Tcp element is in place if needed. The element
+                // holding the server just written above is kept.
                 if (xmlSchema.Modbus_Tcps.Count == 0)
                     xmlSchema.Modbus_Tcps.Add(new ConfigurationElm.Modbus_TcpElm());
-                else
+                else if (ModbusTCPManager.MainModbusTCPServer.Enabled == 0)
                     xmlSchema.Modbus_Tcps[0] = new ConfigurationElm.Modbus_TcpElm();
 
                 // Add the Modbus_Tcp clicfg
@@ -641,9 +642,9 @@ namespace DXMXML
                 {
                     foreach (var item in e.NewItems)
                     {
-                        (item as IFileChanged).FileChanged += FileChangedHandler;
+                        fileChangedCollection.Add(item as IFileChanged);
                         if (item is IFileChanged && FileChangedHandler != null)
-                            fileChangedCollection.Add(item as IFileChanged);
+                            (item as IFileChanged).FileChanged += FileChangedHandler;
                     }
                 }
                 // Move and Add never take items out of the collection, so old items are
@@ -772,6 +773,10 @@ namespace DXMXML
                     if (j1939name.Fn != null)
                     {
                         J1939Configuration.Name.J1939Function = Convert.ToInt32(j1939name.Fn);
+                    }
+                    if (j1939name.Mc != null)
+                    {
+                        J1939Configuration.Name.ManufacturerCode = (int)j1939name.Mc;
                     }
                     if (j1939name.Vs != null)
                     {
@@ -1117,7 +1122,7 @@ namespace DXMXML
                                 // This needs RegFile to have been set first, because it is read
                                 // through the static RTUBase.RegFile. A local register that is out
                                 // of range makes the rule get skipped silently with no report.
-                                if (RegFile.InRange(Convert.ToInt32(rule.Localreg)) != RegisterFile.RegisterValidity.Invalid)
+                                if (RegFile.InRange(Convert.ToInt32(rule.Localreg)) != RegisterFile.RegisterGroup.None)
                                 {
                                     RTURead temp = new RTURead();
                                     temp.LocalReg = Convert.ToInt32(rule.Localreg);
@@ -1831,7 +1836,7 @@ namespace DXMXML
                             {
                                 // Same register range check as the current format. It also depends
                                 // on RegFile having been set before loading.
-                                if (RegFile.InRange(Convert.ToInt32(rule.Localreg)) != RegisterFile.RegisterValidity.Invalid)
+                                if (RegFile.InRange(Convert.ToInt32(rule.Localreg)) != RegisterFile.RegisterGroup.None)
                                 {
                                     RTURead temp = new RTURead();
                                     temp.LocalReg = Convert.ToInt32(rule.Localreg);
@@ -2187,9 +2192,9 @@ namespace DXMXML
                 else
                 {
                     List<IMinFirmwareVersion> debug = greater.ToList();
-                    // The sort is ascending, so the first entry is the lowest version above 1.0.0
-                    // among the items. With items needing 1.2 and 1.5, the result is 1.2.
-                    debug.Sort((x, y) => x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion));
+                    // The sort is descending, so the first entry is the highest version among the
+                    // items. With items needing 1.2 and 1.5, the result is 1.5.
+                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
                     tFWver = debug.FirstOrDefault().MinFirmwareVersion;
                 }
                 return tFWver;
@@ -2221,8 +2226,8 @@ namespace DXMXML
                 {
                     List<IMinFirmwareVersion> debug = greater.ToList();
                     // Picks the reason of the same item the version property selects, using the
-                    // same ascending sort and first entry.
-                    debug.Sort((x, y) => x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion));
+                    // same descending sort and first entry.
+                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
                     tReason = debug.FirstOrDefault().SourceOfConcern;
                 }
                 return tReason;
@@ -2253,7 +2258,7 @@ namespace DXMXML
                 else
                 {
                     List<IMinFirmwareVersion> debug = greater.ToList();
-                    debug.Sort((x, y) => x.MinFirmwareVersion.CompareTo(y.MinFirmwareVersion));
+                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
                     tverbiage = debug.FirstOrDefault().Verbiage;
                 }
                 return tverbiage;

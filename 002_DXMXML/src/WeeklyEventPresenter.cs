@@ -373,7 +373,7 @@ namespace DXMXML
 
                     // Negative numbers are treated as 0; text that does not parse leaves the
                     // holidays unchanged.
-                    if (Int32.TryParse(value, NumberStyles.Integer, IXNORIAConfigUtilities.ApplicationOutputCutlture.NumberFormat, out xMask))
+                    if (Int32.TryParse(value, NumberStyles.Integer, IXNORIAConfigUtilities.ApplicationOutputCulture.NumberFormat, out xMask))
                     {
                         xMask = xMask >= 0 ? xMask : 0;
 
@@ -696,7 +696,7 @@ namespace DXMXML
             {
                 if (RegFile.LocalRegSet.ContainsKey(value))
                 {
-                    if (RegFile.LocalRegSet[base.Reg].UsedInWeeklyEvents.Contains(this))
+                    if (RegFile.LocalRegSet.ContainsKey(base.Reg) && RegFile.LocalRegSet[base.Reg].UsedInWeeklyEvents.Contains(this))
                     {
                         RegFile.LocalRegSet[base.Reg].UsedInWeeklyEvents.Remove(this);
                     }
