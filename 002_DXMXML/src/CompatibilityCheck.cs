@@ -1676,11 +1676,9 @@ namespace DXMXML
                         return true;
                     }
 
-                // IXNORIA1200 has no case in this switch, so a IXNORIA1200B2 configuration reaches the
-                // default and is never accepted for a IXNORIA1200. IXNORIA700 and IXNORIA1200X2 are accepted
-                // without inspection.
+                // IXNORIA700, IXNORIA1200 and IXNORIA1200X2 are accepted without inspection.
                 case IXNORIAPrefix.IXNORIA700:
-                case IXNORIAPrefix.IXNORIA1200B2:
+                case IXNORIAPrefix.IXNORIA1200:
                 case IXNORIAPrefix.IXNORIA1200X2:
                     {
                         return true;
