@@ -13,14 +13,14 @@ namespace DXMXML
         private readonly IXNORIAPrefix deviceType;
 
         /// <summary>
-        /// One UART bus per serial port of the model (CompatibilityCheck.RTUBusPortsByDevice), or a
-        /// single bus on port 0 for a model without one, so AllUARTBuses[0] always exists. IO-Link
+        /// One UART bus per serial port any model has (CompatibilityCheck.RTUBusPortsByDevice), in
+        /// port order, so AllUARTBuses[0] is port 0 whatever the model; UARTBuses keeps the model's. IO-Link
         /// buses are numbered from port 1 up to the model's IO-Link bus count.
         /// </summary>
         public ConfigurationManager(IXNORIAPrefix deviceType)
         {
             this.deviceType = deviceType;
-            var ports = CompatibilityCheck.RTUBusPortsByDevice.TryGetValue(deviceType, out var p) ? p.Keys.ToList() : new List<ushort> { 0 };
+            var ports = CompatibilityCheck.RTUBusPortsByDevice.Values.SelectMany(p => p.Keys).Distinct().OrderBy(p => p);
             AllUARTBuses = ports.Select(port => new UARTBus { Port = port }).ToList();
             IOLinkBuses = Enumerable.Range(1, CompatibilityCheck.IOLinkBusCount(deviceType)).Select(port => new IOLinkBus { Port = (ushort)port }).ToList();
         }
