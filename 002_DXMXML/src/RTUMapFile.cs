@@ -572,9 +572,9 @@ namespace DXMXML
                 IEnumerable<ModbusTCP.ModbusTCPWriteRule> TCPWriteRules = ModbusTCPManager.ModbusTCPWriteRules.Where(x => x.InUse);
                 foreach (ModbusTCP.Client socket in ModbusTCPManager.SocketCollection)
                 {
-                    // The count covers rules of both kinds that reference this client ID.
-                    int readRulecount = ModbusTCPManager.ModbusTCPReadRules.Where(x => x.SocketInUse == socket.ID).Count();
-                    int writeRulecount = ModbusTCPManager.ModbusTCPWriteRules.Where(x => x.SocketInUse == socket.ID).Count();
+                    // The count covers the saved (in-use) rules of both kinds that reference this client ID.
+                    int readRulecount = TCPReadRules.Where(x => x.SocketInUse == socket.ID).Count();
+                    int writeRulecount = TCPWriteRules.Where(x => x.SocketInUse == socket.ID).Count();
                     // The count is stored on the client before it is exported, because the Rules
                     // attribute written below must match what loading recomputes.
                     socket.RulesUsingThisClient = readRulecount + writeRulecount;
