@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Windows.Input;
 using System.Xml.Linq;
 
 namespace DXMXML
@@ -22,7 +23,7 @@ namespace DXMXML
     /// </summary>
     public class EventBase : NotifyDataErrorBase, INotifyPropertyChanged, IFileChanged, IMinFirmwareVersion
     {
-        private const string SameTimes = "Start and end times must differ";
+        private const string SameTimes = "The end time must be after the start time";
 
         private int _reg = 1;
         private double _on;
@@ -91,7 +92,7 @@ namespace DXMXML
             }
         }
 
-        private static bool TryParseTime(string text, out TimeSpan time)
+        protected static bool TryParseTime(string text, out TimeSpan time)
         {
             return TimeSpan.TryParse(text ?? String.Empty, CultureInfo.InvariantCulture, out time) && time >= TimeSpan.Zero && time.TotalDays < 1;
         }
@@ -101,10 +102,10 @@ namespace DXMXML
 
         public LocalRegisterPresenter RegisterPresenter => RegFile.LocalRegSet.TryGetValue(Reg, out LocalRegisterPresenter presenter) ? presenter : RegisterFile.NullRegister;
 
-        /// <summary>An event with an end may not end at the time it starts.</summary>
+        /// <summary>An event with an end must end after the time it starts.</summary>
         protected virtual void Validate()
         {
-            if (HasEndEvent && _end.TimeOfDay == _start.TimeOfDay)
+            if (HasEndEvent && _end.TimeOfDay <= _start.TimeOfDay)
             {
                 AddError("StartDateTime", SameTimes, false);
                 AddError("EndDateTime", SameTimes, false);
@@ -241,5 +242,19 @@ namespace DXMXML
                 return value;
             return null;
         }
+    }
+
+    /// <summary>A command that always can run and passes its parameter to an action.</summary>
+    internal class RelayCommand : ICommand
+    {
+        private readonly Action<object> _execute;
+
+        public RelayCommand(Action<object> execute) => _execute = execute;
+
+        public event EventHandler CanExecuteChanged { add { } remove { } }
+
+        public bool CanExecute(object parameter) => true;
+
+        public void Execute(object parameter) => _execute(parameter);
     }
 }

@@ -73,6 +73,8 @@ namespace DXMXML
             // A new event starts with Monday selected so it is never left with no days.
             _daysMask = WeeklyEventPresenter.DaysValues.M;
             _holidaysInUse = new ObservableCollection<Holiday>();
+            AddHoliday = new RelayCommand(_AddHoliday);
+            RemoveHoliday = new RelayCommand(_RemoveHoliday);
 
             // Remove then add keeps the event listed exactly once for its register.
             if (RegFile.LocalRegSet.ContainsKey(Reg))
@@ -92,6 +94,8 @@ namespace DXMXML
         {
             _daysMask = WeeklyEventPresenter.DaysValues.M;
             _holidaysInUse = new ObservableCollection<Holiday>();
+            AddHoliday = new RelayCommand(_AddHoliday);
+            RemoveHoliday = new RelayCommand(_RemoveHoliday);
 
             if (RegFile.LocalRegSet.ContainsKey(Reg))
             {
@@ -146,6 +150,11 @@ namespace DXMXML
                     dirtyDbl = XMLUtilities.ParseDoubleAttribute(element, XMLRoot.OffAttribute);
                     if (dirtyDbl.HasValue)
                         Off = (double)dirtyDbl;
+
+                    // A register or a time the setters refuse (unknown, or not a number or time
+                    // of day) also fails the parse.
+                    string start = (string)element.Attribute(EventBase.XMLRoot_EventBase.StartAttribute), end = (string)element.Attribute(EventBase.XMLRoot_EventBase.EndAttribute);
+                    fail |= (element.Attribute(XMLRoot.RegisterAttribute) != null && Reg != reg) || (start != null && !TryParseTime(start, out _)) || (!String.IsNullOrWhiteSpace(end) && !TryParseTime(end, out _));
                 }
                 catch (Exception)
                 {
@@ -585,10 +594,14 @@ namespace DXMXML
         }
 
         /// <summary>
-        /// Copies start/end errors onto the time-of-day properties the view binds to.
+        /// Copies start/end errors onto the time-of-day properties the view binds to, in place of those
+        /// copied before.
         /// </summary>
         private void ValidateTOD()
         {
+            foreach (string tod in new[] { "StartTOD", "EndTOD" })
+                foreach (string error in ErrorCollection.ContainsKey(tod) ? ErrorCollection[tod].ToList() : new List<string>()) RemoveError(tod, error);
+
             if (ErrorCollection.ContainsKey("StartDateTime") && ErrorCollection["StartDateTime"].Count > 0)
             {
                 foreach (string error in ErrorCollection["StartDateTime"])
