@@ -21,13 +21,13 @@ namespace Tests
             Connection = connection, Retries = 2, Timeout = timeout, TimeoutPolicy = TimeoutPolicy.Retry
         };
 
-        private static DX80ModbusMessage Read(int address, ushort start, ushort count) => new DX80ModbusMessage
+        internal static DX80ModbusMessage Read(int address, ushort start, ushort count) => new DX80ModbusMessage
         {
             Address = address, TXCommandEnum = DX80ModbusMessage.Command.ReadHolding, TXStartRegister = start,
             TXRegisterCount = count, TXPayload16Bit = new List<ushort> { start, count }
         };
 
-        private static DX80ModbusMessage Write(int address, byte start, params ushort[] values) => new DX80ModbusMessage
+        internal static DX80ModbusMessage Write(int address, byte start, params ushort[] values) => new DX80ModbusMessage
         {
             Address = address, TXCommandEnum = DX80ModbusMessage.Command.WriteMultiple, TXStartRegister = start, TXRegisterCount = values.Length,
             TXPayload = new List<byte> { 0, start, 0, (byte)values.Length, (byte)(2 * values.Length) }

@@ -145,13 +145,13 @@ namespace IXNORIAComms
         {
             get
             {
-                return ParityWrapper.NONE;
+                return ParityWrapper.None;
             }
             set
             {
                 // The assignment only changes the local value parameter. Parity always reads back
                 // as NONE.
-                value = ParityWrapper.NONE;
+                value = ParityWrapper.None;
             }
         }
         /// <summary>
@@ -501,10 +501,10 @@ namespace IXNORIAComms
             }
             set
             {
-                // The condition is true for every connection type, so the listener port name is
-                // always stored. It shares its backing field with CommandCommPort, so changing one
-                // changes the other.
-                if (this.Connection != ConnectionType.RS485 || this.Connection != ConnectionType.RS232)
+                // Stored only when the connection is not serial; on RS232/RS485 the listener uses
+                // the command port. It shares its backing field with CommandCommPort, so changing
+                // one changes the other.
+                if (this.Connection != ConnectionType.RS485 && this.Connection != ConnectionType.RS232)
                 {
                     serialPortName = value;
                 }
@@ -982,7 +982,7 @@ namespace IXNORIAComms
                         DeAllocateSerialPort();
                     }
                     // On reboot, free up the serialport and give IXNORIA some time to reboot before reacquiring
-                    if (messagesent && rebootList.ToList().Count() != 0 && rebootList.First().TXStatus == Protocols.Errors.ACK)
+                    if (messagesent && rebootList.ToList().Count() != 0 && rebootList.First().TXStatus == Protocols.Errors.Success)
                     {
                         ReAcquireSerialPortAfterReboot(ct, true);
                     }
@@ -1260,8 +1260,8 @@ namespace IXNORIAComms
 
         /// <summary>
         /// Sends each message in order and runs the retry loop for it. The list stops early after
-        /// any message whose final action is TX, EXIT_FAILURE or RETURN_FAILURE. Only another
-        /// action from ProcessRX, or CLOSE_AND_REOPEN, lets the next message go out. Because of
+        /// any message whose final action is None, Stop or Repeat. Only Proceed
+        /// from ProcessRX lets the next message go out. Because of
         /// this, a failure on one command never lets later commands in the same list be sent.
         /// </summary>
         private void TXRX(IEnumerable<Protocols.ISynchronousComms> messageList)
@@ -1270,7 +1270,7 @@ namespace IXNORIAComms
 
             foreach (Protocols.ISynchronousComms themessage in messageList)
             {
-                bool logthis = !(themessage is Protocols.IXNORIAMessage) || (themessage as Protocols.IXNORIAMessage).TXCommandEnum != Protocols.IXNORIAMessage.APICommand.SENDFILEBLOCK;
+                bool logthis = !(themessage is Protocols.IXNORIAMessage) || (themessage as Protocols.IXNORIAMessage).TXCommandEnum != Protocols.IXNORIAMessage.APICommand.FTPData;
                 // The public Timeout is raised for a few slow commands and put back after the
                 // retry loop. SerialRX, the passthrough conversion and the remote read/write
                 // conversion all read Timeout, so the raised value applies to the whole exchange
@@ -1280,24 +1280,17 @@ namespace IXNORIAComms
                 {
                     Timeout = 25000;
                 }
-                else if (themessage is Protocols.IXNORIAMessage)
-                {
-                    if ((themessage as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.XM_APICMD_GET_GROUPS)
-                    {
-                        Timeout = 8000;
-                    }
-                }
 
-                Protocols.ConnectionAction CommandResult = Protocols.ConnectionAction.TX;
+                Protocols.ConnectionAction CommandResult = Protocols.ConnectionAction.None;
                 int sleeploops = 0;
                 bool shouldreturn = false;
-                // Retries are counted per message. SERVICECOMMAND messages use PassThroughRetries
+                // Retries are counted per message. PassThrough messages use PassThroughRetries
                 // instead of CommandRetries, and the CommandConnection setter resets
                 // PassThroughRetries to 10 whenever the connection type changes.
                 int cmdretries = CommandRetries;
                 if (themessage is Protocols.IXNORIAMessage)
                 {
-                    if ((themessage as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.SERVICECOMMAND)
+                    if ((themessage as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.PassThrough)
                     {
                         cmdretries = this.PassThroughRetries;
                     }
@@ -1316,15 +1309,15 @@ namespace IXNORIAComms
                             break;
                         }
                     }
-                    // TXStatus comes from the media-specific sender. Only ACK goes on to a
-                    // receive; TIMEOUT and IO_EXCEPTION lead to a retry, and any other status ends
+                    // TXStatus comes from the media-specific sender. Only Success goes on to a
+                    // receive; Timeout and InvalidOperation lead to a retry, and any other status ends
                     // the message.
-                    if (themessage.TXStatus == Protocols.Errors.ACK)
+                    if (themessage.TXStatus == Protocols.Errors.Success)
                     {
                         if (themessage.ExpectsResponse == false)
                         {
                             /// Some messages, like passthru where the message is sent later, don't require a response
-                            themessage.RXStatus = Protocols.Errors.SUCCESS;
+                            themessage.RXStatus = Protocols.Errors.None;
                             break;
                         }
                         if (themessage is Protocols.IXNORIAMessage)
@@ -1335,9 +1328,9 @@ namespace IXNORIAComms
                             // SynchronousTXRX also collects these messages into the reboot list.
                             if ((int)dxmm.TXCommandEnum == IXNORIABaseboardSLID)
                             {
-                                CommandResult = Protocols.ConnectionAction.EXIT_FAILURE;
+                                CommandResult = Protocols.ConnectionAction.Stop;
                                 dxmm.RXCommandEnum = (Protocols.IXNORIAMessage.APICommand)IXNORIABaseboardSLID;
-                                dxmm.RXErrorCode = Protocols.IXNORIAErrors.INVALID_PASSTHRU_USE;
+                                dxmm.RXErrorCode = Protocols.IXNORIAErrors.UNSUPPORTED;
                                 break;
                             }
                         }
@@ -1360,16 +1353,16 @@ namespace IXNORIAComms
 
                         CommsBuffer.Add(DateTime.Now.ToString("HH:mm:ss.fff") + " - RX: " + themessage.RXMessage);
 
-                        if (themessage.RXStatus == Protocols.Errors.SUCCESS || themessage.RXStatus == Protocols.Errors.ACK)
+                        if (themessage.RXStatus == Protocols.Errors.None || themessage.RXStatus == Protocols.Errors.Success)
                         {
                             CommandResult = themessage.ProcessRX();
                         }
                         else
                         {
-                            CommandResult = Protocols.ConnectionAction.EXIT_FAILURE;
+                            CommandResult = Protocols.ConnectionAction.Stop;
                         }
                         /// IXNORIA applications queue is full -> sleep and retry
-                        if (themessage.RXStatus == Protocols.Errors.QFULL)
+                        if (themessage.RXStatus == Protocols.Errors.QFull)
                         {
                             int setwaitmsec = SERIAL_TIMEOUT;
                             CommsBuffer.Add(String.Format("QFULL - sleep for {0}s", setwaitmsec));
@@ -1385,10 +1378,10 @@ namespace IXNORIAComms
                                 System.Threading.Thread.Sleep(setwaitmsec);
                             }
 
-                            themessage.RXStatus = Protocols.Errors.SUCCESS;
-                            themessage.TXStatus = Protocols.Errors.SUCCESS;
+                            themessage.RXStatus = Protocols.Errors.None;
+                            themessage.TXStatus = Protocols.Errors.None;
                         }
-                        else if (themessage.RXStatus == Protocols.Errors.TIMEOUT)
+                        else if (themessage.RXStatus == Protocols.Errors.Timeout)
                         {
                             int setwaitmsec = 0;
                             switch (TimeoutPolicy)
@@ -1397,7 +1390,7 @@ namespace IXNORIAComms
                                 // 5000 ms times Random.Next(sleeploops), and a zero result is
                                 // raised to 1. For example, sleeploops = 3 gives a factor of 0 to
                                 // 2, so the wait is 5000 ms or 10000 ms.
-                                case TimeoutPolicy.Backoff:
+                                case TimeoutPolicy.ExponentialBackOff:
 
                                     setwaitmsec = SERIAL_TIMEOUT;
                                     if (sleeploops == 0)
@@ -1430,13 +1423,13 @@ namespace IXNORIAComms
                                     CommsBuffer.Add("Timeout, retry");
                                     break;
                             }
-                            themessage.TXStatus = Protocols.Errors.SUCCESS;
-                            themessage.TXStatus = Protocols.Errors.SUCCESS;
+                            themessage.RXStatus = Protocols.Errors.None;
+                            themessage.TXStatus = Protocols.Errors.None;
                         }
                         qfullsw.Stop();
                         SleepIfNecessary(qfullsw);
                     }
-                    else if (themessage.TXStatus == Protocols.Errors.TIMEOUT)
+                    else if (themessage.TXStatus == Protocols.Errors.Timeout)
                     {
                         // A send timeout clears whatever is still queued on the link before the
                         // next try. The default branch assumes a serial port, so _CMDPort must not
@@ -1463,12 +1456,12 @@ namespace IXNORIAComms
                             StopToken.WaitHandle.WaitOne(150);
                         }
                         sleeploops++;
-                        CommandResult = Protocols.ConnectionAction.RETURN_FAILURE;
+                        CommandResult = Protocols.ConnectionAction.Repeat;
                     }
-                    else if (themessage.TXStatus == Protocols.Errors.IO_EXCEPTION)
+                    else if (themessage.TXStatus == Protocols.Errors.InvalidOperation)
                     {
-                        CommandResult = Protocols.ConnectionAction.RETURN_FAILURE;
-                        // An IO_EXCEPTION on send reopens the serial port if it has closed, so the
+                        CommandResult = Protocols.ConnectionAction.Repeat;
+                        // An InvalidOperation on send reopens the serial port if it has closed, so the
                         // next retry has a port to write to.
                         if (!_CMDPort.IsOpen)
                         {
@@ -1477,26 +1470,26 @@ namespace IXNORIAComms
                     }
                     else
                     {
-                        CommandResult = Protocols.ConnectionAction.EXIT_FAILURE;
+                        CommandResult = Protocols.ConnectionAction.Stop;
                     }
-                    // CLOSE_AND_REOPEN counts as handled: RXStatus is set to ACK and the retries
+                    // Proceed counts as handled: RXStatus is set to Success and the retries
                     // stop. Since this action is not in the stop list below, the next message in
                     // the list is still sent.
-                    if (CommandResult == Protocols.ConnectionAction.CLOSE_AND_REOPEN)
+                    if (CommandResult == Protocols.ConnectionAction.Proceed)
                     {
-                        themessage.RXStatus = Protocols.Errors.ACK;
+                        themessage.RXStatus = Protocols.Errors.Success;
                         break;
                     }
-                    else if (CommandResult == Protocols.ConnectionAction.EXIT_FAILURE)
+                    else if (CommandResult == Protocols.ConnectionAction.Stop)
                     {
                         break;
                     }
                 }
                 // Restores the timeout saved before the per-command override, so a WLConfig.xml
-                // upload or a GET_GROUPS call does not change the timeout for later messages.
+                // upload does not change the timeout for later messages.
                 Timeout = commandSpecificTimeout;//set the timeout back to the original value
 
-                if (CommandResult == Protocols.ConnectionAction.TX || CommandResult == Protocols.ConnectionAction.EXIT_FAILURE || CommandResult == Protocols.ConnectionAction.RETURN_FAILURE)
+                if (CommandResult == Protocols.ConnectionAction.None || CommandResult == Protocols.ConnectionAction.Stop || CommandResult == Protocols.ConnectionAction.Repeat)
                 {
                     shouldreturn = true;
                 }
@@ -1589,7 +1582,7 @@ namespace IXNORIAComms
             int responsenecessary = themessage.ExpectsResponse ? 0 : 1;
 
             int messagecrcenabled = 1;
-            if (themessage.MessageFormat == Protocols.PacketFormat.Ascii)
+            if (themessage.MessageFormat == Protocols.PacketFormat.Text)
             {
                 // Passthrough format: CMD0007 followed by length, timeout, line silence, CRC flag,
                 // response flag and the data, separated by commas. The length is the number of
@@ -1628,10 +1621,10 @@ namespace IXNORIAComms
 
                     switch (transobj.TXCommandEnum)
                     {
-                        case Protocols.DX80MH_ModbusMessage.Command.ReadHoldingRegisters:
+                        case Protocols.DX80MH_ModbusMessage.Command.ReadHolding:
                             cmd += "3";
                             break;
-                        case Protocols.DX80MH_ModbusMessage.Command.WriteMultipleRegisters:
+                        case Protocols.DX80MH_ModbusMessage.Command.WriteMultiple:
                             cmd += "4";
                             break;
                         default: break;
@@ -1639,7 +1632,7 @@ namespace IXNORIAComms
                     // The register number in the command is one-based, so TXStartRegister + 1 is
                     // sent. The response parser looks for the same one-based number.
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
-                    if (transobj.TXCommandEnum == Protocols.DX80MH_ModbusMessage.Command.WriteMultipleRegisters)
+                    if (transobj.TXCommandEnum == Protocols.DX80MH_ModbusMessage.Command.WriteMultiple)
                     {
                         byte[] bytelog = new byte[2];
                         // Register values start at payload index 5 as high byte then low byte.
@@ -1661,16 +1654,16 @@ namespace IXNORIAComms
 
                     switch (transobj.TXCommandEnum)
                     {
-                        case Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters:
+                        case Protocols.DX80ModbusMessage.Command.ReadHolding:
                             cmd += "3";
                             break;
-                        case Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters:
+                        case Protocols.DX80ModbusMessage.Command.WriteMultiple:
                             cmd += "4";
                             break;
                         default: break;
                     }
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
-                    if (transobj.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters)
+                    if (transobj.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                     {
                         byte[] bytelog = new byte[2];
                         for (int i = 5; i < transobj.TXPayload.Count; i += 2) //payload has writes pairs of bytes forward endian encoded  
@@ -1719,7 +1712,7 @@ namespace IXNORIAComms
             {
                 switch (themessage.MessageFormat)
                 {
-                    case Protocols.PacketFormat.Ascii:
+                    case Protocols.PacketFormat.Text:
                         themessage.RXMessage = message;
                         break;
                     case Protocols.PacketFormat.Binary:
@@ -1734,7 +1727,7 @@ namespace IXNORIAComms
                         }
                         break;
                 }
-                themessage.RXStatus = Protocols.Errors.SUCCESS;
+                themessage.RXStatus = Protocols.Errors.None;
             }
             else
             {
@@ -1795,10 +1788,10 @@ namespace IXNORIAComms
             string REPLYHEAD = "RSP000";
             switch (themessage.TXCommandEnum)
             {
-                case Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters:
+                case Protocols.DX80ModbusMessage.Command.ReadHolding:
                     REPLYHEAD += "3";
                     break;
-                case Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters:
+                case Protocols.DX80ModbusMessage.Command.WriteMultiple:
                     REPLYHEAD += "4";
                     break;
                 default: break;
@@ -1844,14 +1837,14 @@ namespace IXNORIAComms
                     sb.Append(((int)themessage.TXCommandEnum).ToString("X2"));
                     switch (themessage.TXCommandEnum)
                     {
-                        case Protocols.DX80ModbusMessage.Command.ReadHoldingRegisters:
+                        case Protocols.DX80ModbusMessage.Command.ReadHolding:
                             sb.Append((numbervalues * 2).ToString("X2"));
                             foreach (var val in values)
                             {
                                 sb.Append(val.ToString("X4"));
                             }
                             break;
-                        case Protocols.DX80ModbusMessage.Command.WriteMultipleRegisters:
+                        case Protocols.DX80ModbusMessage.Command.WriteMultiple:
                             sb.Append(themessage.TXStartRegister.ToString("X4"));
                             sb.Append(numbervalues.ToString("X4"));
                             break;
@@ -1872,10 +1865,10 @@ namespace IXNORIAComms
             string REPLYHEAD = "RSP000";
             switch (themessage.TXCommandEnum)
             {
-                case Protocols.DX80MH_ModbusMessage.Command.ReadHoldingRegisters:
+                case Protocols.DX80MH_ModbusMessage.Command.ReadHolding:
                     REPLYHEAD += "3";
                     break;
-                case Protocols.DX80MH_ModbusMessage.Command.WriteMultipleRegisters:
+                case Protocols.DX80MH_ModbusMessage.Command.WriteMultiple:
                     REPLYHEAD += "4";
                     break;
                 default: break;
@@ -1914,14 +1907,14 @@ namespace IXNORIAComms
                     sb.Append(((int)themessage.TXCommandEnum).ToString("X2"));
                     switch (themessage.TXCommandEnum)
                     {
-                        case Protocols.DX80MH_ModbusMessage.Command.ReadHoldingRegisters:
+                        case Protocols.DX80MH_ModbusMessage.Command.ReadHolding:
                             sb.Append((numbervalues * 2).ToString("X2"));
                             foreach (var val in values)
                             {
                                 sb.Append(val.ToString("X4"));
                             }
                             break;
-                        case Protocols.DX80MH_ModbusMessage.Command.WriteMultipleRegisters:
+                        case Protocols.DX80MH_ModbusMessage.Command.WriteMultiple:
                             sb.Append(themessage.TXStartRegister.ToString("X4"));
                             sb.Append(numbervalues.ToString("X4"));
                             break;
@@ -1943,10 +1936,10 @@ namespace IXNORIAComms
         /// <returns></returns>
         private Protocols.Errors ParseIXNORIAError(string raw)
         {
-            Protocols.Errors error = Protocols.Errors.FAIL;
-            Protocols.IXNORIAErrors sub = Protocols.IXNORIAErrors.DEFAULT;
+            Protocols.Errors error = Protocols.Errors.BadData;
+            Protocols.IXNORIAErrors sub = raw == "TIME" ? Protocols.IXNORIAErrors.IPC_TIME : Protocols.IXNORIAErrors.NONE;
             // The first error name found in the reply, in enum declaration order, decides the
-            // status. A reply with no known name maps to FAIL.
+            // status. A reply with no known name maps to BadData.
             foreach (var e in Enum.GetValues(typeof(Protocols.IXNORIAErrors)))
             {
                 if (raw.Contains(((Protocols.IXNORIAErrors)e).ToString()))
@@ -1958,19 +1951,17 @@ namespace IXNORIAComms
             switch (sub)
             {
                 case Protocols.IXNORIAErrors.QFULL:
-                    error = Protocols.Errors.QFULL;
+                    error = Protocols.Errors.QFull;
                     break;
-                case Protocols.IXNORIAErrors.TIMEOUT:
-                // "TIME" is mapped to TIMEOUT. This is the text TCPRX and VPNRX put in place of a
+                case Protocols.IXNORIAErrors.TIME_OUT:
+                // "TIME" is mapped to Timeout. This is the text TCPRX and VPNRX put in place of a
                 // reply after a socket timeout.
-                case Protocols.IXNORIAErrors.TIME:
-                    error = Protocols.Errors.TIMEOUT;
+                case Protocols.IXNORIAErrors.IPC_TIME:
+                    error = Protocols.Errors.Timeout;
                     break;
-                case Protocols.IXNORIAErrors.DIF_DISCONNECTED:
-                case Protocols.IXNORIAErrors.DIF_CHECKSUM_FAIL:
-                case Protocols.IXNORIAErrors.DEFAULT:
+                case Protocols.IXNORIAErrors.NONE:
                 default:
-                    error = Protocols.Errors.FAIL;
+                    error = Protocols.Errors.BadData;
                     break;
             }
             return error;
@@ -2238,7 +2229,7 @@ namespace IXNORIAComms
         }
         private void SerialTX(Protocols.ISynchronousComms theMessage)
         {
-            Protocols.Errors status = Protocols.Errors.NOT_CONNECTED;
+            Protocols.Errors status = Protocols.Errors.FailedToOpenPort;
             string message = string.Empty;
 
             if (_CMDPort.IsOpen)
@@ -2275,33 +2266,33 @@ namespace IXNORIAComms
                         message = localmessage + "\r";
                     }
                     _CMDPort.Write(message);
-                    status = Protocols.Errors.ACK;
+                    status = Protocols.Errors.Success;
                 }
                 catch (TimeoutException)
                 {
-                    status = Protocols.Errors.TIMEOUT;
+                    status = Protocols.Errors.Timeout;
                     message = "ERROR: TX Timeout";
                 }
                 catch (InvalidOperationException)
                 {
-                    status = Protocols.Errors.IO_EXCEPTION;
+                    status = Protocols.Errors.InvalidOperation;
                     message = "ERROR: TX Port closed";
                 }
                 catch (Exception x)
                 {
-                    // Messages for a missing or failed port map to IO_EXCEPTION. TXRX then tries
+                    // Messages for a missing or failed port map to InvalidOperation. TXRX then tries
                     // to reopen the port.
                     if (x.Message.ToLower().Contains("does not exist") || x.Message.ToLower().Contains("is not functioning"))
                     {
-                        status = Protocols.Errors.IO_EXCEPTION;
+                        status = Protocols.Errors.InvalidOperation;
                     }
                     else
                     {
-                        status = Protocols.Errors.FAIL;
+                        status = Protocols.Errors.TXFail;
                     }
                     message = "ERROR: TX Fail " + x.Message;
                 }
-                if (status != Protocols.Errors.ACK)
+                if (status != Protocols.Errors.Success)
                 {
                     CommsBuffer.Add(message);
                 }
@@ -2310,7 +2301,7 @@ namespace IXNORIAComms
                     SerialPassThroughBuffer.Add(message);
                 }
             }
-            // If the port is closed, the status stays NOT_CONNECTED and TXRX ends this message.
+            // If the port is closed, the status stays FailedToOpenPort and TXRX ends this message.
             theMessage.TXStatus = status;
         }
         /// <summary>
@@ -2356,7 +2347,7 @@ namespace IXNORIAComms
         {
             int serialloop = 25; //Polling rate
             string message = "";
-            theMessage.RXStatus = Protocols.Errors.SUCCESS;
+            theMessage.RXStatus = Protocols.Errors.None;
 
             if (_CMDPort.IsOpen)
             {
@@ -2427,45 +2418,45 @@ namespace IXNORIAComms
                                         theMessage.RXMessage = message;
                                         if (message.ToLower().Contains("new file creation error"))
                                         {
-                                            theMessage.RXStatus = Protocols.Errors.FILECREATIONRROR;
+                                            theMessage.RXStatus = Protocols.Errors.FailedFileCreation;
                                         }
                                     }
                                 }
                             }
-                            // Cancellation overrides any parsed reply with CANCEL, so TXRX leaves
+                            // Cancellation overrides any parsed reply with TXFail, so TXRX leaves
                             // the retry loop.
                             if (StopToken.IsCancellationRequested)
                             {
                                 ///> When user cancelled
                                 this.CommsBuffer.Add("Cancellation requested");
                                 theMessage.RXMessage = "BAD_COMMAND";
-                                theMessage.RXStatus = Protocols.Errors.CANCEL;
+                                theMessage.RXStatus = Protocols.Errors.TXFail;
                             }
 
                         }
                         catch (InvalidOperationException)
                         {
                             this.CommsBuffer.Add("InvalidOperation");
-                            theMessage.RXStatus = Protocols.Errors.CANCEL;
+                            theMessage.RXStatus = Protocols.Errors.TXFail;
                             theMessage.RXMessage = "BAD_COMMAND";
                         }
                         catch (Exception x)
                         {
                             theMessage.RXMessage = "BAD_COMMAND";
-                            theMessage.RXStatus = Protocols.Errors.CANCEL;
+                            theMessage.RXStatus = Protocols.Errors.TXFail;
                             this.CommsBuffer.Add("Failed RX " + x.Message);
                         }
                     }
                     else if (stopwatch.ElapsedMilliseconds > this.Timeout)
                     {
                         theMessage.RXMessage = "TIME_OUT";
-                        theMessage.RXStatus = Protocols.Errors.TIMEOUT;
+                        theMessage.RXStatus = Protocols.Errors.Timeout;
                         return;
                     }
                     else if (startbytesavailable == 0)
                     {
                         this.CommsBuffer.Add("Failed to recieve, no traffic on the port.");
-                        theMessage.RXStatus = Protocols.Errors.NETWORKDOWN;
+                        theMessage.RXStatus = Protocols.Errors.NoResponse;
                         return;
                     }
                 }
@@ -2474,7 +2465,7 @@ namespace IXNORIAComms
             {
                 this.CommsBuffer.Add("Failed to recieve, port is closed.");
                 message = "BAD_COMMAND";
-                theMessage.RXStatus = Protocols.Errors.IO_EXCEPTION;
+                theMessage.RXStatus = Protocols.Errors.InvalidOperation;
             }
         }
 
@@ -2607,12 +2598,12 @@ namespace IXNORIAComms
         public async Task UnsubscribeFromUDPListener()
         {
             // Cancels the receive loop and stops the timer before unsubscribing, so no resubscribe
-            // can follow the CLOSE_SERVICE_UDP message.
+            // can follow the UnsubscribeToUDPConsole message.
             _UDPTokenSource.Cancel();
             _UDPTimer.Change(-1, -1);
             Protocols.IXNORIAMessage unsubmsg = new Protocols.IXNORIAMessage()
             {
-                TXCommandEnum = Protocols.IXNORIAMessage.APICommand.CLOSE_SERVICE_UDP
+                TXCommandEnum = Protocols.IXNORIAMessage.APICommand.UnsubscribeToUDPConsole
             };
             await Send(unsubmsg);
             await this._UDPListenerRXTask;
@@ -2711,7 +2702,7 @@ namespace IXNORIAComms
 
         private void TCPTX(Protocols.ISynchronousComms theMessage)
         {
-            Protocols.Errors status = Protocols.Errors.NOT_CONNECTED;
+            Protocols.Errors status = Protocols.Errors.FailedToOpenPort;
             string message = string.Empty;
             try
             {
@@ -2729,28 +2720,28 @@ namespace IXNORIAComms
                     }
                     byte[] bytelog = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
                     _CMDnetworkStream.Write(bytelog, 0, bytelog.Length);
-                    status = Protocols.Errors.ACK;
+                    status = Protocols.Errors.Success;
                 }
                 else
                 {
                     message = "TCP TX failed.  Not connected.";
-                    status = Protocols.Errors.NOT_CONNECTED;
+                    status = Protocols.Errors.FailedToOpenPort;
                 }
             }
             catch (System.ArgumentException)
             {
                 message = "Argument null exception from TCP TX.";
-                status = Protocols.Errors.CANCEL;
+                status = Protocols.Errors.TXFail;
             }
             catch (System.IO.IOException)
             {
                 message = "Timeout or invalid TCP port from TCP TX";
-                status = Protocols.Errors.TIMEOUT;
+                status = Protocols.Errors.Timeout;
             }
             catch (System.ObjectDisposedException)
             {
                 message = "TCP port doesn't exist.";
-                status = Protocols.Errors.NOT_CONNECTED;
+                status = Protocols.Errors.FailedToOpenPort;
             }
             if (!string.IsNullOrEmpty(message))
             {
@@ -2801,7 +2792,7 @@ namespace IXNORIAComms
         /// <param name="theMessage">The message.</param>
         private void VPNTX(Protocols.ISynchronousComms theMessage)
         {
-            Protocols.Errors status = Protocols.Errors.NOT_CONNECTED;
+            Protocols.Errors status = Protocols.Errors.FailedToOpenPort;
             string message = string.Empty;
             try
             {
@@ -2824,28 +2815,28 @@ namespace IXNORIAComms
                 }
                 else
                 {
-                    status = Protocols.Errors.NOT_CONNECTED;
+                    status = Protocols.Errors.FailedToOpenPort;
                 }
-                // Any send that does not throw is reported as ACK, including one where
+                // Any send that does not throw is reported as Success, including one where
                 // cancellation was already requested.
-                status = Protocols.Errors.ACK;
+                status = Protocols.Errors.Success;
             }
             catch (System.NullReferenceException)
             {
                 message = "Failed to open socket.  Aborting.";
-                status = Protocols.Errors.IO_EXCEPTION;
+                status = Protocols.Errors.InvalidOperation;
             }
             catch (SocketException)
             {
                 message = "Device closed vpn connection.  Attempting to reconnect.";
                 AcquireVPNConnection();
-                status = Protocols.Errors.NOT_CONNECTED;
+                status = Protocols.Errors.FailedToOpenPort;
             }
 
             catch (ArgumentException)
             {
                 message = "Argument null exception from VPN TCP TX.";
-                status = Protocols.Errors.CANCEL;
+                status = Protocols.Errors.TXFail;
             }
             catch (System.IO.IOException x)
             {
@@ -2855,7 +2846,7 @@ namespace IXNORIAComms
 )
                     {
                         // A connection reset or a socket that is not connected makes the code
-                        // reconnect. The status stays NOT_CONNECTED either way, so TXRX ends this
+                        // reconnect. The status stays FailedToOpenPort either way, so TXRX ends this
                         // message.
                         case 10054:
                         case 10057:
@@ -2863,18 +2854,18 @@ namespace IXNORIAComms
                             AcquireVPNConnection();
                             if (_CMDtcpClient != null && _CMDtcpClient.Connected)
                             {
-                                status = Protocols.Errors.NOT_CONNECTED;
+                                status = Protocols.Errors.FailedToOpenPort;
                             }
                             else
                             {
-                                status = Protocols.Errors.NOT_CONNECTED;
+                                status = Protocols.Errors.FailedToOpenPort;
                             }
                             break;
                         case 10060:
-                            status = Protocols.Errors.TIMEOUT;
+                            status = Protocols.Errors.Timeout;
                             break;
                         default:
-                            status = Protocols.Errors.TIMEOUT;
+                            status = Protocols.Errors.Timeout;
                             break;
                     }
                 }
@@ -2882,7 +2873,7 @@ namespace IXNORIAComms
             catch (System.ObjectDisposedException)
             {
                 message = "TCP port doesn't exist.";
-                status = Protocols.Errors.NOT_CONNECTED;
+                status = Protocols.Errors.FailedToOpenPort;
             }
             if (!string.IsNullOrEmpty(message))
             {
@@ -2919,7 +2910,7 @@ namespace IXNORIAComms
                     {
                         // When the reconnect works, the reply is reported as "TIME" so the message
                         // is treated as timed out. Otherwise it is reported as BAD_SEQUENCE, which
-                        // ends in FAIL.
+                        // ends in BadData.
                         case 10054:
                         case 10057:
                             CommsBuffer.Add("In VPN RX, not connected to device.  Attempting to reconnect.");
@@ -2939,7 +2930,7 @@ namespace IXNORIAComms
                             break;
                         case 10060:
                             // Other socket errors are reported as TIME_OUT. Its text contains
-                            // TIME, so it too maps to TIMEOUT.
+                            // TIME, so it too maps to Timeout.
                             var resulttimeout = "TIME_OUT";
                             m_serverBuffer = System.Text.Encoding.ASCII.GetBytes(resulttimeout);
                             nNumDataBytes = resulttimeout.Length;

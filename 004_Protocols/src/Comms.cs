@@ -75,4 +75,10 @@ namespace Comms
 
     /// <summary>Marks a transport that can use a TCP connection.</summary>
     public interface ITCPMedia { }
+
+    /// <summary>Marks a transport that runs a serial pass-through listener.</summary>
+    public interface IDXMSerialListener { }
+
+    /// <summary>Marks a transport that runs a UDP console listener.</summary>
+    public interface IDXMUDPListener { }
 }

@@ -3,9 +3,13 @@
 // unless told otherwise), takes each TCP read as one request and computes the reply from it:
 // raw Modbus RTU frames (read holding registers / write multiple registers, with CRC), GregBus frames
 // (read / write config), bus and boot-loader frames (ping, memory read / write), and the gateway text
-// API wrapped around them: CMD0003 remote read, CMD0004 remote write, CMD0007 pass-through.
+// API wrapped around them: CMD0003 remote read, CMD0004 remote write, CMD0007 pass-through, CMD0103
+// firmware version, CMD0200 reboot (unanswered), CMD1001/1002/1003 file upload (begin, data blocks,
+// end) into Files. Other text lines ending in CR are echoed back as a serial console would. When given
+// a UDP port it also serves the UDP console there: CMD1500 subscribes the sender, CMD1501 unsubscribes
+// it, and ConsoleLine sends a line to every subscriber.
 // Serial tests reach it through socat, which links a pseudo-terminal to its TCP port.
-// Start it with: dotnet run --project stubs/Device -- [port]
+// Start it with: dotnet run --project stubs/Device -- [port] [udp port]
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,23 +28,43 @@ namespace Device
         public readonly Dictionary<byte, ushort> Config = new Dictionary<byte, ushort>();
         /// <summary>Application memory of the bus and boot-loader frames.</summary>
         public readonly byte[] Memory = new byte[0x10000];
+        /// <summary>Files uploaded through CMD1001/1002/1003, by name.</summary>
+        public readonly Dictionary<string, string> Files = new Dictionary<string, string>();
+        /// <summary>Number of reboot commands received.</summary>
+        public int Reboots;
+        /// <summary>Number of coming requests left unanswered, as by a device that misses them.</summary>
+        public int Silent;
         private const byte ACK = 0x06, NACK = 0x15;
         private readonly TcpListener _listener;
+        private readonly UdpClient _console;
+        private readonly HashSet<IPEndPoint> _subscribers = new HashSet<IPEndPoint>();
+        private string _file;
+        private readonly StringBuilder _upload = new StringBuilder();
 
-        public Device(int port = 8844)
+        public Device(int port = 8844, int udpPort = -1)
         {
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Start(_ => Accept(), null);
+            if (udpPort < 0) return;
+            _console = new UdpClient(new IPEndPoint(IPAddress.Loopback, udpPort));
+            Start(_ => UdpConsole(), null);
         }
 
         public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
 
-        public void Dispose() => _listener.Stop();
+        /// <summary>The endpoints subscribed to the UDP console.</summary>
+        public IPEndPoint[] Subscribers { get { lock (_subscribers) return _subscribers.ToArray(); } }
+
+        public void Dispose()
+        {
+            _listener.Stop();
+            _console?.Close();
+        }
 
         public static void Main(string[] args)
         {
-            using var device = new Device(args.Length > 0 ? int.Parse(args[0]) : 8844);
+            using var device = new Device(args.Length > 0 ? int.Parse(args[0]) : 8844, args.Length > 1 ? int.Parse(args[1]) : 8847);
             Console.WriteLine($"Device stand-in listening on 127.0.0.1:{device.Port} (Ctrl+C stops it)");
             Thread.Sleep(Timeout.Infinite);
         }
@@ -70,6 +94,29 @@ namespace Device
             catch (Exception) { } // the peer went away
         }
 
+        private void UdpConsole()
+        {
+            try
+            {
+                while (true)
+                {
+                    IPEndPoint from = null;
+                    string text = Encoding.ASCII.GetString(_console.Receive(ref from));
+                    lock (_subscribers)
+                        if (text.StartsWith("CMD1500")) _subscribers.Add(from);
+                        else if (text.StartsWith("CMD1501")) _subscribers.Remove(from);
+                }
+            }
+            catch (Exception) { } // the socket was closed
+        }
+
+        /// <summary>Sends one console line to every subscriber of the UDP console.</summary>
+        public void ConsoleLine(string line)
+        {
+            byte[] data = Encoding.ASCII.GetBytes(line + "\r\n");
+            foreach (IPEndPoint to in Subscribers) _console.Send(data, data.Length, to);
+        }
+
         private static void Start(ParameterizedThreadStart run, object state) => new Thread(run) { IsBackground = true }.Start(state);
 
         /// <summary>The reply to one request, or null when the device stays silent.</summary>
@@ -79,8 +126,9 @@ namespace Device
             {
                 try
                 {
+                    if (Silent > 0) { Silent--; return null; }
                     string text = Encoding.ASCII.GetString(request);
-                    if (!text.StartsWith("CMD")) return Frame(request.ToList())?.ToArray();
+                    if (!text.StartsWith("CMD")) return Frame(request.ToList())?.ToArray() ?? (text.EndsWith("\r") ? Encoding.ASCII.GetBytes(text + "\n") : null);
                     string reply = Gateway(text.Substring(3, 4), text.Substring(7).TrimEnd('\r', '\n').Split(','));
                     return reply == null ? null : Encoding.ASCII.GetBytes(reply + "\r\n");
                 }
@@ -105,6 +153,21 @@ namespace Device
                     List<byte> reply = Frame(Convert.FromHexString(f[5]).ToList());
                     if (f[4] == "1") return null;
                     return reply == null ? "NO_RESPONSE" : $"RSP0007{reply.Count * 2}," + Convert.ToHexString(reply.ToArray());
+                case "0103": // firmware version
+                    return "RSP01031.2.3";
+                case "0200": // reboot: the device restarts without answering
+                    Reboots++;
+                    return null;
+                case "1001": // file upload begin: name, mode 1 (write)
+                    _file = f[0];
+                    _upload.Clear();
+                    return "RSP1001OK";
+                case "1002": // data block: block number, length, checksum, data
+                    _upload.Append(string.Join(",", f.Skip(3)));
+                    return "RSP1002";
+                case "1003": // upload end: the file is stored
+                    Files[_file] = _upload.ToString();
+                    return "RSP1003";
                 default:
                     return "UNSUPPORTED";
             }
