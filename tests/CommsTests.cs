@@ -130,6 +130,20 @@ namespace Tests
         }
 
         [Fact]
+        public void VirtualPrivateNetwork_KeepsTheConnection_AndReadsTheReplyAfterTheWaitThatFollowsEverySend()
+        {
+            var version = Api(IXNORIAMessage.APICommand.GetFWV);
+            using var link = Link(ConnectionType.VirtualPrivateNetwork);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+
+            link.SynchronousTXRX(new[] { version });
+
+            Assert.Equal(new[] { "1.2.3" }, version.RXPayload);
+            Assert.Equal(Errors.Success, version.RXStatus);
+            Assert.True(watch.ElapsedMilliseconds >= 20000);
+        }
+
+        [Fact]
         public async Task UdpConsole_SubscribesAndCollectsConsoleLines_ThenUnsubscribes()
         {
             using var console = new Device.Device(0, 8847);
