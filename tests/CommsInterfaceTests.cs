@@ -86,7 +86,7 @@ namespace Tests
             CommsInterface silent = null;
 
             SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port => Link(ConnectionType.Serial, port).SynchronousTXRX(new ISynchronousComms[] { read, greg }, null));
-            SerialPty.Run("PTY,raw,echo=0", port => (silent = Link(ConnectionType.Serial, port, 300)).SynchronousTXRX(new[] { enterCommandMode }, null));
+            SerialPty.Run("PTY,raw,echo=0", port => (silent = Link(ConnectionType.Serial, port, 310)).SynchronousTXRX(new[] { enterCommandMode }, null));
 
             Assert.Equal(new byte[] { 1, 3, 4, 0, 100, 0, 101 }, read.RXMessageBin.Take(7));
             Assert.Equal(2, greg.RXData);
