@@ -21,13 +21,13 @@ namespace Tests
             Connection = connection, Retries = 2, Timeout = timeout, TimeoutPolicy = TimeoutPolicy.Retry
         };
 
-        private static DX80ModbusMessage Read(int address, ushort start, ushort count) => new DX80ModbusMessage
+        internal static DX80ModbusMessage Read(int address, ushort start, ushort count) => new DX80ModbusMessage
         {
             Address = address, TXCommandEnum = DX80ModbusMessage.Command.ReadHolding, TXStartRegister = start,
             TXRegisterCount = count, TXPayload16Bit = new List<ushort> { start, count }
         };
 
-        private static DX80ModbusMessage Write(int address, byte start, params ushort[] values) => new DX80ModbusMessage
+        internal static DX80ModbusMessage Write(int address, byte start, params ushort[] values) => new DX80ModbusMessage
         {
             Address = address, TXCommandEnum = DX80ModbusMessage.Command.WriteMultiple, TXStartRegister = start, TXRegisterCount = values.Length,
             TXPayload = new List<byte> { 0, start, 0, (byte)values.Length, (byte)(2 * values.Length) }
@@ -86,7 +86,7 @@ namespace Tests
             CommsInterface silent = null;
 
             SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port => Link(ConnectionType.Serial, port).SynchronousTXRX(new ISynchronousComms[] { read, greg }, null));
-            SerialPty.Run("PTY,raw,echo=0", port => (silent = Link(ConnectionType.Serial, port, 300)).SynchronousTXRX(new[] { enterCommandMode }, null));
+            SerialPty.Run("PTY,raw,echo=0", port => (silent = Link(ConnectionType.Serial, port, 310)).SynchronousTXRX(new[] { enterCommandMode }, null));
 
             Assert.Equal(new byte[] { 1, 3, 4, 0, 100, 0, 101 }, read.RXMessageBin.Take(7));
             Assert.Equal(2, greg.RXData);
