@@ -58,10 +58,14 @@ class Program
         string type = DX80MHRadioSerializer.XMLToRadio(file, ref registers);
         Console.WriteLine($"radio {type}: {string.Join(", ", registers.Select(r => $"{r.Key}={r.Value:X4}"))}");
 
-        // A Modbus read of registers 0-1 straight to the device, then the same through the gateway.
+        // A Modbus read of registers 0-1 straight to the device, then the gateway's firmware version.
         var raw = new DX80ModbusMessage { Address = 1, TXCommandEnum = DX80ModbusMessage.Command.ReadHolding, TXStartRegister = 0, TXRegisterCount = 2, TXPayload16Bit = new List<ushort> { 0, 2 } };
         using (var link = new CommsInterface { Address = address, Port = port, Connection = ConnectionType.TCP_IP, Retries = 2, Timeout = 2000 })
             link.SynchronousTXRX(new ISynchronousComms[] { raw }, null);
         Console.WriteLine($"Modbus read: {raw.RXStatus} {BitConverter.ToString(raw.RXMessageBin.ToArray())}");
+        var version = new IXNORIAMessage { TXCommandEnum = IXNORIAMessage.APICommand.GetFWV };
+        using (var gateway = new IXNORIAComms.Comms { Address = address, Port = port, Connection = ConnectionType.EthernetRemote })
+            gateway.SynchronousTXRX(new ISynchronousComms[] { version });
+        Console.WriteLine($"firmware version: {version.RXStatus} {string.Join(",", version.RXPayload)}");
     }
 }
