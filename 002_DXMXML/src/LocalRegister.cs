@@ -11,7 +11,7 @@ namespace DXMXML
     /// Counter, SignTypeIndex/Signed) are two views of one stored value. Every change raises
     /// PropertyChanged and then FileChanged.
     /// </summary>
-    public class LocalRegister : INotifyPropertyChanged, IFileChanged, IMinFirmwareVersion
+    public class LocalRegister : ConfigItem, IMinFirmwareVersion
     {
         public enum ConstantOrCounter { None = 0, Constant = 1, Counter = 2 }
 
@@ -145,38 +145,9 @@ namespace DXMXML
 
         private static bool Differs(string value, string defaultValue) => !string.IsNullOrWhiteSpace(value) && value != defaultValue;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public event EventHandler FileChanged;
-
-        public void OnFileChanged(EventArgs e) => FileChanged?.Invoke(this, e);
-
-        /// <summary>
-        /// Every property change also raises FileChanged with null args, so any edit marks the file
-        /// changed.
-        /// </summary>
-        protected void OnPropertyChanged([CallerMemberName] string name = "")
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
-            OnFileChanged(null);
-        }
-
-        private void Set<T>(ref T field, T value, [CallerMemberName] string name = "")
-        {
-            field = value;
-            OnPropertyChanged(name);
-        }
-
-        public Version MinFirmwareVersion => new Version("1.0.0");
-
-        public FirmwareNotification.Reason SourceOfConcern => FirmwareNotification.Reason.Value;
-
         /// <summary>
         /// A new list on each read, so callers may add to it.
         /// </summary>
-        public List<string> Verbiage => new List<string> { "Local registers supported since 1.0" };
-
-        public List<FirmwareNotification.IXNORIAPrefix> FWPartNumberCompatibility =>
-            new List<FirmwareNotification.IXNORIAPrefix>((FirmwareNotification.IXNORIAPrefix[])Enum.GetValues(typeof(FirmwareNotification.IXNORIAPrefix)));
+        public override List<string> Verbiage => new List<string> { "Local registers supported since 1.0" };
     }
 }
