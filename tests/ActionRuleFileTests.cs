@@ -54,20 +54,18 @@ public class ActionRuleFileTests
     Assert.Equal(12.5, b.RegFile.LocalRegSet[1005].ConstantValue);
   }
 
-  // A file with smaller limits, given the register file as MainFile gives it.
-  static ActionRuleFile Limited(MainFile m, Log log, int copies, int constants)
-  {
-    var a = new ActionRuleFile(new ActionRuleConfig { MaxConstant = constants, MaxThreshold = 9, MaxPropagate = copies, MaxMathLogic = 9, MaxTrendRules = 9, MaxTrackers = 9, MaxControlRules = 9, MaxDecoderRules = 9 }, log, true);
-    typeof(ActionRuleFile).GetProperty("RegFile").SetValue(a, m.RegisterFile);
-    return a;
-  }
+  // A configuration with smaller limits, reporting to log.
+  static MainFile Limited(Log log, int copies, int constants) => new MainFile(IXNORIAPrefix.IXNORIA1000,
+    new ActionRuleConfig { MaxConstant = constants, MaxThreshold = 9, MaxPropagate = copies, MaxMathLogic = 9, MaxTrendRules = 9, MaxTrackers = 9, MaxControlRules = 9, MaxDecoderRules = 9 }, updateAction: log);
 
   [Fact]
   public void RulesPastTheLimitAreReported()
   {
     var log = new Log();
-    var a = Limited(Filled(), log, 2, 0);
+    var m = Limited(log, 2, 0);
+    var a = m.ActionRuleFile;
     foreach (int d in new[] { 10, 11, 12 }) a.CopyRules.Add(new CascadePresenter { Name = "C" + d, SourceReg = 4, DestReg = d, LastReg = d });
+    m.RegisterFile.LocalRegSet[1005].ConstOrCounter = LocalRegister.ConstantOrCounter.Constant;
     var x = Save(a);
     Assert.Equal(new ushort?[] { 10, 11 }, x.Cascades[0].Rules.Select(r => r.Destreg));
     Assert.Empty(x.Constants[0].Rules);
@@ -78,9 +76,9 @@ public class ActionRuleFileTests
   [Fact]
   public void LoadSkipsInvalidEntriesAndStopsAtTheLimit()
   {
-    var m = new MainFile(IXNORIAPrefix.IXNORIA1000);
     var log = new Log();
-    var a = Limited(m, log, 2, 9);
+    var m = Limited(log, 2, 9);
+    var a = m.ActionRuleFile;
     var x = new ConfigurationElm();
     x.Cascades.Add(new ConfigurationElm.CascadeElm());
     foreach (var (src, dest) in new (ushort, ushort)[] { (4, 10), (0, 13), (4, 11), (4, 12) })

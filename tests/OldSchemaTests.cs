@@ -103,8 +103,7 @@ namespace Tests
         [Fact]
         public void OldSchemaSerialMaps_StopAtTheTotalLimit()
         {
-            new MainFile(IXNORIAPrefix.IXNORIA1200X2);
-            RTUMapFile maps = new RTUMapFile(new RTUMapConfig { MaxReadCount = 2, MaxWritecount = 1, MaxJ1939ReadCount = 1, MaxJ1939WriteCount = 1, GetMaxModbusRTUReadCount = () => 5, GetMaxModbusRTUWriteCount = () => 5 });
+            RTUMapFile maps = new MainFile(IXNORIAPrefix.IXNORIA1200X2, rtuMapConfig: new RTUMapConfig { MaxReadCount = 2, MaxWritecount = 1, MaxJ1939ReadCount = 1, MaxJ1939WriteCount = 1, GetMaxModbusRTUReadCount = () => 5, GetMaxModbusRTUWriteCount = () => 5 }).RTUMapFile;
             Old old = new Old();
             old.Rtu_Reads.Add(new Old.Rtu_ReadElm());
             old.Rtu_Writes.Add(new Old.Rtu_WriteElm());

@@ -12,7 +12,7 @@ namespace Tests
     [Collection("DXMXML")]
     public class RTUMapFileTests
     {
-        class Log : List<string>, IProgress<string> { public void Report(string s) => Add(s); }
+        internal class Log : List<string>, IProgress<string> { public void Report(string s) => Add(s); }
 
         // The settable values of an item, to compare what was saved with what was loaded.
         static string Values(object o) => string.Join(";", o.GetType().GetProperties().Where(p => p.CanWrite).Select(p => p.Name + "=" + p.GetValue(o)));
@@ -97,10 +97,9 @@ namespace Tests
         [Fact]
         public void MapsAreCountedPerPortAndCutToThePortLimitWithAReport()
         {
-            new MainFile(IXNORIAPrefix.IXNORIA1200X2);
             var log = new Log();
             var limits = new RTUMapConfig { MaxReadCount = 2, MaxWritecount = 1, MaxJ1939ReadCount = 1, MaxJ1939WriteCount = 1 };
-            var maps = new RTUMapFile(limits, log);
+            var maps = new MainFile(IXNORIAPrefix.IXNORIA1200X2, rtuMapConfig: limits, updateAction: log).RTUMapFile;
             foreach (var r in new[] { Read(1, 1, 1), Read(1, 2, 1), Read(1, 3, 1), Read(2, 4, 1) }) maps.ReadMaps.Add(r);
             maps.WriteMaps.Add(new RTUWrite { Port = 2, LocalReg = 5 });
             maps.WriteMaps.Add(new RTUWrite { Port = 2, LocalReg = 6 });

@@ -1,4 +1,5 @@
 using FirmwareNotification;
+using System;
 using System.Linq;
 
 namespace DXMXML
@@ -16,9 +17,10 @@ namespace DXMXML
         public const int MAX_NAME_LENGTH = 255;
 
         /// <summary>
-        /// No rule or map limit is known per model here, so none is imposed.
+        /// The rule, map and event limits are the caller's; where none is given, none is imposed.
+        /// updateAction receives the files' reports.
         /// </summary>
-        public MainFile(IXNORIAPrefix deviceType)
+        public MainFile(IXNORIAPrefix deviceType, ActionRuleConfig actionRuleConfig = null, RTUMapConfig rtuMapConfig = null, int numWeekly = int.MaxValue, int numOnetime = int.MaxValue, IProgress<string> updateAction = null)
         {
             RegisterFile = new RegisterFile();
             RegisterFile.ChangeRegisterFile(deviceType, false);
@@ -26,10 +28,10 @@ namespace DXMXML
             LocalRegisterPresenter.SupportsValueTypeOptionsDelegate = RegisterFile.SupportsValueTypeOptions;
             ConfigurationManager = new ConfigurationManager(deviceType);
             ExternalCommsFile = new ExternalCommsFile();
-            ActionRuleFile = new ActionRuleFile(new ActionRuleConfig { MaxConstant = int.MaxValue, MaxThreshold = int.MaxValue, MaxPropagate = int.MaxValue, MaxMathLogic = int.MaxValue, MaxTrendRules = int.MaxValue, MaxTrackers = int.MaxValue, MaxControlRules = int.MaxValue, MaxDecoderRules = int.MaxValue }) { RegFile = RegisterFile };
-            RTUMapFile = new RTUMapFile(new RTUMapConfig { MaxReadCount = int.MaxValue, MaxWritecount = int.MaxValue, MaxJ1939ReadCount = int.MaxValue, MaxJ1939WriteCount = int.MaxValue, GetMaxModbusRTUReadCount = () => int.MaxValue, GetMaxModbusRTUWriteCount = () => int.MaxValue }) { RegFile = RegisterFile };
+            ActionRuleFile = new ActionRuleFile(actionRuleConfig ?? new ActionRuleConfig { MaxConstant = int.MaxValue, MaxThreshold = int.MaxValue, MaxPropagate = int.MaxValue, MaxMathLogic = int.MaxValue, MaxTrendRules = int.MaxValue, MaxTrackers = int.MaxValue, MaxControlRules = int.MaxValue, MaxDecoderRules = int.MaxValue }, updateAction) { RegFile = RegisterFile };
+            RTUMapFile = new RTUMapFile(rtuMapConfig ?? new RTUMapConfig { MaxReadCount = int.MaxValue, MaxWritecount = int.MaxValue, MaxJ1939ReadCount = int.MaxValue, MaxJ1939WriteCount = int.MaxValue, GetMaxModbusRTUReadCount = () => int.MaxValue, GetMaxModbusRTUWriteCount = () => int.MaxValue }, updateAction) { RegFile = RegisterFile };
             RTUBase.UARTPortOptions = ConfigurationManager.UARTBuses.Select(b => b.Port).ToList();
-            ScheduleFile = new ScheduleFile(int.MaxValue, int.MaxValue);
+            ScheduleFile = new ScheduleFile(numWeekly, numOnetime, updateAction);
             EventBase.RegFile = RegisterFile;
         }
 
