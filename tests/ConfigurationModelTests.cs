@@ -49,6 +49,7 @@ public class ConfigurationModelTests
     regs[2].ConstOrCounter = LocalRegister.ConstantOrCounter.Counter; regs[2].CounterEnum = LocalRegister.CounterValues.onesecond;
     regs[3].ConstOrCounter = LocalRegister.ConstantOrCounter.Constant; regs[3].ConstantValue = 42;
     regs[5].LCDPermsEnum = regs[1001].LCDPermsEnum = LocalRegister.Perms.Read_Write;
+    regs[1001].ScaleTypeEnum = LocalRegister.ScaleOperation.multiply; regs[1001].ScaleValue = 2.5;
     regs[4].Units = "None"; regs[4].Name = "";
     m.RegisterFile.DisplayRegisterCollection[0].LocalRegister = 1001;
     m.RegisterFile.DisplayRegisterCollection[1].LocalRegister = 5;
@@ -69,7 +70,7 @@ public class ConfigurationModelTests
     Assert.Equal(LocalRegister.CounterValues.onesecond, b[2].CounterEnum);
     Assert.True(b[3].IsConstant);
     Assert.Equal(42, b[3].ConstantValue);
-    Assert.Equal(LocalRegister.Perms.Read_Write, b[1001].LCDPermsEnum);
+    Assert.Equal((true, LocalRegister.Perms.Read_Write, LocalRegister.ScaleOperation.multiply, 2.5), (b[1001].IsFloat, b[1001].LCDPermsEnum, b[1001].ScaleTypeEnum, b[1001].ScaleValue));
     Assert.False(b[4].InUse);
     Assert.Equal(new[] { 1001, 5, 0 }, back.RegisterFile.DisplayRegisterCollection.Take(3).Select(d => d.LocalRegister));
   }
@@ -120,9 +121,14 @@ public class ConfigurationModelTests
     d.DestinationRegister = 10001;
     d.SourceRegister = 950;
     Assert.Equal((1, 1), (d.SourceRegister, d.DestinationRegister));
+    d.SourceRegister = 50; d.DestinationRegister = 50;
+    System.ComponentModel.INotifyDataErrorInfo e = d;
+    Assert.True(e.HasErrors);
+    Assert.Equal(new[] { "Destination must be different from source register" }, e.GetErrors("DestinationRegister").Cast<string>());
     d.SourceRegister = 10001;
     d.DestinationRegister = 1001;
     Assert.Equal((10001, 1001), (d.SourceRegister, d.DestinationRegister));
+    Assert.False(e.HasErrors);
     Assert.Contains(d, m.RegisterFile.LocalRegSet[1001].UsedInDecoderRules);
     d.Name = new string('n', 300);
     Assert.Equal(MainFile.MAX_NAME_LENGTH, d.Name.Length);

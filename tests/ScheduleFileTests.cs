@@ -53,8 +53,13 @@ namespace Tests
             finally { CultureInfo.CurrentCulture = culture; }
             Assert.Equal("03/15/2025", cfg.Sched_Commands[0].Cmds[0].Startday);
 
+            // Events on a register the model lacks are reported and left out.
+            cfg.Sched_Events[0].Events.Add(new Schema.ConfigurationElm.Sched_EventsElm.Event_Elm { Reg = 9999, Start = "06:00:00", Days = "M", On = 1 });
+            cfg.Sched_Commands[0].Cmds.Add(new Schema.ConfigurationElm.Sched_CommandsElm.CmdElm { Reg = 9999, Startday = "03/15/2025", Start = "08:00:00", On = 1 });
             ScheduleFile dst = new MainFile(IXNORIAPrefix.IXNORIA1000).ScheduleFile;
-            Assert.True(dst.LoadElementsFromNewSchema(cfg));
+            var log = new RTUMapFileTests.Log();
+            Assert.True(dst.LoadElementsFromNewSchema(cfg, log));
+            Assert.Equal(new[] { "\tOne time events 2 is invalid. ", "\tWeekly event 2 is invalid. " }, log.Where(l => l.StartsWith("\t")));
             AssertSameSchedule(src, dst);
             WeeklyEventPresenter w = dst.WeeklyEvents.Single();
             Assert.Equal(("SWR", "06:30:00", "18:15:00", 1001, 12.5, 0.25, "2"), (w.Days, w.Start, w.End, w.Reg, w.On, w.Off, w.Exclude));

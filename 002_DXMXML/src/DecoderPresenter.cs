@@ -52,6 +52,7 @@ namespace DXMXML
                 RemoveAllErrors();
                 ClearRegisterUsageLists();
                 base.SourceRegister = value;
+                SourceRegisterIsValid(base.SourceRegister);
                 OnPropertyChanged("SourceRegister");
                 AntiCleanUp();   
             }
@@ -115,6 +116,7 @@ namespace DXMXML
                 RemoveAllErrors();
                 ClearRegisterUsageLists();
                 base.DestinationRegister = value;
+                DestinationRegisterIsValid(base.DestinationRegister);
                 AntiCleanUp();
                 // DestinationRegisterPresenter is derived from DestinationRegister, so its binding
                 // is refreshed too.

@@ -19,7 +19,7 @@ namespace DXMXML
 
         public enum ProtocolIO { None, EIP_Input, EIP_Output }
 
-        public enum ScaleOperation { None, modulo }
+        public enum ScaleOperation { None, modulo, multiply }
 
         public enum CounterValues { onehundredms = 1, onesecond = 2 }
 

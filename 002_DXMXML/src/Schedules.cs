@@ -25,7 +25,7 @@ namespace DXMXML
     {
         private const string SameTimes = "The end time must be after the start time";
 
-        private int _reg = 1;
+        private int _reg;
         private double _on;
         private double _off;
         private string _name = String.Empty;

@@ -28,7 +28,7 @@ class Program
         config.RegisterFile.LocalRegisters[2].Name = "Copy";
         config.ActionRuleFile.CopyRules.Add(new CascadePresenter { Name = "copy", SourceReg = 1, DestReg = 2, LastReg = 2 });
         config.RTUMapFile.ReadMaps.Add(new RTURead { LocalReg = 1, RemoteRegister = 40, Unit = 3, Name = "sensor", PollTimeSpan = TimeSpan.FromSeconds(5) });
-        config.ScheduleFile.WeeklyEvents.Add(new WeeklyEventPresenter { Reg = 2, Days = "MTWRF", Start = "08:00:00", End = "17:00:00", Name = "Workday" });
+        config.ScheduleFile.WeeklyEvents.Add(new WeeklyEventPresenter { Reg = 2, Days = "MTWHF", Start = "08:00:00", End = "17:00:00", Name = "Workday" });
 
         // Written into the schema classes and read into a second configuration.
         Schema.ConfigurationElm xml = new Schema.ConfigurationElm();
