@@ -65,15 +65,17 @@ namespace Tests
             var write = Write(200, 4, 300, 301);
             var passThrough = Read(5, 4, 2);
             var refused = Read(200, 62, 4);
+            var greg = new GregBus { TXCommandEnum = GregBus.Command.WriteConfig, TXDataCode = GregBus.GregBusSlidDataCode, TXData = 9 };
             using var link = Link(ConnectionType.TCP_IP_VPN);
 
-            link.SynchronousTXRX(new ISynchronousComms[] { api, write, passThrough, refused }, null);
+            link.SynchronousTXRX(new ISynchronousComms[] { api, write, passThrough, greg, refused }, null);
 
             Assert.Equal(new[] { "1", "100", "101", "102" }, api.RXPayload);
             Assert.Equal(new ushort[] { 300, 301 }, _device.Registers.Skip(4).Take(2));
             Assert.Equal(new byte[] { 5, 3, 4, 1, 44, 1, 45 }, passThrough.RXMessageBin.Take(7));
-            Assert.All(new ISynchronousComms[] { api, write, passThrough }, m => Assert.Equal(Errors.Success, m.RXStatus));
+            Assert.All(new ISynchronousComms[] { api, write, passThrough, greg }, m => Assert.Equal(Errors.Success, m.RXStatus));
             Assert.Equal(Errors.BadData, refused.RXStatus);
+            Assert.Equal(9, _device.Config[GregBus.GregBusSlidDataCode]);
         }
 
         [Fact]

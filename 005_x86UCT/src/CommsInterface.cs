@@ -333,8 +333,8 @@ namespace x86UCT
             // check SLID and map
             // otherse use passthru message builder
             //
-            if (((themessage as Protocols.DX80ModbusMessage).Address == IXNORIABaseboardSLID) ||
-                ((themessage as Protocols.DX80ModbusMessage).Address == DXMLCDSLID))
+            if (((themessage as Protocols.DX80ModbusMessage)?.Address == IXNORIABaseboardSLID) ||
+                ((themessage as Protocols.DX80ModbusMessage)?.Address == DXMLCDSLID))
             {
                 var transaction = themessage as Protocols.DX80ModbusMessage;
                 string cmd = "CMD000";
@@ -401,8 +401,8 @@ namespace x86UCT
             // 
 
             bool bSuccess = false;
-            if (((themessage as Protocols.DX80ModbusMessage).Address == IXNORIABaseboardSLID) ||
-	            ((themessage as Protocols.DX80ModbusMessage).Address == DXMLCDSLID))
+            if (((themessage as Protocols.DX80ModbusMessage)?.Address == IXNORIABaseboardSLID) ||
+	            ((themessage as Protocols.DX80ModbusMessage)?.Address == DXMLCDSLID))
             {
                 bSuccess = IsValidRemoteReadWriteIXNORIAResponse(rsp, themessage as Protocols.DX80ModbusMessage, out convertedMessage);
             }
