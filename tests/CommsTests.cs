@@ -99,16 +99,25 @@ namespace Tests
         }
 
         [Fact]
-        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort()
+        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageTimesOut()
         {
             var version = Api(IXNORIAMessage.APICommand.GetFWV);
             var read = Read(200, 0, 2);
+            var unanswered = Read(200, 0, 2);
+            Gateway link = null;
 
-            SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port => Link(ConnectionType.RS232, port).SynchronousTXRX(new ISynchronousComms[] { version, read }));
+            SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port =>
+            {
+                (link = Link(ConnectionType.RS232, port, 500)).SynchronousTXRX(new ISynchronousComms[] { version, read });
+                _device.Silent = 1;
+                link.SynchronousTXRX(new[] { unanswered });
+            });
 
             Assert.Equal(new[] { "1.2.3" }, version.RXPayload);
             Assert.Equal(new byte[] { 200, 3, 4, 0, 100, 0, 101 }, read.RXMessageBin.Take(7));
             Assert.Equal(Errors.Success, read.RXStatus);
+            Assert.Contains("Timeout, retry", link.CommsBuffer);
+            Assert.EndsWith("Closed port /dev/ttyS0", link.CommsBuffer.Last());
         }
 
         [Fact]

@@ -2429,7 +2429,8 @@ namespace IXNORIAComms
                             {
                                 ///> When user cancelled
                                 this.CommsBuffer.Add("Cancellation requested");
-                                theMessage.RXMessage = "BAD_COMMAND";
+                                if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                    theMessage.RXMessage = "BAD_COMMAND";
                                 theMessage.RXStatus = Protocols.Errors.TXFail;
                             }
 
@@ -2438,18 +2439,21 @@ namespace IXNORIAComms
                         {
                             this.CommsBuffer.Add("InvalidOperation");
                             theMessage.RXStatus = Protocols.Errors.TXFail;
-                            theMessage.RXMessage = "BAD_COMMAND";
+                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                theMessage.RXMessage = "BAD_COMMAND";
                         }
                         catch (Exception x)
                         {
-                            theMessage.RXMessage = "BAD_COMMAND";
+                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                theMessage.RXMessage = "BAD_COMMAND";
                             theMessage.RXStatus = Protocols.Errors.TXFail;
                             this.CommsBuffer.Add("Failed RX " + x.Message);
                         }
                     }
                     else if (stopwatch.ElapsedMilliseconds > this.Timeout)
                     {
-                        theMessage.RXMessage = "TIME_OUT";
+                        if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                            theMessage.RXMessage = "TIME_OUT";
                         theMessage.RXStatus = Protocols.Errors.Timeout;
                         return;
                     }
