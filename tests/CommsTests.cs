@@ -153,18 +153,22 @@ namespace Tests
         }
 
         [Fact]
-        public async Task UdpConsole_SubscribesAndCollectsConsoleLines_ThenUnsubscribes()
+        public async Task UdpConsole_SubscribesAndCollectsABurstAndALoneLine_ThenUnsubscribes()
         {
             using var console = new Device.Device(0, 8847);
             using var link = new Gateway();
 
             Assert.True(await link.AcquireUDPListener("127.0.0.1"));
             Until(() => console.Subscribers.Length == 1);
-            for (int i = 1; i < 50 && link.UDPBuffer.Count == 0; i++, Thread.Sleep(200)) console.ConsoleLine($"line {i}");
+            console.ConsoleLine("line 1");
+            console.ConsoleLine("line 2");
+            Until(() => link.UDPBuffer.Count == 1);
+            console.ConsoleLine("lone line");
+            Until(() => link.UDPBuffer.Count == 2);
             await link.UnsubscribeFromUDPListener();
             Until(() => console.Subscribers.Length == 0);
 
-            Assert.StartsWith("line 1\r\nline 2\r\n", link.UDPBuffer[0]);
+            Assert.Equal(new[] { "line 1\r\nline 2\r\n", "lone line\r\n" }, link.UDPBuffer);
             Assert.Empty(console.Subscribers);
         }
     }

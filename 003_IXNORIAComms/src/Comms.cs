@@ -2654,9 +2654,9 @@ namespace IXNORIAComms
                         {
                             serialconsolebuffer.AddRange(result.Buffer);
 
-                            // The first datagram starts a 125 ms timer. Data is only flushed when
-                            // a later datagram arrives after that time, so bursts are joined into
-                            // one console entry.
+                            // The first datagram starts a 125 ms timer. Data is flushed when a
+                            // later datagram arrives after that time, or once 125 ms pass with
+                            // nothing more (below), so bursts are joined into one console entry.
                             if (!rxtimer.IsRunning)
                             {
                                 rxtimer.Start();
@@ -2678,6 +2678,12 @@ namespace IXNORIAComms
                     {
                         // When nothing is waiting, the loop waits 125 ms or until cancelled.
                         await Task.Run(() => ct.WaitHandle.WaitOne(125));
+                        if (_UDPListener.Available == 0 && serialconsolebuffer.Count > 0)
+                        {
+                            this.UDPBuffer.Add(new string(Encoding.ASCII.GetChars(serialconsolebuffer.ToArray())));
+                            serialconsolebuffer.Clear();
+                            rxtimer.Reset();
+                        }
                     }
                 }
                 catch (Exception x)
