@@ -99,6 +99,25 @@ namespace Tests
         }
 
         [Fact]
+        public void EthernetRemote_AnUploadedFileIsListedAndDownloadedAgain()
+        {
+            string text = "<config a=\"1\", b=\"2\"></config>";
+            var list = new[] { Api(IXNORIAMessage.APICommand.FileCount), Api(IXNORIAMessage.APICommand.FileListFragmented), Api(IXNORIAMessage.APICommand.FileListFragmented) };
+            var download = Api(IXNORIAMessage.APICommand.FTPBegin, "notes.xml", "0");
+            var blocks = Enumerable.Range(0, 3).Select(i => Api(IXNORIAMessage.APICommand.FTPData, i.ToString())).ToList();
+            using var link = Link(ConnectionType.EthernetRemote);
+
+            link.SynchronousTXRX(new[] { Api(IXNORIAMessage.APICommand.FTPBegin, "notes.xml", "1"),
+                Api(IXNORIAMessage.APICommand.FTPData, "0", text.Length.ToString(), IXNORIAMessage.ModbusCRC(text), text), Api(IXNORIAMessage.APICommand.FTPEnd) }
+                .Concat(list).Append(download).Concat(blocks).Append(Api(IXNORIAMessage.APICommand.FTPEnd)));
+
+            Assert.Equal(new[] { "1", "notes.xml", "EOL" }, list.Select(m => m.RXPayload[0]));
+            Assert.Equal("2", download.RXPayload[0]);
+            Assert.Equal(text + "EOF", string.Concat(blocks.Select(b => b.RXPayload[2])));
+            Assert.All(blocks, m => Assert.Equal(Errors.Success, m.RXStatus));
+        }
+
+        [Fact]
         public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageTimesOut()
         {
             var version = Api(IXNORIAMessage.APICommand.GetFWV);

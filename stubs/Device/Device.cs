@@ -4,10 +4,13 @@
 // raw Modbus RTU frames (read holding registers / write multiple registers, with CRC), GregBus frames
 // (read / write config), bus and boot-loader frames (ping, memory read / write), and the gateway text
 // API wrapped around them: CMD0003 remote read, CMD0004 remote write, CMD0007 pass-through, CMD0103
-// firmware version, CMD0200 reboot (unanswered), CMD1001/1002/1003 file upload (begin, data blocks,
-// end) into Files. Other text lines ending in CR are echoed back as a serial console would. When given
-// a UDP port it also serves the UDP console there: CMD1500 subscribes the sender, CMD1501 unsubscribes
-// it, and ConsoleLine sends a line to every subscriber.
+// firmware version, CMD0200 reboot (unanswered), and the file jobs on Files: CMD1001/1002/1003 upload
+// (begin in mode 1, data blocks whose checksum is checked, BAD_DATA if it differs, end) and download
+// (begin in mode 0 answered by the block count, then each 16-character block with its checksum, then
+// FFFF,EOF past the last block), CMD1010 file count and CMD1011 file list (a name a request, then EOL).
+// Other text lines ending in CR are echoed back as a serial console would. When given a UDP port it
+// also serves the UDP console there: CMD1500 subscribes the sender, CMD1501 unsubscribes it, and
+// ConsoleLine sends a line to every subscriber.
 // Serial tests reach it through socat, which links a pseudo-terminal to its TCP port.
 // Start it with: dotnet run --project stubs/Device -- [port] [udp port]
 using System;
@@ -28,17 +31,20 @@ namespace Device
         public readonly Dictionary<byte, ushort> Config = new Dictionary<byte, ushort>();
         /// <summary>Application memory of the bus and boot-loader frames.</summary>
         public readonly byte[] Memory = new byte[0x10000];
-        /// <summary>Files uploaded through CMD1001/1002/1003, by name.</summary>
+        /// <summary>Files held, by name: uploaded and downloaded through CMD1001/1002/1003, listed by CMD1010/1011.</summary>
         public readonly Dictionary<string, string> Files = new Dictionary<string, string>();
         /// <summary>Number of reboot commands received.</summary>
         public int Reboots;
         /// <summary>Number of coming requests left unanswered, as by a device that misses them.</summary>
         public int Silent;
         private const byte ACK = 0x06, NACK = 0x15;
+        private const int Block = 16;
         private readonly TcpListener _listener;
         private readonly UdpClient _console;
         private readonly HashSet<IPEndPoint> _subscribers = new HashSet<IPEndPoint>();
         private string _file;
+        private bool _reading;
+        private int _listed;
         private readonly StringBuilder _upload = new StringBuilder();
 
         public Device(int port = 8844, int udpPort = -1)
@@ -158,16 +164,31 @@ namespace Device
                 case "0200": // reboot: the device restarts without answering
                     Reboots++;
                     return null;
-                case "1001": // file upload begin: name, mode 1 (write)
+                case "1001": // file begin: name, mode 1 (write) or 0 (read, answered by the block count)
                     _file = f[0];
                     _upload.Clear();
-                    return "RSP1001OK";
-                case "1002": // data block: block number, length, checksum, data
-                    _upload.Append(string.Join(",", f.Skip(3)));
+                    _reading = f[1] == "0";
+                    if (!_reading) return "RSP1001OK";
+                    return Files.TryGetValue(_file, out string held) ? $"RSP1001{(held.Length + Block - 1) / Block}" : "NO_FILE";
+                case "1002": // data block: block number, length, checksum, data; when reading, block number
+                    if (_reading)
+                    {
+                        string part = new string(Files[_file].Skip(int.Parse(f[0]) * Block).Take(Block).ToArray());
+                        return $"RSP1002{f[0]}," + (part.Length == 0 ? "FFFF,EOF" : $"{Checksum(part)},{part}");
+                    }
+                    string data = string.Join(",", f.Skip(3));
+                    if (!Checksum(data).Equals(f[2], StringComparison.OrdinalIgnoreCase)) return "BAD_DATA";
+                    _upload.Append(data);
                     return "RSP1002";
-                case "1003": // upload end: the file is stored
-                    Files[_file] = _upload.ToString();
+                case "1003": // file end: an upload is stored
+                    if (!_reading) Files[_file] = _upload.ToString();
                     return "RSP1003";
+                case "1010": // file count
+                    return $"RSP1010{Files.Count}";
+                case "1011": // file list: the next file name a request, then EOL
+                    if (_listed < Files.Count) return "RSP1011" + Files.Keys.ElementAt(_listed++);
+                    _listed = 0;
+                    return "RSP1011EOL";
                 default:
                     return "UNSUPPORTED";
             }
@@ -242,6 +263,10 @@ namespace Device
             int sum = ~f.Sum(b => b);
             return new[] { (byte)sum, (byte)(sum >> 8) };
         }
+
+        /// <summary>Checksum of a file block as the gateway text gives it: the Modbus CRC of its
+        /// characters, low byte first, in hex.</summary>
+        private static string Checksum(string text) => Convert.ToHexString(Crc(Encoding.ASCII.GetBytes(text)));
 
         private static byte[] Crc(IEnumerable<byte> f)
         {
