@@ -99,16 +99,44 @@ namespace Tests
         }
 
         [Fact]
-        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort()
+        public void EthernetRemote_AnUploadedFileIsListedAndDownloadedAgain()
+        {
+            string text = "<config a=\"1\", b=\"2\"></config>";
+            var list = new[] { Api(IXNORIAMessage.APICommand.FileCount), Api(IXNORIAMessage.APICommand.FileListFragmented), Api(IXNORIAMessage.APICommand.FileListFragmented) };
+            var download = Api(IXNORIAMessage.APICommand.FTPBegin, "notes.xml", "0");
+            var blocks = Enumerable.Range(0, 3).Select(i => Api(IXNORIAMessage.APICommand.FTPData, i.ToString())).ToList();
+            using var link = Link(ConnectionType.EthernetRemote);
+
+            link.SynchronousTXRX(new[] { Api(IXNORIAMessage.APICommand.FTPBegin, "notes.xml", "1"),
+                Api(IXNORIAMessage.APICommand.FTPData, "0", text.Length.ToString(), IXNORIAMessage.ModbusCRC(text), text), Api(IXNORIAMessage.APICommand.FTPEnd) }
+                .Concat(list).Append(download).Concat(blocks).Append(Api(IXNORIAMessage.APICommand.FTPEnd)));
+
+            Assert.Equal(new[] { "1", "notes.xml", "EOL" }, list.Select(m => m.RXPayload[0]));
+            Assert.Equal("2", download.RXPayload[0]);
+            Assert.Equal(text + "EOF", string.Concat(blocks.Select(b => b.RXPayload[2])));
+            Assert.All(blocks, m => Assert.Equal(Errors.Success, m.RXStatus));
+        }
+
+        [Fact]
+        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageTimesOut()
         {
             var version = Api(IXNORIAMessage.APICommand.GetFWV);
             var read = Read(200, 0, 2);
+            var unanswered = Read(200, 0, 2);
+            Gateway link = null;
 
-            SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port => Link(ConnectionType.RS232, port).SynchronousTXRX(new ISynchronousComms[] { version, read }));
+            SerialPty.Run($"TCP:127.0.0.1:{_device.Port}", port =>
+            {
+                (link = Link(ConnectionType.RS232, port, 500)).SynchronousTXRX(new ISynchronousComms[] { version, read });
+                _device.Silent = 1;
+                link.SynchronousTXRX(new[] { unanswered });
+            });
 
             Assert.Equal(new[] { "1.2.3" }, version.RXPayload);
             Assert.Equal(new byte[] { 200, 3, 4, 0, 100, 0, 101 }, read.RXMessageBin.Take(7));
             Assert.Equal(Errors.Success, read.RXStatus);
+            Assert.Contains("Timeout, retry", link.CommsBuffer);
+            Assert.EndsWith("Closed port /dev/ttyS0", link.CommsBuffer.Last());
         }
 
         [Fact]
@@ -144,18 +172,22 @@ namespace Tests
         }
 
         [Fact]
-        public async Task UdpConsole_SubscribesAndCollectsConsoleLines_ThenUnsubscribes()
+        public async Task UdpConsole_SubscribesAndCollectsABurstAndALoneLine_ThenUnsubscribes()
         {
             using var console = new Device.Device(0, 8847);
             using var link = new Gateway();
 
             Assert.True(await link.AcquireUDPListener("127.0.0.1"));
             Until(() => console.Subscribers.Length == 1);
-            for (int i = 1; i < 50 && link.UDPBuffer.Count == 0; i++, Thread.Sleep(200)) console.ConsoleLine($"line {i}");
+            console.ConsoleLine("line 1");
+            console.ConsoleLine("line 2");
+            Until(() => link.UDPBuffer.Count == 1);
+            console.ConsoleLine("lone line");
+            Until(() => link.UDPBuffer.Count == 2);
             await link.UnsubscribeFromUDPListener();
             Until(() => console.Subscribers.Length == 0);
 
-            Assert.StartsWith("line 1\r\nline 2\r\n", link.UDPBuffer[0]);
+            Assert.Equal(new[] { "line 1\r\nline 2\r\n", "lone line\r\n" }, link.UDPBuffer);
             Assert.Empty(console.Subscribers);
         }
     }

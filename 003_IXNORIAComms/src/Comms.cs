@@ -2429,7 +2429,8 @@ namespace IXNORIAComms
                             {
                                 ///> When user cancelled
                                 this.CommsBuffer.Add("Cancellation requested");
-                                theMessage.RXMessage = "BAD_COMMAND";
+                                if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                    theMessage.RXMessage = "BAD_COMMAND";
                                 theMessage.RXStatus = Protocols.Errors.TXFail;
                             }
 
@@ -2438,18 +2439,21 @@ namespace IXNORIAComms
                         {
                             this.CommsBuffer.Add("InvalidOperation");
                             theMessage.RXStatus = Protocols.Errors.TXFail;
-                            theMessage.RXMessage = "BAD_COMMAND";
+                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                theMessage.RXMessage = "BAD_COMMAND";
                         }
                         catch (Exception x)
                         {
-                            theMessage.RXMessage = "BAD_COMMAND";
+                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                theMessage.RXMessage = "BAD_COMMAND";
                             theMessage.RXStatus = Protocols.Errors.TXFail;
                             this.CommsBuffer.Add("Failed RX " + x.Message);
                         }
                     }
                     else if (stopwatch.ElapsedMilliseconds > this.Timeout)
                     {
-                        theMessage.RXMessage = "TIME_OUT";
+                        if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                            theMessage.RXMessage = "TIME_OUT";
                         theMessage.RXStatus = Protocols.Errors.Timeout;
                         return;
                     }
@@ -2650,9 +2654,9 @@ namespace IXNORIAComms
                         {
                             serialconsolebuffer.AddRange(result.Buffer);
 
-                            // The first datagram starts a 125 ms timer. Data is only flushed when
-                            // a later datagram arrives after that time, so bursts are joined into
-                            // one console entry.
+                            // The first datagram starts a 125 ms timer. Data is flushed when a
+                            // later datagram arrives after that time, or once 125 ms pass with
+                            // nothing more (below), so bursts are joined into one console entry.
                             if (!rxtimer.IsRunning)
                             {
                                 rxtimer.Start();
@@ -2674,6 +2678,12 @@ namespace IXNORIAComms
                     {
                         // When nothing is waiting, the loop waits 125 ms or until cancelled.
                         await Task.Run(() => ct.WaitHandle.WaitOne(125));
+                        if (_UDPListener.Available == 0 && serialconsolebuffer.Count > 0)
+                        {
+                            this.UDPBuffer.Add(new string(Encoding.ASCII.GetChars(serialconsolebuffer.ToArray())));
+                            serialconsolebuffer.Clear();
+                            rxtimer.Reset();
+                        }
                     }
                 }
                 catch (Exception x)
