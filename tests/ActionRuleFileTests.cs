@@ -5,12 +5,11 @@ using DXMXML;
 using FirmwareNotification;
 using LiquidXmlObjects.NGGatewayConfigSchema.Ns;
 using Xunit;
+using Log = Tests.RTUMapFileTests.Log;
 
 [Collection("DXMXML")]
 public class ActionRuleFileTests
 {
-  class Log : List<string>, IProgress<string> { public void Report(string s) => Add(s); }
-
   // Every rule element the schema holds, one line per rule with its attributes.
   static string Dump(ConfigurationElm x) => string.Join("\n", new IEnumerable<object>[] {
       x.Thresholds.SelectMany(s => s.Rules), x.Cascades.SelectMany(s => s.Rules), x.Calculates.SelectMany(s => s.Rules),

@@ -2347,6 +2347,9 @@ namespace IXNORIAComms
         {
             int serialloop = 25; //Polling rate
             string message = "";
+            // Modbus messages take a reply through ConvertIXNORIAResponseToMessage; their RXMessage
+            // can't be set as text.
+            bool isModbus = theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage;
             theMessage.RXStatus = Protocols.Errors.None;
 
             if (_CMDPort.IsOpen)
@@ -2409,7 +2412,7 @@ namespace IXNORIAComms
                                     {
                                         SerialPassThroughBuffer.Add(message);
                                     }
-                                    if (theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage)
+                                    if (isModbus)
                                     {
                                         ConvertIXNORIAResponseToMessage(theMessage, message);
                                     }
@@ -2429,7 +2432,7 @@ namespace IXNORIAComms
                             {
                                 ///> When user cancelled
                                 this.CommsBuffer.Add("Cancellation requested");
-                                if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                                if (!isModbus)
                                     theMessage.RXMessage = "BAD_COMMAND";
                                 theMessage.RXStatus = Protocols.Errors.TXFail;
                             }
@@ -2439,12 +2442,12 @@ namespace IXNORIAComms
                         {
                             this.CommsBuffer.Add("InvalidOperation");
                             theMessage.RXStatus = Protocols.Errors.TXFail;
-                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                            if (!isModbus)
                                 theMessage.RXMessage = "BAD_COMMAND";
                         }
                         catch (Exception x)
                         {
-                            if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                            if (!isModbus)
                                 theMessage.RXMessage = "BAD_COMMAND";
                             theMessage.RXStatus = Protocols.Errors.TXFail;
                             this.CommsBuffer.Add("Failed RX " + x.Message);
@@ -2452,7 +2455,7 @@ namespace IXNORIAComms
                     }
                     else if (stopwatch.ElapsedMilliseconds > this.Timeout)
                     {
-                        if (!(theMessage is Protocols.DX80ModbusMessage || theMessage is Protocols.DX80MH_ModbusMessage))
+                        if (!isModbus)
                             theMessage.RXMessage = "TIME_OUT";
                         theMessage.RXStatus = Protocols.Errors.Timeout;
                         return;
@@ -2642,6 +2645,14 @@ namespace IXNORIAComms
             List<byte> serialconsolebuffer = new List<byte>();
             Stopwatch rxtimer = new Stopwatch();
 
+            // Adds what is held to UDPBuffer as one console entry.
+            void Flush()
+            {
+                this.UDPBuffer.Add(new string(Encoding.ASCII.GetChars(serialconsolebuffer.ToArray())));
+                serialconsolebuffer.Clear();
+                rxtimer.Reset();
+            }
+
             while (!ct.IsCancellationRequested)
             {
                 try
@@ -2666,9 +2677,7 @@ namespace IXNORIAComms
                             {
                                 if (rxtimer.ElapsedMilliseconds > 125)
                                 {
-                                    this.UDPBuffer.Add(new string(Encoding.ASCII.GetChars(serialconsolebuffer.ToArray())));
-                                    serialconsolebuffer.Clear();
-                                    rxtimer.Reset();
+                                    Flush();
                                     continue;
                                 }
                             }
@@ -2680,9 +2689,7 @@ namespace IXNORIAComms
                         await Task.Run(() => ct.WaitHandle.WaitOne(125));
                         if (_UDPListener.Available == 0 && serialconsolebuffer.Count > 0)
                         {
-                            this.UDPBuffer.Add(new string(Encoding.ASCII.GetChars(serialconsolebuffer.ToArray())));
-                            serialconsolebuffer.Clear();
-                            rxtimer.Reset();
+                            Flush();
                         }
                     }
                 }
