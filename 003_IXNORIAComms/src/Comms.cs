@@ -2453,7 +2453,7 @@ namespace IXNORIAComms
                             this.CommsBuffer.Add("Failed RX " + x.Message);
                         }
                     }
-                    else if (stopwatch.ElapsedMilliseconds > this.Timeout)
+                    else if (stopwatch.ElapsedMilliseconds >= this.Timeout)
                     {
                         if (!isModbus)
                             theMessage.RXMessage = "TIME_OUT";

@@ -862,7 +862,7 @@ namespace x86UCT
                     // A timeout and an empty port are told apart by elapsed time alone. If the
                     // port throws InvalidOperationException before the timeout, the result is
                     // NoResponse.
-                    if (sw.ElapsedMilliseconds > _timeOut)
+                    if (sw.ElapsedMilliseconds >= _timeOut)
                     {
                         RXMessageUpdate(theMessage, "Timeout");
                         theMessage.RXStatus = Errors.Timeout;
