@@ -2592,9 +2592,13 @@ namespace IXNORIAComms
             return TXRXResult;
         }
 
-        private async void UDPResubscribe(Object state)
+        private void UDPResubscribe(Object state)
         {
-            await Send(this._UDPSubscribe);
+            // Takes the lock that UnsubscribeFromUDPListener cancels under, so a resubscribe that is
+            // under way when the timer stops is sent before the unsubscribe, or not at all.
+            lock (_UDPTimer)
+                if (!_UDPTokenSource.IsCancellationRequested)
+                    Send(this._UDPSubscribe).Wait();
         }
 
 
@@ -2606,8 +2610,11 @@ namespace IXNORIAComms
         {
             // Cancels the receive loop and stops the timer before unsubscribing, so no resubscribe
             // can follow the UnsubscribeToUDPConsole message.
-            _UDPTokenSource.Cancel();
-            _UDPTimer.Change(-1, -1);
+            lock (_UDPTimer)
+            {
+                _UDPTokenSource.Cancel();
+                _UDPTimer.Change(-1, -1);
+            }
             Protocols.IXNORIAMessage unsubmsg = new Protocols.IXNORIAMessage()
             {
                 TXCommandEnum = Protocols.IXNORIAMessage.APICommand.UnsubscribeToUDPConsole
