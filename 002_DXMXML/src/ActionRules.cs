@@ -46,6 +46,21 @@ namespace DXMXML
             OnPropertyChanged(name);
         }
 
+        /// <summary>Adds the item to, or removes it from, the usage lists of its registers.</summary>
+        protected virtual void Link(bool add) { }
+
+        /// <summary>
+        /// Sets a register number or count. The item is unlinked while it changes, because Link
+        /// reads the stored values, and linked again afterwards.
+        /// </summary>
+        protected void SetReg<T>(ref T field, T value, [CallerMemberName] string name = "")
+        {
+            Link(false);
+            field = value;
+            Link(true);
+            OnPropertyChanged(name);
+        }
+
         public virtual Version MinFirmwareVersion => new Version("1.0.0");
         public FirmwareNotification.Reason SourceOfConcern => FirmwareNotification.Reason.Value;
         public virtual List<string> Verbiage => new List<string>() { $"{GetType().Name} supported since 1.0" };
@@ -121,21 +136,6 @@ namespace DXMXML
 
         /// <summary>Registers whose usage lists name the rule.</summary>
         protected virtual IEnumerable<int> Used => Inputs.Concat(Outputs);
-
-        /// <summary>Adds the rule to, or removes it from, the usage lists of its registers.</summary>
-        protected virtual void Link(bool add) { }
-
-        /// <summary>
-        /// The rule is unlinked while the number changes, because Used reads the stored numbers,
-        /// and linked again afterwards.
-        /// </summary>
-        protected void SetReg<T>(ref T field, T value, [CallerMemberName] string name = "")
-        {
-            Link(false);
-            field = value;
-            Link(true);
-            OnPropertyChanged(name);
-        }
 
         public virtual bool InUse => Inputs.All(r => Regs.InRange(r, false, true) != RegisterFile.RegisterGroup.None) &&
                                      Outputs.All(r => Regs.InRange(r, false, false) != RegisterFile.RegisterGroup.None);

@@ -126,13 +126,13 @@ namespace DXMXML
             public int Count
             {
                 get { return _count; }
-                set { Link(false); Set(ref _count, value); Link(true); }
+                set { SetReg(ref _count, value); }
             }
 
             public int LocalReg
             {
                 get { return _localReg; }
-                set { Link(false); Set(ref _localReg, value); Link(true); }
+                set { SetReg(ref _localReg, value); }
             }
 
             public int UpperLocalReg => LocalReg + Math.Max(Count, 1) - 1;
@@ -149,8 +149,6 @@ namespace DXMXML
                                  RegFile.InRange(UpperLocalReg, true) != RegisterFile.RegisterGroup.None;
 
             protected IEnumerable<int> LocalRegisters => Enumerable.Range(LocalReg, Math.Max(Count, 1));
-
-            protected virtual void Link(bool add) { }
         }
 
         public class ModbusTCPReadRule : ModbusTCPRule

@@ -53,13 +53,13 @@ namespace DXMXML
         public int LocalReg
         {
             get { return _localReg; }
-            set { ClearRegisterUsageLists(); Set(ref _localReg, value); AntiCleanUp(); }
+            set { SetReg(ref _localReg, value); }
         }
 
         public int Count
         {
             get { return _count; }
-            set { ClearRegisterUsageLists(); Set(ref _count, value); AntiCleanUp(); }
+            set { SetReg(ref _count, value); }
         }
 
         public int UpperLocalRegister => LocalReg + Math.Max(Count, 1) - 1;
@@ -86,8 +86,6 @@ namespace DXMXML
                              (Port == 0 || UARTPortOptions.Contains(Port));
 
         protected IEnumerable<int> LocalRegisters => Enumerable.Range(LocalReg, Math.Max(Count, 1));
-
-        protected abstract void Link(bool add);
 
         public void ClearRegisterUsageLists() => Link(false);
 
@@ -169,13 +167,7 @@ namespace DXMXML
         public byte Priority { get { return _priority; } set { Set(ref _priority, value); } }
         public RegisterWidth LocalRegisterWidthEnum { get { return _width; } set { Set(ref _width, value); } }
 
-        public ushort Register
-        {
-            get { return _register; }
-            set { Link(false); Set(ref _register, value); Link(true); }
-        }
-
-        protected abstract void Link(bool add);
+        public ushort Register { get { return _register; } set { SetReg(ref _register, value); } }
     }
 
     public class J1939Read : J1939CommsBase
