@@ -18,6 +18,7 @@ public class UtilitiesTests
   [InlineData("a<b", K.Notes, false)]
   [InlineData("Bearer a-b:1/2", K.HTTPHeader, true)]
   [InlineData("a=b", K.HTTPHeader, false)]
+  [InlineData("line 1\r\nline 2", K.HTTPHeader, false)]
   public void LegalCharactersPerKind(string s, K kind, bool ok) => Assert.Equal(ok, Utilities.LegalCharacters(s, kind));
 
   [Theory]

@@ -68,7 +68,7 @@ namespace IXNORIA
             if (validate == Utilities.CharactersToCheck.Standard)
               chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
             else if (validate == Utilities.CharactersToCheck.HTTPHeader)
-              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || ((IEnumerable<char>) Utilities.HTTPHeaderAllowedSpecial).Contains<char>(c)));
+              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsLetterOrDigit(c) || c == ' ' || ((IEnumerable<char>) Utilities.HTTPHeaderAllowedSpecial).Contains<char>(c)));
             else if (validate == Utilities.CharactersToCheck.Notes)
               chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => ((IEnumerable<char>) Environment.NewLine).Contains<char>(c) || char.IsWhiteSpace(c) || !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
                 flag = chArray2.Length == chars.Length;
