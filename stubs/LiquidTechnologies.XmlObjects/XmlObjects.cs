@@ -8,7 +8,7 @@ namespace LiquidTechnologies.XmlObjects
 }
 namespace LiquidTechnologies.XmlObjects.Attribution
 {
-    public enum ElementScopeType { GlobalElement, LocalElement, Local, EmbeddedElement, LxAbstract, LxLocal }
+    public enum ElementScopeType { GlobalElement, LocalElement, Local, EmbeddedElement, LxLocal }
     public enum LxValueType { Value, Optional, Simple, SimpleType, StringContent, @Normal }
     public enum XsdType
     {

@@ -4,7 +4,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema.Ns
 
 	#region Element 'configuration'
 
-	[LiquidTechnologies.XmlObjects.Attribution.LxSimpleElementDefinitionAttribute("configuration", "", LiquidTechnologies.XmlObjects.Attribution.ElementScopeType.LxAbstract)]
+	[LiquidTechnologies.XmlObjects.Attribution.LxSimpleElementDefinitionAttribute("configuration", "", LiquidTechnologies.XmlObjects.Attribution.ElementScopeType.GlobalElement)]
 	public partial class ConfigurationElm : LxBase
 	{
 		/// <summary>
