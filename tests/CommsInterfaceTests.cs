@@ -79,6 +79,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TcpIpVpn_AnOddLengthPassThroughReplyIsBadData()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var answer = System.Threading.Tasks.Task.Run(() =>
+            {
+                using var client = listener.AcceptTcpClient();
+                client.GetStream().Read(new byte[256]);
+                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("RSP00073,ABC\r\n"));
+            });
+            var passThrough = Read(5, 4, 2);
+            using var link = Link(ConnectionType.TCP_IP_VPN);
+            link.Port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+
+            link.SynchronousTXRX(new[] { passThrough }, null);
+
+            answer.Wait();
+            listener.Stop();
+            Assert.Equal(Errors.BadData, passThrough.RXStatus);
+        }
+
+        [Fact]
         public void Serial_RawFramesAreAnswered_AndWithoutADeviceTheMessageTimesOutAfterItsRetries()
         {
             var read = Read(1, 0, 2);

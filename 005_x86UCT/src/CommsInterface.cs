@@ -424,11 +424,12 @@ namespace x86UCT
                     case Protocols.PacketFormat.Binary:
                     default:
                         List<char> response = new List<char>(convertedMessage.ToCharArray());
+                        // The reply is taken as pairs of hex digits. An odd-length string or a
+                        // non-hex digit throws FormatException, which the callers map to BadData.
+                        if (response.Count % 2 != 0)
+                            throw new FormatException();
                         while (response.Count != 0)
                         {
-                            // The reply is taken as pairs of hex digits. An odd-length string
-                            // makes RemoveRange throw ArgumentException, and a non-hex digit
-                            // throws FormatException, which the callers map to BadData.
                             byte aByte = byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
                             themessage.RXMessageBin.Add(aByte);
                             response.RemoveRange(0, 2);
@@ -530,12 +531,15 @@ namespace x86UCT
                 int countFound = 0;
                 foreach (string s in arrRawData)
                 {
-                    // An empty field keeps the previous bSuccess and uValue, so a blank value
-                    // after a good one repeats the earlier value instead of failing.
+                    // An empty field fails, as a field that is no number does.
                     if (!String.IsNullOrEmpty(s) &&
 				        !String.IsNullOrWhiteSpace(s))
                     {
                         bSuccess = UInt16.TryParse(s, out uValue);
+                    }
+                    else
+                    {
+                        bSuccess = false;
                     }
                     if (!bSuccess)
                     {
