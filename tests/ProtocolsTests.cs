@@ -29,6 +29,8 @@ public class ProtocolsTests
     Assert.Equal("04A50000FB", g.TXMessage);
     g.TXData = 0x1234;
     Assert.Equal(B("04A51234DD"), g.TXMessageBin);
+    g = new GregBus { TXCommandEnum = GregBus.Command.WriteConfig, TXDataCode = GregBus.GregBusParityDataCode, TXData = (ushort)GregBus.GregBusParity.Even };
+    Assert.Equal("03A10002FA", g.TXMessage);
   }
 
   [Theory]
@@ -153,9 +155,10 @@ public class ProtocolsTests
   [InlineData(251, 3, "FB030300000002", "FB04030400640065", A.Repeat)]
   [InlineData(251, 9, "FB000300000002", "FB00030400640065", A.Proceed)]
   [InlineData(1, 3, "010300000002", "01030400640065", A.Proceed)]
-  public void ModbusRouted(int addr, int dev, string tx, string rx, A exp)
+  [InlineData(250, null, "FA0300000002", "FA030400640065", A.Proceed)]
+  public void ModbusRouted(int addr, int? dev, string tx, string rx, A exp)
   {
-    var m = new DX80MH_ModbusMessage { Address = (ushort)addr, DeviceAddress = (ushort)dev, TXCommandEnum = DX80MH_ModbusMessage.Command.ReadHolding, TXPayload16Bit = new List<ushort> { 0, 2 } };
+    var m = new DX80MH_ModbusMessage { Address = (ushort)addr, DeviceAddress = (ushort?)dev, TXCommandEnum = DX80MH_ModbusMessage.Command.ReadHolding, TXPayload16Bit = new List<ushort> { 0, 2 } };
     Assert.Equal(tx + DX80MH_ModbusMessage.ModbusCRC(tx), m.TXMessage);
     m.RXMessageBin = Mb(rx);
     Assert.Equal(exp, m.ProcessRX());
@@ -175,6 +178,8 @@ public class ProtocolsTests
   [InlineData(false, "CN", "", "ATCN", "Exit CMD Mode", A.Proceed)]
   [InlineData(false, "ID", "5", "ATID5", "OK", A.Proceed)]
   [InlineData(false, "ID", "5", "ATID5", "  ", A.Repeat)]
+  [InlineData(false, "CN", "", "ATCN", null, A.Repeat)]
+  [InlineData(true, "", "", "###", null, A.Repeat)]
   public void ATCommand(bool init, string cmd, string payload, string tx, string rx, A exp)
   {
     var a = new DX80MH_ATCommand(init) { TXCommand = cmd, TXPayload = payload, RXMessage = rx };
@@ -214,6 +219,8 @@ public class ProtocolsTests
   [InlineData(IC.GetFWV, "", "QFULL\r\n", A.Repeat, Errors.QFull, "QFULL")]
   [InlineData(IC.GetFWV, "", "BAD_COMMAND", A.Stop, Errors.BadData, "BAD_COMMAND")]
   [InlineData(IC.GetFWV, "", "garbage", A.Repeat, Errors.Timeout, "TIME_OUT")]
+  [InlineData(IC.RawText, "", "OK\r\n", A.Proceed, Errors.None, "OK")]
+  [InlineData(IC.RawText, "", "console ready\r\n", A.Proceed, Errors.None, "console ready")]
   public void IXNORIAReply(IC c, string tx, string rx, A exp, Errors status, string payload)
   {
     var m = new IXNORIAMessage { TXCommandEnum = c, TXPayload = tx.Split(',').ToList(), RXMessage = rx };

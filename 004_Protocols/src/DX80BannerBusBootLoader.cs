@@ -237,9 +237,10 @@ namespace Protocols
           // than grow the data.
           if (_TXbinaryCommand.Count > dataStart)
             _TXbinaryCommand = _TXbinaryCommand.Take(dataStart).ToList();
-          // The payload is capped at 0xFFFF bytes so the length fits the two length bytes; in
-          // legacy format the length is then cast to one byte, so counts above 255 wrap.
-          int length = (value.Count >= 0xFFFF) ? 0xFFFF : value.Count;
+          // The payload is capped at 0xFFFF bytes so the length fits the two length bytes, or at
+          // 0xFF bytes for the one length byte of the legacy format.
+          int maxLength = (LegacyCommand == false) ? 0xFFFF : 0xFF;
+          int length = (value.Count >= maxLength) ? maxLength : value.Count;
           _TXbinaryCommand.AddRange(value.Take(length));
           TXDataLength = Convert.ToUInt16(length);
         }

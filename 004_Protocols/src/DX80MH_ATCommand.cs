@@ -103,14 +103,13 @@ namespace Protocols
 
       if (IsInitiate == true)
       {
-        // Case is ignored by lowering the reply; a null RXMessage throws here rather than counting
-        // as a retry.
-        if (RXMessage.ToLower().Contains("enter cmd mode") == true)
+        // Case is ignored by lowering the reply; a null RXMessage (no reply) counts as a retry.
+        if (RXMessage?.ToLower().Contains("enter cmd mode") == true)
           action = ConnectionAction.Proceed;
         else
           action = ConnectionAction.Repeat;
       }
-      else if (TXCommand == "CN" && RXMessage.ToLower().Contains("exit cmd mode") == true)
+      else if (TXCommand == "CN" && RXMessage?.ToLower().Contains("exit cmd mode") == true)
         action = ConnectionAction.Proceed;
       else if (string.IsNullOrWhiteSpace(RXMessage) == false)
         action = ConnectionAction.Proceed;

@@ -296,7 +296,8 @@ namespace Protocols
                 // Design constraing - currently ASCII nor Binary message formats stolen from MODBUS can be used here.
                 PacketFormat pktfmt = this.MessageFormat;
                 // An object validation call
-                this.RXStatus = DX80MH_ModbusMessage.ValidateBinary (this.TXMessageBin, this.RXMessageBin);
+                // The gateway routing bytes are in the frame only when a DeviceAddress is set.
+                this.RXStatus = DX80MH_ModbusMessage.ValidateBinary (this.TXMessageBin, this.RXMessageBin, this.DeviceAddress != null);
                 // General kicker here if errors exist then repeat, otherwise wrap it up.
                 result = (this.RXStatus == Errors.Success ? ConnectionAction.Proceed : ConnectionAction.Repeat);
             } else if (!this.ExpectsResponse) {
@@ -319,18 +320,18 @@ namespace Protocols
         /// <param name="TXmessage"></param>
         /// <param name="RXmessage"></param>
         /// <returns></returns>
-        private static Errors ValidateBinary (List<byte> TXmessage, List<byte> RXmessage)
+        private static Errors ValidateBinary (List<byte> TXmessage, List<byte> RXmessage, bool routed)
         {
             Errors result = Errors.None;
             // The checks run in order and stop at the first failure. The length test of at least 4
             // comes first, so the index reads in ValidateSlid and the checksum's Count - 2 do not
             // run on a shorter reply.
-            if (RXmessage != null && RXmessage.Count >= 4 && ValidateSlid(TXmessage, RXmessage) && ValidateCommandCode (TXmessage, RXmessage) && ValidateRXBinChecksum (RXmessage)) {
+            if (RXmessage != null && RXmessage.Count >= 4 && ValidateSlid(TXmessage, RXmessage, routed) && ValidateCommandCode (TXmessage, RXmessage, routed) && ValidateRXBinChecksum (RXmessage)) {
                 Command enumCommand;
                 int offset = 1;
                 // Index of the function code, matching the layout TXMessageBin builds: 1 plain, 2
                 // after the Master Ping device byte, 3 after the two gateway device bytes.
-                if ( TXmessage[0] == MHAddress ) {
+                if ( TXmessage[0] == MHAddress && routed ) {
                     offset = 3;
                 }
                 if (TXmessage[0] == MasterPing) {
@@ -341,7 +342,7 @@ namespace Protocols
                     // slidoffset is the number of routing bytes between the address and the
                     // function code, and it shifts every fixed Modbus index below.
                     int slidoffset = 0;
-                    if (TXmessage[0] == MHAddress)
+                    if (TXmessage[0] == MHAddress && routed)
                     {
                         slidoffset = 2;
                     }
@@ -378,9 +379,9 @@ namespace Protocols
                             // 0=slave address 1=function code 2-3=first register w/value 4-5=number of multiple write registers
                             int TxControlHi = 2 + slidoffset, TxControlLo = 3 + slidoffset, TxValueHi = 4 + slidoffset, TxValueLo = 5 + slidoffset;
                             // A Write Multiple reply echoes the start register and register count.
-                            // These indices are shifted by the routing bytes, but the reply's
-                            // length is not checked here.
-                            if ( ( TXmessage[TxControlHi] == RXmessage[TxControlHi] ) && ( TXmessage[TxControlLo] == RXmessage[TxControlLo] ) &&
+                            // These indices are shifted by the routing bytes; a reply too short to
+                            // hold them is bad data.
+                            if ( ( RXmessage.Count > TxValueLo ) && ( TXmessage[TxControlHi] == RXmessage[TxControlHi] ) && ( TXmessage[TxControlLo] == RXmessage[TxControlLo] ) &&
                                  ( TXmessage[TxValueHi] == RXmessage[TxValueHi] ) && ( TXmessage[TxValueLo] == RXmessage[TxValueLo] ) )
                             {
                                 result = Errors.Success;
@@ -402,7 +403,7 @@ namespace Protocols
             return result;
         }
 
-        private static bool ValidateSlid(List<byte> TXmessage, List<byte> RXmessage) {
+        private static bool ValidateSlid(List<byte> TXmessage, List<byte> RXmessage, bool routed) {
             bool result = false;
             // The first byte of the reply must echo the address; for 250 and 251 the routing bytes
             // after it must match as well.
@@ -410,7 +411,7 @@ namespace Protocols
             if (result) {
                 if (TXmessage[0] == DX80MH_ModbusMessage.MasterPing) {
                     result &= TXmessage[1] == RXmessage[1];
-                } else if (TXmessage[0] == DX80MH_ModbusMessage.MHAddress) {
+                } else if (TXmessage[0] == DX80MH_ModbusMessage.MHAddress && routed) {
                     // The gateway device bytes are only compared when both frames have at least 3
                     // bytes; otherwise the result from the address match stands.
                     if ((TXmessage[0] == RXmessage[0]) && (TXmessage.Count() >= 3) && (RXmessage.Count() >= 3)) {
@@ -483,7 +484,7 @@ namespace Protocols
             return (int) crc;
         }
 
-        private static bool ValidateCommandCode (List<byte> TXmessage, List<byte> RXmessage)
+        private static bool ValidateCommandCode (List<byte> TXmessage, List<byte> RXmessage, bool routed)
         {
             // This must match the function-code offset in TXMessageBin. The reply is indexed at
             // the same position, and the caller's length check of at least 4 keeps index 3 in
@@ -492,7 +493,7 @@ namespace Protocols
             if ( TXmessage[0] == MasterPing) {
                 offset = 2;
             }
-            if (TXmessage[0] == MHAddress)
+            if (TXmessage[0] == MHAddress && routed)
             {
                 offset = 3;
             }

@@ -378,7 +378,7 @@ namespace Protocols
                         case Command.WriteMultiple:
                             // 0=slave address 1=function code 2-3=first register w/value 4-5=number of multiple write registers
                             int frstRegisterIdxHi = 2, frstRegisterIdxLo = 3, multWriteValIdxHi = 4, multWriteValIdxLo = 5;
-                            if ( ( TXmessage[frstRegisterIdxHi] == RXmessage[frstRegisterIdxHi] ) && ( TXmessage[frstRegisterIdxLo] == RXmessage[frstRegisterIdxLo] ) && 
+                            if ( ( RXmessage.Count > multWriteValIdxLo ) && ( TXmessage[frstRegisterIdxHi] == RXmessage[frstRegisterIdxHi] ) && ( TXmessage[frstRegisterIdxLo] == RXmessage[frstRegisterIdxLo] ) && 
                                  ( TXmessage[multWriteValIdxHi] == RXmessage[multWriteValIdxHi] ) && ( TXmessage[multWriteValIdxLo] == RXmessage[multWriteValIdxLo] ) )
                             {
                                 result = Errors.Success;

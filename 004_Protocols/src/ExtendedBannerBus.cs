@@ -311,8 +311,9 @@ namespace Protocols
 					if ( _TXbinaryCommand.Count > dataStart )
 						_TXbinaryCommand = _TXbinaryCommand.Take( dataStart ).ToList();
 					// The data is capped at 0xffff bytes so that it fits in the 16 bit length
-					// field.
-					int count = ( value.Count >= 0xffff ) ? 0xffff : value.Count;
+					// field, or at 0xff bytes for the one-byte legacy length field.
+					int maxCount = LegacyCommand ? 0xff : 0xffff;
+					int count = ( value.Count >= maxCount ) ? maxCount : value.Count;
 					_TXbinaryCommand.AddRange( value.Take( count ) );
 					TXDataLength = Convert.ToUInt16( count );
 				}

@@ -64,12 +64,8 @@ namespace Protocols
 		public enum GregBusParity : byte
 		{
 			None = 0x00,
-			/// <summary>
-			/// Odd and Even share the value 0x01, so the two cannot be told apart once cast to a
-			/// byte.
-			/// </summary>
 			Odd = 0x01,
-			Even = 0x01
+			Even = 0x02
 		}
 
 

@@ -234,8 +234,8 @@ namespace Protocols
                 _TXenumCommand = value;
                 // The command text is "CMD" plus the enum value padded to four digits. For
                 // example, GetFWV (103) becomes "CMD0103" and FTPData (1002) becomes "CMD1002".
-                // That makes the header always 7 characters, which is why the parsing below strips
-                // and checks 7 characters. RawText gets no header, so the payload is sent as-is.
+                // That makes the header 7 characters, which the parsing below strips and checks.
+                // RawText gets no header, so the payload is sent as-is and the reply has none.
                 if (value == APICommand.RawText) { _txcommand = ""; }
                 else TXCommand = "CMD" + Convert.ToInt32(value).ToString(CultureInfo.InvariantCulture.NumberFormat).PadLeft(4, '0');
             }
@@ -408,10 +408,10 @@ namespace Protocols
                             }
 
                             // The end index is turned into a length from the header. It is held at
-                            // no less than 7, so the receipt always keeps the whole "RSPnnnn"
-                            // header even when a line break follows it at once.
+                            // no less than the header's length, so the receipt always keeps the
+                            // whole "RSPnnnn" header even when a line break follows it at once.
                             endIndex = endIndex - theIndex;
-                            endIndex = (endIndex >= 7) ? endIndex : 7;
+                            endIndex = (endIndex >= RXCommand.Length) ? endIndex : RXCommand.Length;
                             theReceipt = value.Substring(theIndex, endIndex);
                         }
                         else
@@ -447,17 +447,17 @@ namespace Protocols
                 // The payload is split only when the receipt still holds the expected header. Any
                 // other receipt, such as an error word or "TIME_OUT", is only stored as the raw
                 // message.
-                if (theReceipt.Length >= 7 && (theReceipt.Contains(RXCommand)))
+                if (theReceipt.Length >= RXCommand.Length && (theReceipt.Contains(RXCommand)))
                 {
                     _rxMessage = theReceipt;
                     RXCommandEnum = TXCommandEnum;
                     if (RXCommandEnum != APICommand.FTPData && RXCommandEnum != APICommand.FSVerboseList && RXCommandEnum != APICommand.FileListFragmentedEX)
                     {
-                        // This strips the 7-character header, then the surrounding whitespace,
-                        // then trailing commas, so a trailing separator yields no empty last
-                        // field. An empty remainder leaves the payload list empty rather than
-                        // holding one empty string.
-                        string packetPayload = _rxMessage.Remove(0, 7).Trim().TrimEnd(',');
+                        // This strips the header, then the surrounding whitespace, then trailing
+                        // commas, so a trailing separator yields no empty last field. An empty
+                        // remainder leaves the payload list empty rather than holding one empty
+                        // string.
+                        string packetPayload = _rxMessage.Remove(0, RXCommand.Length).Trim().TrimEnd(',');
                         _RXpayload.Clear();
                         if (packetPayload.Length > 0)
                         {
