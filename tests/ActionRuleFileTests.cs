@@ -17,7 +17,7 @@ public class ActionRuleFileTests
       x.Decoders.SelectMany(s => s.Rules), x.Constants.SelectMany(s => s.Rules) }
     .SelectMany(l => l).Select(r => r.GetType().Name + ":" + string.Join(",", r.GetType().GetProperties().Select(p => p.Name + "=" + p.GetValue(r)))));
 
-  static ConfigurationElm Save(ActionRuleFile a) { var x = new ConfigurationElm(); Assert.True(a.AddElementsToSchema(x)); return x; }
+  static ConfigurationElm Save(ActionRuleFile a, ConfigurationElm x = null) { x ??= new ConfigurationElm(); Assert.True(a.AddElementsToSchema(x)); return x; }
 
   static MainFile Filled()
   {
@@ -51,6 +51,9 @@ public class ActionRuleFileTests
     Assert.Equal(new ushort?[] { 22, null, null, 2 }, saved.Calculates[0].Rules.SelectMany(r => new[] { r.Thru, r.Next }));
     Assert.Equal((Calculate.AndThrough.Through, 22), (b.MathLogicRules[0].RuleState, b.MathLogicRules[0].SecondRegister));
     Assert.Equal(12.5, b.RegFile.LocalRegSet[1005].ConstantValue);
+    // Rules deleted since the load are gone from the schema they are saved back into.
+    b.ControlRules.Clear(); b.TrackerRules.Clear(); b.DecoderRules.Clear();
+    Assert.Equal(6, Dump(Save(b, saved)).Split('\n').Length);
   }
 
   // A configuration with smaller limits, reporting to log.
@@ -118,6 +121,12 @@ public class ActionRuleFileTests
     Assert.Equal(2, changes);
   }
 
+  class NewerTracker : Tracker
+  {
+    public override Version MinFirmwareVersion => new Version("3.0.0");
+    public override List<string> Verbiage => new List<string> { "needs 3.0" };
+  }
+
   [Fact]
   public void FirmwareFollowsTheRulesInUse()
   {
@@ -127,6 +136,10 @@ public class ActionRuleFileTests
     a.TrackerRules.Add(new Tracker { Name = "V", TrackRegister = 10001, ResultRegister = 52 });
     Assert.Equal(new Version("2.0.0"), a.MinFirmwareVersion);
     Assert.Equal(new[] { "Tracker - virtual registers are only allowed in 2.0 or higher." }, a.Verbiage);
+    // The highest version any rule needs is the one reported.
+    a.TrackerRules.Add(new NewerTracker { Name = "N", TrackRegister = 53, ResultRegister = 54 });
+    Assert.Equal(new Version("3.0.0"), a.MinFirmwareVersion);
+    Assert.Equal(new[] { "needs 3.0" }, a.Verbiage);
     a.Clear();
     Assert.Equal(new Version("1.0.0"), a.MinFirmwareVersion);
     Assert.Equal(new[] { "All elements supported since 1.0.0" }, a.Verbiage);

@@ -73,6 +73,16 @@ public class ConfigurationModelTests
     Assert.Equal((true, LocalRegister.Perms.Read_Write, LocalRegister.ScaleOperation.multiply, 2.5), (b[1001].IsFloat, b[1001].LCDPermsEnum, b[1001].ScaleTypeEnum, b[1001].ScaleValue));
     Assert.False(b[4].InUse);
     Assert.Equal(new[] { 1001, 5, 0 }, back.RegisterFile.DisplayRegisterCollection.Take(3).Select(d => d.LocalRegister));
+    // A register file built aside, of no model yet, checks display registers against its own map
+    // (integer 1, float 1001), not against the last model built, where 1001 is IO-Link.
+    new MainFile(IXNORIAPrefix.DXMR904K);
+    var aside = new RegisterFile(null, true);
+    Assert.True(aside.LoadElementsFromNewSchema(x));
+    Assert.Equal(new[] { 1001, 0 }, aside.DisplayRegisterCollection.Take(2).Select(d => d.LocalRegister));
+    // With no display register left, saving back into the schema leaves no display list.
+    m.RegisterFile.DisplayRegisterCollection[0].LocalRegister = m.RegisterFile.DisplayRegisterCollection[1].LocalRegister = 0;
+    Assert.True(m.RegisterFile.AddElementsToSchema(x));
+    Assert.Empty(x.Lcd_Paramss);
   }
 
   [Fact]

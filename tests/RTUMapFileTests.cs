@@ -60,12 +60,27 @@ namespace Tests
             maps.J1939ReadRules.Add(new J1939Read { Address = 10, Debug = 1, Disable = 1, Flags = 2, Length = 4, Name = "rx", PGN = 65262, Priority = 3, Register = 30, LocalRegisterWidthEnum = J1939CommsBase.RegisterWidth.Bits32 });
             maps.J1939WriteRules.Add(new J1939Write { Address = 11, Name = "tx", PGN = 61444, Register = 31, Rate = 100 });
 
-            var (loaded, _) = RoundTrip(IXNORIAPrefix.IXNORIA1200, maps);
+            var (loaded, cfg) = RoundTrip(IXNORIAPrefix.IXNORIA1200, maps);
 
             var l = loaded.J1939Configuration;
             Assert.Equal(new[] { Values(j.Attributes), Values(j.Name), Values(can) }, new[] { Values(l.Attributes), Values(l.Name), Values(l.CanConfiguration) });
             Assert.Equal(maps.J1939ReadRules.Select(Values), loaded.J1939ReadRules.Select(Values));
             Assert.Equal(maps.J1939WriteRules.Select(Values), loaded.J1939WriteRules.Select(Values));
+            // With J1939 cleared, saving back into the schema leaves no CAN bus section.
+            loaded.Clear();
+            Assert.True(loaded.AddElementsToSchema(cfg));
+            Assert.Empty(cfg.Canbuss);
+        }
+
+        class NewerRead : RTURead { public Version Needs; public override Version MinFirmwareVersion => Needs; }
+
+        [Fact]
+        public void FirmwareIsTheHighestAnyMapNeeds()
+        {
+            var maps = new MainFile(IXNORIAPrefix.IXNORIA1200).RTUMapFile;
+            maps.ReadMaps.Add(new NewerRead { Needs = new Version("1.5.0"), LocalReg = 1 });
+            maps.ReadMaps.Add(new NewerRead { Needs = new Version("1.2.0"), LocalReg = 2 });
+            Assert.Equal(new Version("1.5.0"), maps.MinFirmwareVersion);
         }
 
         [Fact]
@@ -82,7 +97,7 @@ namespace Tests
             // An unfinished rule on the client is not saved and must not upset the client's rule count.
             tcp.ModbusTCPWriteRules.Add(new ModbusTCP.ModbusTCPWriteRule { SocketInUse = 2, Count = 0 });
 
-            var (loaded, _) = RoundTrip(IXNORIAPrefix.IXNORIA1200, maps);
+            var (loaded, cfg) = RoundTrip(IXNORIAPrefix.IXNORIA1200, maps);
 
             var t = loaded.ModbusTCPManager;
             Assert.Equal(Values(tcp.MainModbusTCPServer), Values(t.MainModbusTCPServer));
@@ -92,6 +107,10 @@ namespace Tests
             Assert.Equal(tcp.SocketCollection.Select(Values), t.SocketCollection.Select(Values));
             Assert.Equal(Values(tcp.ModbusTCPReadRules[0]), Values(t.ModbusTCPReadRules.Single()));
             Assert.Equal(Values(tcp.ModbusTCPWriteRules[0]), Values(t.ModbusTCPWriteRules.Single()));
+            // With server and clients off, saving back into the schema leaves no Modbus TCP section.
+            t.MainModbusTCPServer.Enabled = 0; t.MainClientConfig.EnabledInt = 0;
+            Assert.True(loaded.AddElementsToSchema(cfg));
+            Assert.Empty(cfg.Modbus_Tcps);
         }
 
         [Fact]

@@ -361,8 +361,8 @@ namespace DXMXML
                 controlCollection = controlCollection.Take(MAX_NUM_CONTROL_RULES);
             }
             // Unlike thresholds, copy, math/logic, trend rules and constants, the control gate
-            // section is only replaced when at least one rule will be written. With zero rules,
-            // whatever control section the schema already holds is left as it is.
+            // section is only written when at least one rule will be written. With zero rules,
+            // a control section the schema already holds is removed.
             if (controlCollection.Count() > 0)
             {
                 if (xmlSchema.Controls.Count == 0)
@@ -385,6 +385,8 @@ namespace DXMXML
                     });
                 }
             }
+            else
+                xmlSchema.Controls.Clear();
 
             AddToAppWatcherAction?.Report($"Add Trend Rules");
             if (xmlSchema.Trends.Count == 0)
@@ -433,8 +435,8 @@ namespace DXMXML
                 AddToAppWatcherAction?.Report($"\tToo many tracker rules.  Saving {MAX_NUM_TRACKERS} tracker rules.");
                 trackerCollection = trackerCollection.Take(MAX_NUM_TRACKERS);
             }
-            // As with control gates, the tracker section is only replaced when at least one
-            // tracker is written. Otherwise the schema's existing tracker section is kept.
+            // As with control gates, the tracker section is only written when at least one
+            // tracker is written. Otherwise the schema's existing tracker section is removed.
             if (trackerCollection.Count() > 0)
             {
                 if (xmlSchema.Trackers.Count == 0)
@@ -453,6 +455,8 @@ namespace DXMXML
                     });
                 }
             }
+            else
+                xmlSchema.Trackers.Clear();
 
             AddToAppWatcherAction?.Report($"Add Decoder Rules");
             var decoderCollection = DecoderRules.Where(rule => rule.InUse);
@@ -461,8 +465,8 @@ namespace DXMXML
                 AddToAppWatcherAction?.Report($"\tToo many decoder rules.  Saving {MAX_NUM_DECODER_RULES} decoder rules.");
                 decoderCollection = decoderCollection.Take(MAX_NUM_DECODER_RULES);
             }
-            // As with control gates, the decoder section is only replaced when at least one
-            // decoder is written. Otherwise the schema's existing decoder section is kept.
+            // As with control gates, the decoder section is only written when at least one
+            // decoder is written. Otherwise the schema's existing decoder section is removed.
             if (decoderCollection.Count() > 0)
             {
                 if (xmlSchema.Decoders.Count == 0)
@@ -483,6 +487,8 @@ namespace DXMXML
                     });
                 }
             }
+            else
+                xmlSchema.Decoders.Clear();
 
             AddToAppWatcherAction?.Report($"Add Constants");
             if (xmlSchema.Constants.Count == 0)
@@ -554,14 +560,24 @@ namespace DXMXML
                 }
 
                 // A Replace event carries both new and old items, so the new ones are added above
-                // and the old ones dropped here. Move is excluded because the item stays in the
-                // collection. A Reset from Clear() carries no OldItems, so nothing is removed here
-                // in that case.
+                // and the old ones dropped and detached here. Move is excluded because the item
+                // stays in the collection.
                 if ((e.OldItems != null) && (e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Move) && (e.Action != System.Collections.Specialized.NotifyCollectionChangedAction.Add) && (e.OldItems.Count > 0))
                 {
                     foreach (var item in e.OldItems)
                     {
-                        if ((item is IFileChanged) && fileChangedCollection.Contains(item as IFileChanged)) fileChangedCollection.Remove(item as IFileChanged);
+                        if ((item is IFileChanged) && fileChangedCollection.Remove(item as IFileChanged) && (FileChangedHandler != null)) (item as IFileChanged).FileChanged -= FileChangedHandler;
+                    }
+                }
+                // A Reset from Clear() carries no OldItems, so the rules no longer in any
+                // collection are dropped and detached here.
+                if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                {
+                    var rules = MathLogicRules.Concat<IFileChanged>(CopyRules).Concat(ThresholdRules).Concat(TrendRules).Concat(TrackerRules).Concat(ControlRules).Concat(DecoderRules).ToList();
+                    foreach (var item in fileChangedCollection.Where(x => x != this && !rules.Contains(x)).ToList())
+                    {
+                        fileChangedCollection.Remove(item);
+                        if (FileChangedHandler != null) item.FileChanged -= FileChangedHandler;
                     }
                 }
                 // Every add, remove, replace, move or clear on any rule collection raises

@@ -85,13 +85,17 @@ namespace DXMXML
 
         public void Clear()
         {
-            // The list starts fresh with this object and the MQTT element. FileChangedHandler only
-            // subscribes the members present at the moment it is assigned.
+            // The list starts fresh with this object and the MQTT element, and the new element
+            // gets the current handler.
             fileChangedCollection = new List<IFileChanged>();
             fileChangedCollection.Add(this);
 
             Mqtt = new MqttElement();
             fileChangedCollection.Add(Mqtt);
+            if (fileChangedHandler != null)
+            {
+                Mqtt.FileChanged += fileChangedHandler;
+            }
 
             // The API publisher starts disabled and flagged APIPublisher. It is kept out of Pubs,
             // so duplicate checks and InUse ignore it.
@@ -258,7 +262,7 @@ namespace DXMXML
         /// Assigning moves the handler: the previous one is detached from every object in
         /// fileChangedCollection, including this one, and the new one is attached. Null detaches
         /// without a replacement. Objects added to that list later are subscribed in
-        /// CollectionChanged.
+        /// CollectionChanged and Clear.
         /// </summary>
         public EventHandler FileChangedHandler
         {
@@ -310,6 +314,10 @@ namespace DXMXML
                         if (oldItem is IFileChanged && fileChangedCollection.Contains(oldItem as IFileChanged))
                         {
                             fileChangedCollection.Remove(oldItem as IFileChanged);
+                            if (FileChangedHandler != null)
+                            {
+                                (oldItem as IFileChanged).FileChanged -= FileChangedHandler;
+                            }
                         }
                     }
                 }

@@ -529,8 +529,13 @@ namespace DXMXML
                     }
                 }
             }
+            else
+                xmlSchema.Canbuss.Clear();
 
-            // Add ModbusTCP configuration elements
+            // Add ModbusTCP configuration elements. With neither the server nor the clients in
+            // use, a Modbus_Tcp section the schema already holds is removed.
+            if (ModbusTCPManager.MainModbusTCPServer.Enabled == 0 && !ModbusTCPManager.MainClientConfig.InUse)
+                xmlSchema.Modbus_Tcps.Clear();
             if (ModbusTCPManager.MainModbusTCPServer.Enabled > 0)
             {
                 if (xmlSchema.Modbus_Tcps.Count == 0)
@@ -648,13 +653,24 @@ namespace DXMXML
                     }
                 }
                 // Move and Add never take items out of the collection, so old items are
-                // unregistered only on Remove, Replace and Reset-style changes.
+                // unregistered and detached only on Remove and Replace changes.
                 if (e.OldItems != null && e.Action != NotifyCollectionChangedAction.Move && e.Action != NotifyCollectionChangedAction.Add && e.OldItems.Count > 0)
                 {
                     foreach (var item in e.OldItems)
                     {
-                        if (item is IFileChanged && fileChangedCollection.Contains(item as IFileChanged))
-                            fileChangedCollection.Remove(item as IFileChanged);
+                        if (item is IFileChanged && fileChangedCollection.Remove(item as IFileChanged) && FileChangedHandler != null)
+                            (item as IFileChanged).FileChanged -= FileChangedHandler;
+                    }
+                }
+                // A Reset from Clear() carries no OldItems, so the rules no longer in any
+                // collection are unregistered and detached here.
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    var rules = ReadMaps.Concat<IFileChanged>(WriteMaps).Concat(J1939ReadRules).Concat(J1939WriteRules).Concat(ModbusTCPManager.ModbusTCPReadRules).Concat(ModbusTCPManager.ModbusTCPWriteRules).ToList();
+                    foreach (var item in fileChangedCollection.Where(x => (x is RTUBase || x is J1939CommsBase || x is ModbusTCP.ModbusTCPRule) && !rules.Contains(x)).ToList())
+                    {
+                        fileChangedCollection.Remove(item);
+                        if (FileChangedHandler != null) item.FileChanged -= FileChangedHandler;
                     }
                 }
                 // Any structural change marks the file as changed, with null event arguments.

@@ -106,13 +106,14 @@ namespace DXMXML
         public class DisplayRegister : INotifyPropertyChanged
         {
             private int _LocalRegister;
-            public static RegisterFile RegFile { get; internal set; }
+            /// <summary>The register file that holds this slot; its ranges and registers are the ones used.</summary>
+            public RegisterFile RegFile { get; }
             /// <summary>
-            /// The constructor goes through the LocalRegister setter, so RegFile has to be set
-            /// before any slot is created.
+            /// The constructor goes through the LocalRegister setter, so RegFile is set first.
             /// </summary>
-            public DisplayRegister(int i)
+            public DisplayRegister(int i, RegisterFile regFile)
             {
+                RegFile = regFile;
                 DisplayOrder = i;
                 LocalRegister = 0;
             }
@@ -132,9 +133,8 @@ namespace DXMXML
                 {
                     // Only integer, second-integer and odd float first-word registers are
                     // accepted, plus 0 for an empty slot. Anything else, including IO-Link and
-                    // virtual IDs, leaves the old value in place. The check goes through the
-                    // static RegFile, which is the last non-temporary RegisterFile built, not
-                    // necessarily the owner of this slot.
+                    // virtual IDs, leaves the old value in place. The check uses the ranges of
+                    // the register file that holds this slot.
                     if (RegFile.InRange(value) == RegisterGroup.Float ||
                         RegFile.InRange(value) == RegisterGroup.Integer ||
                         RegFile.InRange(value) == RegisterGroup.Integer2 ||
@@ -738,8 +738,7 @@ namespace DXMXML
             // Only slots whose register has LCD permissions are written. Distinct keeps the first
             // occurrence of each ID, and the list is capped at 50.
             List<int> regionListInUse = DisplayRegisterCollection.Where((DisplayRegister x) => (x.LocalRegister != 0 && x.CurrentRegisterPresenter.LCDPermsEnum > 0)).Select(x => x.LocalRegister).Distinct().Take(MaxNumberOfLCDRegisters).ToList();
-            // When no slot is in use, an existing Lcd_Params element in the schema is left as it
-            // was.
+            // When no slot is in use, an existing Lcd_Params element in the schema is removed.
             if (regionListInUse.Count > 0)
             {
                 if (xmlSchema.Lcd_Paramss.Count == 0)
@@ -763,6 +762,8 @@ namespace DXMXML
                 }
                 xmlSchema.Lcd_Paramss[0].Reg = new LiquidXmlObjects.NGGatewayConfigSchema.Ns.ConfigurationElm.Lcd_ParamsElm.RegElm() { Num = reg.ToString() };
             }
+            else
+                xmlSchema.Lcd_Paramss.Clear();
             return true;
         }
 
@@ -1104,7 +1105,6 @@ namespace DXMXML
             // Register for the event handlers.
             if(!isTemporaryInstance)
             {
-                DisplayRegister.RegFile = this;
                 LocalRegisterPresenter.EIPInputs = EIPInputs;
                 LocalRegisterPresenter.EIPOutputs = EIPOutputs;
             }
@@ -1433,7 +1433,7 @@ namespace DXMXML
             {
                 for (int count = 0; count < MaxNumberOfLCDRegisters; count++)
                 {
-                    DisplayRegisterCollection.Add(new DisplayRegister(count + 1));
+                    DisplayRegisterCollection.Add(new DisplayRegister(count + 1, this));
                 }
             }
             OnPropertyChanged("LocalRegSet");

@@ -585,9 +585,9 @@ namespace DXMXML
         #endregion
         /// <summary>
         /// Adds each new item to fileChangedCollection, even when it is not IFileChanged; in that
-        /// case a null entry is added. The current handler is attached to the new item. Clear
-        /// raises Reset with no OldItems, so items removed that way stay in fileChangedCollection
-        /// and stay subscribed.
+        /// case a null entry is added. The current handler is attached to the new item and
+        /// detached from a removed one. Clear raises Reset with no OldItems, so on Reset the items
+        /// no longer in any collection are dropped.
         /// </summary>
         private void CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -626,9 +626,25 @@ namespace DXMXML
                                     if (item is IFileChanged && fileChangedCollection.Contains(item as IFileChanged))
                                     {
                                         fileChangedCollection.Remove(item as IFileChanged);
+                                        if (this.FileChangedHandler != null)
+                                        {
+                                            (item as IFileChanged).FileChanged -= this.FileChangedHandler;
+                                        }
                                     }
                                 }
                             }
+                        }
+                    }
+                }
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    var items = this.Holidays.Concat<IFileChanged>(this.OneTimeEvents).Concat(this.WeeklyEvents).ToList();
+                    foreach (var item in fileChangedCollection.Where(x => (x is Holiday || x is EventBase) && !items.Contains(x)).ToList())
+                    {
+                        fileChangedCollection.Remove(item);
+                        if (this.FileChangedHandler != null)
+                        {
+                            item.FileChanged -= this.FileChangedHandler;
                         }
                     }
                 }
@@ -664,9 +680,8 @@ namespace DXMXML
                         ++cntr;
                         Holiday newRule = new Holiday();
                         bool validrule = true;
-                        // A missing Index leaves the Holiday default. Unlike the XElement path,
-                        // there is no lower bound of 1 here, so acceptance then depends on that
-                        // default and on InUse.
+                        // A missing Index leaves the Holiday default of 0, which, as in the
+                        // XElement path, lies outside 1..MAX_NUM_HOLIDAYS and is refused.
                         if (schHoliday.Index.HasValue) newRule.Index = schHoliday.Index.GetValueOrDefault();
                         if (schHoliday.Endday != null) newRule.EndDay = schHoliday.Endday;
                         else validrule = false;
@@ -678,7 +693,7 @@ namespace DXMXML
                         else validrule = false;
                         if (schHoliday.Name != null) newRule.Name = schHoliday.Name;
                         else validrule = false;
-                        if (validrule && newRule.InUse && !indexes.Contains(newRule.Index) && newRule.Index <= MAX_NUM_HOLIDAYS)
+                        if (validrule && newRule.InUse && !indexes.Contains(newRule.Index) && newRule.Index <= MAX_NUM_HOLIDAYS && newRule.Index >= 1)
                         {
                             // Ok to add
                             indexes.Add(newRule.Index);
@@ -852,7 +867,7 @@ namespace DXMXML
                         else validrule = false;
                         if (schHoliday.Name != null) newRule.Name = schHoliday.Name;
                         else validrule = false;
-                        if (validrule && newRule.InUse && !indexes.Contains(newRule.Index) && newRule.Index <= MAX_NUM_HOLIDAYS)
+                        if (validrule && newRule.InUse && !indexes.Contains(newRule.Index) && newRule.Index <= MAX_NUM_HOLIDAYS && newRule.Index >= 1)
                         {
                             // Ok to add
                             indexes.Add(newRule.Index);
