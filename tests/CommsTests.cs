@@ -49,9 +49,10 @@ namespace Tests
         }
 
         [Fact]
-        public void EthernetRemote_ATimedOutRequestIsRetried_AnErrorWordOrARebootStopsTheList()
+        public void EthernetRemote_ATimedOutOrQueueFullRequestIsRetried_AnErrorWordOrARebootStopsTheList()
         {
             _device.Silent = 1;
+            _device.Busy = 1;
             var retried = Api(IXNORIAMessage.APICommand.GetFWV);
             var refused = Read(200, 62, 4);
             var reboot = Api(IXNORIAMessage.APICommand.Reboot);
@@ -63,6 +64,7 @@ namespace Tests
 
             Assert.Equal(Errors.Success, retried.RXStatus);
             Assert.Contains("Timeout, retry", link.CommsBuffer);
+            Assert.Contains(link.CommsBuffer, line => line.StartsWith("QFULL"));
             Assert.Equal(Errors.BadData, refused.RXStatus);
             Assert.Equal(1, _device.Reboots);
             Assert.Equal(Errors.None, never.TXStatus);
@@ -118,7 +120,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageTimesOut()
+        public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageIsRetried()
         {
             var version = Api(IXNORIAMessage.APICommand.GetFWV);
             var read = Read(200, 0, 2);
@@ -136,7 +138,31 @@ namespace Tests
             Assert.Equal(new byte[] { 200, 3, 4, 0, 100, 0, 101 }, read.RXMessageBin.Take(7));
             Assert.Equal(Errors.Success, read.RXStatus);
             Assert.Contains("Timeout, retry", link.CommsBuffer);
+            Assert.Equal(Errors.Success, unanswered.RXStatus);
             Assert.EndsWith("Closed port /dev/ttyS0", link.CommsBuffer.Last());
+        }
+
+        [Fact]
+        public void RS232_AReplyThatKeepsGrowingEndsAtTheTimeout()
+        {
+            var version = Api(IXNORIAMessage.APICommand.GetFWV);
+            var console = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            console.Start();
+            bool streaming = true;
+            Task.Run(() => { using var peer = console.AcceptTcpClient(); peer.NoDelay = true; while (streaming) { peer.GetStream().WriteByte((byte)'x'); Thread.Sleep(5); } });
+            long elapsed = 0;
+
+            SerialPty.Run($"TCP:127.0.0.1:{((IPEndPoint)console.LocalEndpoint).Port}", port =>
+            {
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                Link(ConnectionType.RS232, port, 500).SynchronousTXRX(new[] { version });
+                elapsed = watch.ElapsedMilliseconds;
+            });
+            streaming = false;
+            console.Stop();
+
+            Assert.InRange(elapsed, 0, 10000);
+            Assert.NotEqual(Errors.Success, version.RXStatus);
         }
 
         [Fact]
@@ -169,6 +195,20 @@ namespace Tests
             Assert.Equal(new[] { "1.2.3" }, version.RXPayload);
             Assert.Equal(Errors.Success, version.RXStatus);
             Assert.True(watch.ElapsedMilliseconds >= 20000);
+        }
+
+        [Fact]
+        public void VirtualPrivateNetwork_ADeviceThatCannotBeReached_LeavesTheListUnsent()
+        {
+            var version = Api(IXNORIAMessage.APICommand.GetFWV);
+            ushort port = (ushort)_device.Port;
+            _device.Dispose();
+            using var link = new Gateway { Port = port, Connection = ConnectionType.VirtualPrivateNetwork, Address = IPAddress.Loopback };
+
+            link.SynchronousTXRX(new[] { version });
+
+            Assert.Contains("Failed to open port.", link.CommsBuffer);
+            Assert.NotEqual(Errors.Success, version.TXStatus);
         }
 
         [Fact]

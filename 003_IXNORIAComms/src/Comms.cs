@@ -1380,6 +1380,7 @@ namespace IXNORIAComms
 
                             themessage.RXStatus = Protocols.Errors.None;
                             themessage.TXStatus = Protocols.Errors.None;
+                            CommandResult = Protocols.ConnectionAction.Repeat;
                         }
                         else if (themessage.RXStatus == Protocols.Errors.Timeout)
                         {
@@ -1425,6 +1426,7 @@ namespace IXNORIAComms
                             }
                             themessage.RXStatus = Protocols.Errors.None;
                             themessage.TXStatus = Protocols.Errors.None;
+                            CommandResult = Protocols.ConnectionAction.Repeat;
                         }
                         qfullsw.Stop();
                         SleepIfNecessary(qfullsw);
@@ -1462,8 +1464,8 @@ namespace IXNORIAComms
                     {
                         CommandResult = Protocols.ConnectionAction.Repeat;
                         // An InvalidOperation on send reopens the serial port if it has closed, so the
-                        // next retry has a port to write to.
-                        if (!_CMDPort.IsOpen)
+                        // next retry has a port to write to. Network media have no serial port here.
+                        if ((_CMDisConnected == ConnectionType.RS232 || _CMDisConnected == ConnectionType.RS485) && !_CMDPort.IsOpen)
                         {
                             SetupSerialPort();
                         }
@@ -2392,22 +2394,28 @@ namespace IXNORIAComms
                         {
                             endbytesavailable = _CMDPort.BytesToRead;
                             // Keeps waiting while the byte count still changes between two 25 ms
-                            // polls, or while the read buffer is full. The reply is taken as
-                            // complete once it has stopped growing.
-                            while (startbytesavailable != endbytesavailable || (startbytesavailable >= _CMDPort.ReadBufferSize || endbytesavailable >= _CMDPort.ReadBufferSize))
+                            // polls, or while the read buffer is full, which is then drained into
+                            // the reply. The reply is taken as complete once it has stopped
+                            // growing, or once Timeout has passed since its first byte.
+                            stopwatch.Restart();
+                            while ((startbytesavailable != endbytesavailable || (startbytesavailable >= _CMDPort.ReadBufferSize || endbytesavailable >= _CMDPort.ReadBufferSize)) && stopwatch.ElapsedMilliseconds < this.Timeout)
                             {
+                                if (endbytesavailable >= _CMDPort.ReadBufferSize)
+                                {
+                                    message += _CMDPort.ReadExisting();
+                                }
                                 startbytesavailable = _CMDPort.BytesToRead;
                                 StopToken.WaitHandle.WaitOne(serialloop);
                                 endbytesavailable = _CMDPort.BytesToRead;
                             }
                             int BytesToRead = _CMDPort.BytesToRead;
-                            if (BytesToRead > 0)
+                            if (BytesToRead > 0 || message.Length > 0)
                             {
                                 if (!StopToken.IsCancellationRequested)
                                 {
                                     Byte[] buff = new Byte[BytesToRead];
                                     int nNumDataBytes = _CMDPort.BaseStream.Read(buff, 0, BytesToRead);
-                                    message = Encoding.ASCII.GetString(buff, 0, nNumDataBytes);
+                                    message += Encoding.ASCII.GetString(buff, 0, nNumDataBytes);
                                     if (this.PassThruRunning)
                                     {
                                         SerialPassThroughBuffer.Add(message);

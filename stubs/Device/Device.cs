@@ -37,6 +37,8 @@ namespace Device
         public int Reboots;
         /// <summary>Number of coming requests left unanswered, as by a device that misses them.</summary>
         public int Silent;
+        /// <summary>Number of coming requests answered QFULL, as by a device whose queue is full.</summary>
+        public int Busy;
         private const byte ACK = 0x06, NACK = 0x15;
         private const int Block = 16;
         private readonly TcpListener _listener;
@@ -133,6 +135,7 @@ namespace Device
                 try
                 {
                     if (Silent > 0) { Silent--; return null; }
+                    if (Busy > 0) { Busy--; return Encoding.ASCII.GetBytes("QFULL\r\n"); }
                     string text = Encoding.ASCII.GetString(request);
                     if (!text.StartsWith("CMD")) return Frame(request.ToList())?.ToArray() ?? (text.EndsWith("\r") ? Encoding.ASCII.GetBytes(text + "\n") : null);
                     string reply = Gateway(text.Substring(3, 4), text.Substring(7).TrimEnd('\r', '\n').Split(','));
