@@ -805,7 +805,7 @@ namespace IXNORIAComms
             {
                 AcquireVPNConnection();
             }
-            if (_CMDtcpClient != null && _CMDtcpClient != null)
+            if (_CMDtcpClient != null && _CMDtcpClient.Connected)
             {
                 CommsBuffer.Add(string.Concat("Using VPN ", CommandIPAddress, " : ", CommandTCPPort));
                 // The idle timer is stopped while traffic is in progress and restarted after a
@@ -1213,6 +1213,7 @@ namespace IXNORIAComms
             {
                 try
                 {
+                    _CMDtcpClient?.Close();
                     _CMDtcpClient = new TcpClient();
                     SetupTCPConnection();
                     if (_CMDtcpClient.Connected)
@@ -1542,6 +1543,7 @@ namespace IXNORIAComms
             {
                 try
                 {
+                    _UDPTimer.Dispose();
                     if (_UDPTokenSource != null)
                     {
                         if (!_UDPTokenSource.IsCancellationRequested)
@@ -1559,6 +1561,7 @@ namespace IXNORIAComms
                 catch { }
                 try
                 {
+                    SerialListenerTokenSource?.Cancel();
                     if (_CMDPort != null)
                     {
                         _CMDPort.Dispose();
@@ -1571,6 +1574,7 @@ namespace IXNORIAComms
                     {
                         _CMDnetworkStream.Dispose();
                     }
+                    _CMDtcpClient?.Close();
                 }
                 catch { }
             }
@@ -2994,6 +2998,8 @@ namespace IXNORIAComms
         /// <param name="retries">The retries.</param>
         private void AcquireVPNConnection(int retries = 3)
         {
+            // The client being replaced is closed first, and its stream with it.
+            _CMDtcpClient?.Close();
             _CMDtcpClient = new TcpClient();
             _CMDtcpClient.ReceiveTimeout = this.CommandTimeout;
             _CMDtcpClient.SendTimeout = this.CommandTimeout;
