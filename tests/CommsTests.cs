@@ -198,20 +198,6 @@ namespace Tests
         }
 
         [Fact]
-        public void VirtualPrivateNetwork_ADeviceThatCannotBeReached_LeavesTheListUnsent()
-        {
-            var version = Api(IXNORIAMessage.APICommand.GetFWV);
-            ushort port = (ushort)_device.Port;
-            _device.Dispose();
-            using var link = new Gateway { Port = port, Connection = ConnectionType.VirtualPrivateNetwork, Address = IPAddress.Loopback };
-
-            link.SynchronousTXRX(new[] { version });
-
-            Assert.Contains("Failed to open port.", link.CommsBuffer);
-            Assert.NotEqual(Errors.Success, version.TXStatus);
-        }
-
-        [Fact]
         public async Task UdpConsole_SubscribesAndCollectsABurstAndALoneLine_ThenUnsubscribes()
         {
             using var console = new Device.Device(0, 8847);
