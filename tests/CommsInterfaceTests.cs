@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using Comms;
 using Protocols;
 using x86UCT;
@@ -78,25 +79,31 @@ namespace Tests
             Assert.Equal(9, _device.Config[GregBus.GregBusSlidDataCode]);
         }
 
-        [Fact]
-        public void TcpIpVpn_AnOddLengthPassThroughReplyIsBadData()
+        // A peer on loopback that answers the first request it gets with the given text; its port.
+        internal static ushort AnswerOnce(string reply)
         {
             var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            var answer = System.Threading.Tasks.Task.Run(() =>
+            System.Threading.Tasks.Task.Run(() =>
             {
                 using var client = listener.AcceptTcpClient();
                 client.GetStream().Read(new byte[256]);
-                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes("RSP00073,ABC\r\n"));
+                client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes(reply));
+                Thread.Sleep(1000);
+                listener.Stop();
             });
+            return (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void TcpIpVpn_AnOddLengthPassThroughReplyIsBadData()
+        {
             var passThrough = Read(5, 4, 2);
             using var link = Link(ConnectionType.TCP_IP_VPN);
-            link.Port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            link.Port = AnswerOnce("RSP00073,ABC\r\n");
 
             link.SynchronousTXRX(new[] { passThrough }, null);
 
-            answer.Wait();
-            listener.Stop();
             Assert.Equal(Errors.BadData, passThrough.RXStatus);
         }
 

@@ -120,6 +120,18 @@ namespace Tests
         }
 
         [Fact]
+        public void EthernetRemote_AnOddLengthPassThroughReplyIsBadData()
+        {
+            var passThrough = Read(5, 4, 2);
+            using var link = Link(ConnectionType.EthernetRemote);
+            link.Port = AnswerOnce("RSP00073,ABC\r\n");
+
+            link.SynchronousTXRX(new[] { passThrough });
+
+            Assert.Equal(Errors.BadData, passThrough.RXStatus);
+        }
+
+        [Fact]
         public void RS232_MessagesGoAsGatewayTextOnTheSerialPort_AndAnUnansweredModbusMessageIsRetried()
         {
             var version = Api(IXNORIAMessage.APICommand.GetFWV);

@@ -1724,7 +1724,13 @@ namespace IXNORIAComms
                     case Protocols.PacketFormat.Binary:
                     default:
                         // Each pair of hex characters becomes one byte, in the order received.
+                        // An odd count of characters is bad data.
                         List<char> hex = new List<char>(message.ToCharArray());
+                        if (hex.Count % 2 != 0)
+                        {
+                            themessage.RXStatus = Protocols.Errors.BadData;
+                            return;
+                        }
                         while (hex.Count != 0)
                         {
                             byte thebyte = byte.Parse(new string(hex.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
