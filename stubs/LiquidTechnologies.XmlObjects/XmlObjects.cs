@@ -1,5 +1,5 @@
 // Stand-in for the XML-binding runtime (namespace LiquidTechnologies.XmlObjects) that the generated
-// classes of 007_ and 008_ derive from and are annotated with. No registry serves that runtime.
+// classes of LiquidXmlObjects.NGGatewayConfigSchema(R2) derive from and are annotated with. No registry serves that runtime.
 // Nothing in the project reads or writes XML text through it, so it declares only the base class,
 // the attribute classes, their enums and the namespaces that the generated files name.
 namespace LiquidTechnologies.XmlObjects
