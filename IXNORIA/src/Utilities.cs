@@ -37,7 +37,7 @@ namespace IXNORIA
       }
     }
 
-    public static bool LegalCharacters(string str, Utilities.CharactersToCheck validate = Utilities.CharactersToCheck.Standard)
+    public static bool LegalCharacters(string str, CharactersToCheck validate = CharactersToCheck.Standard)
     {
       bool flag = false;
       // Null input leaves the result false.
@@ -46,15 +46,15 @@ namespace IXNORIA
         char[] chArray1 = str.ToCharArray();
         // Round-tripping through ASCII turns every non-ASCII character into '?', so the comparison
         // fails for any non-ASCII input; a '?' typed by the user survives unchanged.
-        char[] chars = Utilities.StringEncoding.GetChars(Utilities.StringEncoding.GetBytes(str));
-        flag = ((IEnumerable<char>) chArray1).SequenceEqual<char>((IEnumerable<char>) chars);
+        char[] chars = StringEncoding.GetChars(StringEncoding.GetBytes(str));
+        flag = chArray1.SequenceEqual(chars);
         if (flag)
         {
-          if (validate == Utilities.CharactersToCheck.FileName)
+          if (validate == CharactersToCheck.FileName)
           {
-                char[] source1 = Array.FindAll<char>(chars, (Predicate<char>) (c => !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && !((IEnumerable<char>)Utilities.BannedFromFileSystem).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c))));
-            char[] source2 = Array.FindAll<char>(chars, (Predicate<char>) (c => c == '.'));
-            char[] source3 = Array.FindAll<char>(chars, (Predicate<char>) (c => c == '/'));
+                char[] source1 = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && !BannedFromFileSystem.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c)));
+            char[] source2 = Array.FindAll(chars, c => c == '.');
+            char[] source3 = Array.FindAll(chars, c => c == '/');
             // The name needs exactly one '.'. The '.' and '/' are counted apart because both are
             // excluded from source1.
             if (source2.Length == 1 && source1.Length + source2.Length + source3.Length == chars.Length)
@@ -65,12 +65,12 @@ namespace IXNORIA
           else
           {
             char[] chArray2 = new char[1];
-            if (validate == Utilities.CharactersToCheck.Standard)
-              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
-            else if (validate == Utilities.CharactersToCheck.HTTPHeader)
-              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsLetterOrDigit(c) || c == ' ' || ((IEnumerable<char>) Utilities.HTTPHeaderAllowedSpecial).Contains<char>(c)));
-            else if (validate == Utilities.CharactersToCheck.Notes)
-              chArray2 = Array.FindAll<char>(chars, (Predicate<char>) (c => ((IEnumerable<char>) Environment.NewLine).Contains<char>(c) || char.IsWhiteSpace(c) || !((IEnumerable<char>) Utilities.BannedCharacters).Contains<char>(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c))));
+            if (validate == CharactersToCheck.Standard)
+              chArray2 = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
+            else if (validate == CharactersToCheck.HTTPHeader)
+              chArray2 = Array.FindAll(chars, c => char.IsLetterOrDigit(c) || c == ' ' || HTTPHeaderAllowedSpecial.Contains(c));
+            else if (validate == CharactersToCheck.Notes)
+              chArray2 = Array.FindAll(chars, c => Environment.NewLine.Contains(c) || char.IsWhiteSpace(c) || !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
                 flag = chArray2.Length == chars.Length;
           }
         }
@@ -83,10 +83,10 @@ namespace IXNORIA
       bool flag = true;
       if (str != null)
       {
-        char[] chars = Utilities.StringEncoding.GetChars(Utilities.StringEncoding.GetBytes(str));
+        char[] chars = StringEncoding.GetChars(StringEncoding.GetBytes(str));
         // An empty string passes, since 0 digits equals 0 characters. Non-ASCII digits become '?'
         // and fail.
-        if (Array.FindAll<char>(chars, (Predicate<char>) (c => char.IsDigit(c))).Length != chars.Length)
+        if (Array.FindAll(chars, c => char.IsDigit(c)).Length != chars.Length)
           flag = false;
       }
       else
