@@ -39,67 +39,67 @@ namespace IXNORIA
 
     public static bool LegalCharacters(string str, CharactersToCheck validate = CharactersToCheck.Standard)
     {
-      bool flag = false;
+      bool legal = false;
       // Null input leaves the result false.
       if (str != null)
       {
-        char[] chArray1 = str.ToCharArray();
+        char[] original = str.ToCharArray();
         // Round-tripping through ASCII turns every non-ASCII character into '?', so the comparison
         // fails for any non-ASCII input; a '?' typed by the user survives unchanged.
         char[] chars = StringEncoding.GetChars(StringEncoding.GetBytes(str));
-        flag = chArray1.SequenceEqual(chars);
-        if (flag)
+        legal = original.SequenceEqual(chars);
+        if (legal)
         {
           if (validate == CharactersToCheck.FileName)
           {
-                char[] source1 = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && !BannedFromFileSystem.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c)));
-            char[] source2 = Array.FindAll(chars, c => c == '.');
-            char[] source3 = Array.FindAll(chars, c => c == '/');
+                char[] nameChars = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && !BannedFromFileSystem.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c)));
+            char[] dots = Array.FindAll(chars, c => c == '.');
+            char[] slashes = Array.FindAll(chars, c => c == '/');
             // The name needs exactly one '.'. The '.' and '/' are counted apart because both are
-            // excluded from source1.
-            if (source2.Length == 1 && source1.Length + source2.Length + source3.Length == chars.Length)
-              flag = str.Split(new string[1]{ "/" }, StringSplitOptions.RemoveEmptyEntries).Length == source3.Length + 1 && str.IndexOf('.') - str.LastIndexOf('/') > 1;
+            // excluded from nameChars.
+            if (dots.Length == 1 && nameChars.Length + dots.Length + slashes.Length == chars.Length)
+              legal = str.Split(new string[1]{ "/" }, StringSplitOptions.RemoveEmptyEntries).Length == slashes.Length + 1 && str.IndexOf('.') - str.LastIndexOf('/') > 1;
             else
-              flag = false;
+              legal = false;
           }
           else
           {
-            char[] chArray2 = new char[1];
+            char[] allowed = new char[1];
             if (validate == CharactersToCheck.Standard)
-              chArray2 = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
+              allowed = Array.FindAll(chars, c => !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsWhiteSpace(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
             else if (validate == CharactersToCheck.HTTPHeader)
-              chArray2 = Array.FindAll(chars, c => char.IsLetterOrDigit(c) || c == ' ' || HTTPHeaderAllowedSpecial.Contains(c));
+              allowed = Array.FindAll(chars, c => char.IsLetterOrDigit(c) || c == ' ' || HTTPHeaderAllowedSpecial.Contains(c));
             else if (validate == CharactersToCheck.Notes)
-              chArray2 = Array.FindAll(chars, c => Environment.NewLine.Contains(c) || char.IsWhiteSpace(c) || !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
-                flag = chArray2.Length == chars.Length;
+              allowed = Array.FindAll(chars, c => Environment.NewLine.Contains(c) || char.IsWhiteSpace(c) || !BannedCharacters.Contains(c) && (char.IsLetterOrDigit(c) || char.IsPunctuation(c) || char.IsSymbol(c)));
+                legal = allowed.Length == chars.Length;
           }
         }
       }
-      return flag;
+      return legal;
     }
 
     public static bool IntegerNumericsOnly(string str)
     {
-      bool flag = true;
+      bool numeric = true;
       if (str != null)
       {
         char[] chars = StringEncoding.GetChars(StringEncoding.GetBytes(str));
         // An empty string passes, since 0 digits equals 0 characters. Non-ASCII digits become '?'
         // and fail.
         if (Array.FindAll(chars, c => char.IsDigit(c)).Length != chars.Length)
-          flag = false;
+          numeric = false;
       }
       else
-        flag = false;
-      return flag;
+        numeric = false;
+      return numeric;
     }
 
     public static string GetEnumDescription(Enum value)
     {
       // The value must name a single defined member; otherwise GetField finds no field.
-      var DXMetadata =(DescriptionAttribute[])(value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false));
-      if (DXMetadata != null && DXMetadata.Length > 0)
-        return DXMetadata[0].Description;
+      var descriptions =(DescriptionAttribute[])(value.GetType().GetField(value.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false));
+      if (descriptions != null && descriptions.Length > 0)
+        return descriptions[0].Description;
       // Members without a Description fall back to their name.
       return value.ToString();
     }
