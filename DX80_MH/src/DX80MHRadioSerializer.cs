@@ -42,7 +42,7 @@ namespace DX80_MH
             RadioToXElement(theRadio, xmlDoc);
 
             // configure our serialization parameters
-            XmlWriterSettings XmlStreamSettings = new System.Xml.XmlWriterSettings();
+            XmlWriterSettings XmlStreamSettings = new XmlWriterSettings();
             XmlStreamSettings.OmitXmlDeclaration = false;
             XmlStreamSettings.Indent = true;
             XmlStreamSettings.CloseOutput = true;
@@ -152,7 +152,7 @@ namespace DX80_MH
                 {
                     // The type text is returned exactly as stored; an empty type element gives the
                     // same empty string as a failed parse.
-                    TypeContent = radioConfigElement.Element(RadioTypeElement).Value.ToString();
+                    TypeContent = radioConfigElement.Element(RadioTypeElement).Value;
 
                     // 3. Purge the supplied dictionary and register the radio configuration.  
                     regValues.Clear();
@@ -167,8 +167,8 @@ namespace DX80_MH
                            )
                         {
                             //otherwise, we hvae valid attribute...let's parse out the reg number
-                            if (UInt16.TryParse(register.Attribute(RegisterIDAttribute).Value.ToString(), out regID) &&
-                                UInt16.TryParse(register.Value.ToString(), RegValueFormatStyle, CultureInfo.InvariantCulture, out regVal)
+                            if (UInt16.TryParse(register.Attribute(RegisterIDAttribute).Value, out regID) &&
+                                UInt16.TryParse(register.Value, RegValueFormatStyle, CultureInfo.InvariantCulture, out regVal)
                                 )
                             {
                                 // found 'em both...let's add it
