@@ -80,16 +80,16 @@ namespace DX80_MH
                 List<UInt16> RegisterIndexList = ConfigDictionary.Keys.ToList();
                 //      sort the registers by their ascending index
                 RegisterIndexList.Sort();
-                foreach (UInt16 RegistIndex in RegisterIndexList)
+                foreach (UInt16 RegisterIndex in RegisterIndexList)
                 {
                     XElement RegElement = new XElement(RegisterElement);
                     // Register IDs are written in decimal, unlike the values, and are read back
                     // with a plain decimal parse.
-                    RegElement.Add(new XAttribute(RegisterIDAttribute, RegistIndex.ToString()));
+                    RegElement.Add(new XAttribute(RegisterIDAttribute, RegisterIndex.ToString()));
                     // Values are written as four uppercase hex digits without a prefix, e.g.
                     // 0x00AB becomes "00AB"; the reader parses them back with HexNumber, so the
                     // two formats must change together.
-                    RegElement.Value = ConfigDictionary[RegistIndex].ToString(RegValueFormatSpecifier);
+                    RegElement.Value = ConfigDictionary[RegisterIndex].ToString(RegValueFormatSpecifier);
                     ConfigurationElement.Add(RegElement);
                 }
                 TheRadioElement.Add(ConfigurationElement);
