@@ -40,8 +40,7 @@ namespace IXNORIAComms
         const int MAX_PASSTHRU_CHARS_PER_MESSAGE = 500; // Unclear why 500 chars per message is a hard limit for the FW
         const int SLEEP_AFTER_REBOOT = 1500;
         /// <summary>
-        /// Slave ID of the baseboard. A IXNORIA message whose command number equals this value is
-        /// treated as a reboot request.
+        /// Slave ID of the baseboard.
         /// </summary>
         const int IXNORIABaseboardSLID = 200;
         const int DXMLCDSLID = 201;
@@ -723,7 +722,7 @@ namespace IXNORIAComms
             // timer. It does not expect a reply.
             _UDPSubscribe = new Protocols.IXNORIAMessage()
             {
-                TXCommandEnum = (Protocols.IXNORIAMessage.APICommand)SLEEP_AFTER_REBOOT,
+                TXCommandEnum = Protocols.IXNORIAMessage.APICommand.SubscribeToUDPConsole,
                 ExpectsResponse = false
             };
             _UDPSubscribe.TXPayload = new List<String>() { "1,1" };
@@ -751,9 +750,9 @@ namespace IXNORIAComms
             // A null token is replaced with one that is never cancelled, so TXRX can always wait
             // on StopToken.WaitHandle.
             StopToken = ct ?? new CancellationToken(false);
-            // Messages that carry the baseboard slave ID as the command number mark the list as
+            // Messages that carry the Reboot command mark the list as
             // one that reboots the device. The media handlers then reacquire ports after sending.
-            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList.Cast<Protocols.ISynchronousComms>() where dm is Protocols.IXNORIAMessage && (int)(dm as Protocols.IXNORIAMessage).TXCommandEnum == IXNORIABaseboardSLID select dm;
+            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList.Cast<Protocols.ISynchronousComms>() where dm is Protocols.IXNORIAMessage && (dm as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot select dm;
 
             // While this flag is set, AllocateSerialListener and DeAllocateSerialPort leave the
             // shared port alone. Every exit path below clears it again, including the throws.
@@ -1324,13 +1323,13 @@ namespace IXNORIAComms
                         if (themessage is Protocols.IXNORIAMessage)
                         {
                             Protocols.IXNORIAMessage dxmm = themessage as Protocols.IXNORIAMessage;
-                            // A message whose command number equals the baseboard slave ID is
-                            // marked failed as soon as it is sent, without reading a reply.
+                            // A Reboot message is marked failed as soon as it is sent, without
+                            // reading a reply.
                             // SynchronousTXRX also collects these messages into the reboot list.
-                            if ((int)dxmm.TXCommandEnum == IXNORIABaseboardSLID)
+                            if (dxmm.TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot)
                             {
                                 CommandResult = Protocols.ConnectionAction.Stop;
-                                dxmm.RXCommandEnum = (Protocols.IXNORIAMessage.APICommand)IXNORIABaseboardSLID;
+                                dxmm.RXCommandEnum = Protocols.IXNORIAMessage.APICommand.Reboot;
                                 dxmm.RXErrorCode = Protocols.IXNORIAErrors.UNSUPPORTED;
                                 break;
                             }
