@@ -752,7 +752,7 @@ namespace IXNORIAComms
             StopToken = ct ?? new CancellationToken(false);
             // Messages that carry the Reboot command mark the list as
             // one that reboots the device. The media handlers then reacquire ports after sending.
-            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList.Cast<Protocols.ISynchronousComms>() where dm is Protocols.IXNORIAMessage && (dm as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot select dm;
+            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList where dm is Protocols.IXNORIAMessage && (dm as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot select dm;
 
             // While this flag is set, AllocateSerialListener and DeAllocateSerialPort leave the
             // shared port alone. Every exit path below clears it again, including the throws.
@@ -1156,9 +1156,9 @@ namespace IXNORIAComms
             // bytes gives 3 × 25000 + 5000 = 80000 ms. That amount is added to CommandTimeout, and
             // only if it is larger than the current timeout. Files under 65535 bytes take the else
             // branch.
-            if (fileSize != 0 && ((int)fileSize / 65535) >= 1)
+            if (fileSize != 0 && (fileSize / 65535) >= 1)
             {
-                int adjustvalue = (int)(((int)((int)(fileSize / 65535) * 25000)) + SERIAL_TIMEOUT);
+                int adjustvalue = fileSize / 65535 * 25000 + SERIAL_TIMEOUT;
                 if (adjustvalue > CommandTimeout)
                 {
                     CommandTimeout += adjustvalue;
@@ -2558,7 +2558,7 @@ namespace IXNORIAComms
                         }
                         _CMDtcpClient.ReceiveTimeout = this.CommandTimeout;
                         _CMDtcpClient.SendTimeout = this.CommandTimeout;
-                        _CMDtcpClient.Connect(CommandIPAddress, (int)CommandTCPPort);
+                        _CMDtcpClient.Connect(CommandIPAddress, CommandTCPPort);
                         _CMDnetworkStream = _CMDtcpClient.GetStream();
                         _CMDnetworkStream.ReadTimeout = this.CommandTimeout;
                         _CMDnetworkStream.WriteTimeout = this.CommandTimeout;
@@ -3017,7 +3017,7 @@ namespace IXNORIAComms
                 {
                     // One client is reused across all attempts, with a 10 s sleep after each
                     // failed one. After 3 failures the client is left unconnected.
-                    _CMDtcpClient.Connect(CommandIPAddress, (int)CommandTCPPort);
+                    _CMDtcpClient.Connect(CommandIPAddress, CommandTCPPort);
                 }
                 catch (System.Net.Sockets.SocketException)
                 {
