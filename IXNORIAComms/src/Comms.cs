@@ -1607,8 +1607,7 @@ namespace IXNORIAComms
                 }
             }
 
-            var message = command.ToString();
-            return message;
+            return command.ToString();
         }
         private string ConvertMessageToIXNORIARemoteReadWriteOrPassThru(Protocols.ISynchronousComms themessage)
         {
@@ -2261,8 +2260,7 @@ namespace IXNORIAComms
                     if (theMessage is Protocols.DX80MH_ModbusMessage || theMessage is Protocols.DX80ModbusMessage)
                     {
                         localmessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage);
-                        string LogInMsg = "Converted to IXNORIA message: " + localmessage;
-                        CommsBuffer.Add(LogInMsg);
+                        CommsBuffer.Add("Converted to IXNORIA message: " + localmessage);
                     }
                     else
                     {
@@ -2374,8 +2372,7 @@ namespace IXNORIAComms
                 {
                     int startbytesavailable = 0;
                     int endbytesavailable = 0;
-                    Stopwatch stopwatch = new Stopwatch();
-                    stopwatch = Stopwatch.StartNew();
+                    Stopwatch stopwatch = Stopwatch.StartNew();
                     // Polls every 25 ms until the first byte arrives or Timeout runs out.
                     while (stopwatch.ElapsedMilliseconds < this.Timeout)
                     {
@@ -3009,8 +3006,7 @@ namespace IXNORIAComms
             _CMDtcpClient.ReceiveTimeout = this.CommandTimeout;
             _CMDtcpClient.SendTimeout = this.CommandTimeout;
             // Linger is turned off, so Close returns at once instead of waiting to drain.
-            LingerOption lingeropt = new LingerOption(false, 0);
-            _CMDtcpClient.LingerState = lingeropt;
+            _CMDtcpClient.LingerState = new LingerOption(false, 0);
             for (int i = 0; i < retries; i++)
             {
                 try
