@@ -1275,7 +1275,7 @@ namespace IXNORIAComms
                 // retry loop. SerialRX, the passthrough conversion and the remote read/write
                 // conversion all read Timeout, so the raised value applies to the whole exchange
                 // for that message.
-                int commandSpecificTimeout = Timeout;
+                int originalTimeout = Timeout;
                 if (themessage.TXMessage.Contains("CMD1001WLConfig.xml"))
                 {
                     Timeout = 25000;
@@ -1489,7 +1489,7 @@ namespace IXNORIAComms
                 }
                 // Restores the timeout saved before the per-command override, so a WLConfig.xml
                 // upload does not change the timeout for later messages.
-                Timeout = commandSpecificTimeout;//set the timeout back to the original value
+                Timeout = originalTimeout;//set the timeout back to the original value
 
                 if (CommandResult == Protocols.ConnectionAction.None || CommandResult == Protocols.ConnectionAction.Stop || CommandResult == Protocols.ConnectionAction.Repeat)
                 {
@@ -1638,16 +1638,16 @@ namespace IXNORIAComms
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
                     if (transobj.TXCommandEnum == Protocols.DX80MH_ModbusMessage.Command.WriteMultiple)
                     {
-                        byte[] bytelog = new byte[2];
+                        byte[] registerbytes = new byte[2];
                         // Register values start at payload index 5 as high byte then low byte.
                         // They are swapped into little-endian order for BitConverter. For example,
                         // bytes 0x01 0x2C give 300.
                         for (int i = 5; i < transobj.TXPayload.Count; i += 2) //payload has writes pairs of bytes forward endian encoded  
                         {
-                            bytelog[1] = transobj.TXPayload[i];
-                            bytelog[0] = transobj.TXPayload[i + 1];
+                            registerbytes[1] = transobj.TXPayload[i];
+                            registerbytes[0] = transobj.TXPayload[i + 1];
                             command.Append(',');
-                            command.Append(BitConverter.ToUInt16(bytelog, 0).ToString());
+                            command.Append(BitConverter.ToUInt16(registerbytes, 0).ToString());
                         }
                     }
                 }
@@ -1669,13 +1669,13 @@ namespace IXNORIAComms
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
                     if (transobj.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                     {
-                        byte[] bytelog = new byte[2];
+                        byte[] registerbytes = new byte[2];
                         for (int i = 5; i < transobj.TXPayload.Count; i += 2) //payload has writes pairs of bytes forward endian encoded  
                         {
-                            bytelog[1] = transobj.TXPayload[i];
-                            bytelog[0] = transobj.TXPayload[i + 1];
+                            registerbytes[1] = transobj.TXPayload[i];
+                            registerbytes[0] = transobj.TXPayload[i + 1];
                             command.Append(',');
-                            command.Append(BitConverter.ToUInt16(bytelog, 0).ToString());
+                            command.Append(BitConverter.ToUInt16(registerbytes, 0).ToString());
                         }
                     }
                 }
@@ -1758,11 +1758,11 @@ namespace IXNORIAComms
             if (!string.IsNullOrWhiteSpace(raw) == true && raw.Length >= REPLYHEAD.Length && raw.Contains(REPLYHEAD))
             {
                 int starthead = raw.IndexOf(REPLYHEAD);
-                var LogInLengthAsChar = new string(raw.Skip(REPLYHEAD.Length + starthead).TakeWhile(x => x != ',').ToArray());
+                var lengthAsText = new string(raw.Skip(REPLYHEAD.Length + starthead).TakeWhile(x => x != ',').ToArray());
                 int messagelen = 0;
-                if (int.TryParse(LogInLengthAsChar, out messagelen))
+                if (int.TryParse(lengthAsText, out messagelen))
                 {
-                    message = new string(raw.Skip(REPLYHEAD.Length + starthead + LogInLengthAsChar.Length + 1).Take(messagelen).ToArray());
+                    message = new string(raw.Skip(REPLYHEAD.Length + starthead + lengthAsText.Length + 1).Take(messagelen).ToArray());
                     valid = message.Length == messagelen;
                     if (!valid)
                     {
@@ -2322,8 +2322,8 @@ namespace IXNORIAComms
             // Estimates the time the echo takes on the wire at 8 bits per byte. For example,
             // 115200 baud gives 14400 bytes/s, so 100 bytes take 6 ms. A result that is a multiple
             // of 25, including 0, is raised by 25 ms. The loop then waits at most 5 such periods.
-            var bytesInOneByte = this._CMDPort.BaudRate / 8;
-            var milliseconds = (numBytesSent * 1000) / bytesInOneByte;
+            var bytesPerSecond = this._CMDPort.BaudRate / 8;
+            var milliseconds = (numBytesSent * 1000) / bytesPerSecond;
             if (milliseconds % 25 == 0)
             {
 
@@ -2756,8 +2756,8 @@ namespace IXNORIAComms
                     {
                         localmessage = theMessage.TXMessage;
                     }
-                    byte[] bytelog = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
-                    _CMDnetworkStream.Write(bytelog, 0, bytelog.Length);
+                    byte[] outbytes = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
+                    _CMDnetworkStream.Write(outbytes, 0, outbytes.Length);
                     status = Protocols.Errors.Success;
                 }
                 else
@@ -2843,8 +2843,8 @@ namespace IXNORIAComms
                 {
                     localmessage = theMessage.TXMessage;
                 }
-                byte[] bytelog = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
-                _CMDnetworkStream.Write(bytelog, 0, bytelog.Length);
+                byte[] outbytes = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
+                _CMDnetworkStream.Write(outbytes, 0, outbytes.Length);
                 if (!StopToken.IsCancellationRequested)
                 {
                     // On VPN every command waits VPN_SLEEP_AFTER_TX (20 s) before reading, unless
