@@ -40,8 +40,7 @@ namespace IXNORIAComms
         const int MAX_PASSTHRU_CHARS_PER_MESSAGE = 500; // Unclear why 500 chars per message is a hard limit for the FW
         const int SLEEP_AFTER_REBOOT = 1500;
         /// <summary>
-        /// Slave ID of the baseboard. A IXNORIA message whose command number equals this value is
-        /// treated as a reboot request.
+        /// Slave ID of the baseboard.
         /// </summary>
         const int IXNORIABaseboardSLID = 200;
         const int DXMLCDSLID = 201;
@@ -723,7 +722,7 @@ namespace IXNORIAComms
             // timer. It does not expect a reply.
             _UDPSubscribe = new Protocols.IXNORIAMessage()
             {
-                TXCommandEnum = (Protocols.IXNORIAMessage.APICommand)SLEEP_AFTER_REBOOT,
+                TXCommandEnum = Protocols.IXNORIAMessage.APICommand.SubscribeToUDPConsole,
                 ExpectsResponse = false
             };
             _UDPSubscribe.TXPayload = new List<String>() { "1,1" };
@@ -751,9 +750,9 @@ namespace IXNORIAComms
             // A null token is replaced with one that is never cancelled, so TXRX can always wait
             // on StopToken.WaitHandle.
             StopToken = ct ?? new CancellationToken(false);
-            // Messages that carry the baseboard slave ID as the command number mark the list as
+            // Messages that carry the Reboot command mark the list as
             // one that reboots the device. The media handlers then reacquire ports after sending.
-            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList.Cast<Protocols.ISynchronousComms>() where dm is Protocols.IXNORIAMessage && (int)(dm as Protocols.IXNORIAMessage).TXCommandEnum == IXNORIABaseboardSLID select dm;
+            IEnumerable<Protocols.ISynchronousComms> rebootlist = from dm in messageList where dm is Protocols.IXNORIAMessage && (dm as Protocols.IXNORIAMessage).TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot select dm;
 
             // While this flag is set, AllocateSerialListener and DeAllocateSerialPort leave the
             // shared port alone. Every exit path below clears it again, including the throws.
@@ -1157,9 +1156,9 @@ namespace IXNORIAComms
             // bytes gives 3 × 25000 + 5000 = 80000 ms. That amount is added to CommandTimeout, and
             // only if it is larger than the current timeout. Files under 65535 bytes take the else
             // branch.
-            if (fileSize != 0 && ((int)fileSize / 65535) >= 1)
+            if (fileSize != 0 && (fileSize / 65535) >= 1)
             {
-                int adjustvalue = (int)(((int)((int)(fileSize / 65535) * 25000)) + SERIAL_TIMEOUT);
+                int adjustvalue = fileSize / 65535 * 25000 + SERIAL_TIMEOUT;
                 if (adjustvalue > CommandTimeout)
                 {
                     CommandTimeout += adjustvalue;
@@ -1276,7 +1275,7 @@ namespace IXNORIAComms
                 // retry loop. SerialRX, the passthrough conversion and the remote read/write
                 // conversion all read Timeout, so the raised value applies to the whole exchange
                 // for that message.
-                int commandSpecificTimeout = Timeout;
+                int originalTimeout = Timeout;
                 if (themessage.TXMessage.Contains("CMD1001WLConfig.xml"))
                 {
                     Timeout = 25000;
@@ -1324,13 +1323,13 @@ namespace IXNORIAComms
                         if (themessage is Protocols.IXNORIAMessage)
                         {
                             Protocols.IXNORIAMessage dxmm = themessage as Protocols.IXNORIAMessage;
-                            // A message whose command number equals the baseboard slave ID is
-                            // marked failed as soon as it is sent, without reading a reply.
+                            // A Reboot message is marked failed as soon as it is sent, without
+                            // reading a reply.
                             // SynchronousTXRX also collects these messages into the reboot list.
-                            if ((int)dxmm.TXCommandEnum == IXNORIABaseboardSLID)
+                            if (dxmm.TXCommandEnum == Protocols.IXNORIAMessage.APICommand.Reboot)
                             {
                                 CommandResult = Protocols.ConnectionAction.Stop;
-                                dxmm.RXCommandEnum = (Protocols.IXNORIAMessage.APICommand)IXNORIABaseboardSLID;
+                                dxmm.RXCommandEnum = Protocols.IXNORIAMessage.APICommand.Reboot;
                                 dxmm.RXErrorCode = Protocols.IXNORIAErrors.UNSUPPORTED;
                                 break;
                             }
@@ -1490,7 +1489,7 @@ namespace IXNORIAComms
                 }
                 // Restores the timeout saved before the per-command override, so a WLConfig.xml
                 // upload does not change the timeout for later messages.
-                Timeout = commandSpecificTimeout;//set the timeout back to the original value
+                Timeout = originalTimeout;//set the timeout back to the original value
 
                 if (CommandResult == Protocols.ConnectionAction.None || CommandResult == Protocols.ConnectionAction.Stop || CommandResult == Protocols.ConnectionAction.Repeat)
                 {
@@ -1608,8 +1607,7 @@ namespace IXNORIAComms
                 }
             }
 
-            var message = command.ToString();
-            return message;
+            return command.ToString();
         }
         private string ConvertMessageToIXNORIARemoteReadWriteOrPassThru(Protocols.ISynchronousComms themessage)
         {
@@ -1640,16 +1638,16 @@ namespace IXNORIAComms
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
                     if (transobj.TXCommandEnum == Protocols.DX80MH_ModbusMessage.Command.WriteMultiple)
                     {
-                        byte[] bytelog = new byte[2];
+                        byte[] registerbytes = new byte[2];
                         // Register values start at payload index 5 as high byte then low byte.
                         // They are swapped into little-endian order for BitConverter. For example,
                         // bytes 0x01 0x2C give 300.
                         for (int i = 5; i < transobj.TXPayload.Count; i += 2) //payload has writes pairs of bytes forward endian encoded  
                         {
-                            bytelog[1] = transobj.TXPayload[i];
-                            bytelog[0] = transobj.TXPayload[i + 1];
+                            registerbytes[1] = transobj.TXPayload[i];
+                            registerbytes[0] = transobj.TXPayload[i + 1];
                             command.Append(',');
-                            command.Append(BitConverter.ToUInt16(bytelog, 0).ToString());
+                            command.Append(BitConverter.ToUInt16(registerbytes, 0).ToString());
                         }
                     }
                 }
@@ -1671,13 +1669,13 @@ namespace IXNORIAComms
                     command.Append(string.Format("{0}{1},{2},{3},{4},{5}", cmd, (transobj.TXStartRegister + 1).ToString(), transobj.TXRegisterCount.ToString(), transobj.Address.ToString(), 0, Timeout.ToString()));
                     if (transobj.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                     {
-                        byte[] bytelog = new byte[2];
+                        byte[] registerbytes = new byte[2];
                         for (int i = 5; i < transobj.TXPayload.Count; i += 2) //payload has writes pairs of bytes forward endian encoded  
                         {
-                            bytelog[1] = transobj.TXPayload[i];
-                            bytelog[0] = transobj.TXPayload[i + 1];
+                            registerbytes[1] = transobj.TXPayload[i];
+                            registerbytes[0] = transobj.TXPayload[i + 1];
                             command.Append(',');
-                            command.Append(BitConverter.ToUInt16(bytelog, 0).ToString());
+                            command.Append(BitConverter.ToUInt16(registerbytes, 0).ToString());
                         }
                     }
                 }
@@ -1760,11 +1758,11 @@ namespace IXNORIAComms
             if (!string.IsNullOrWhiteSpace(raw) == true && raw.Length >= REPLYHEAD.Length && raw.Contains(REPLYHEAD))
             {
                 int starthead = raw.IndexOf(REPLYHEAD);
-                var LogInLengthAsChar = new string(raw.Skip(REPLYHEAD.Length + starthead).TakeWhile(x => x != ',').ToArray());
+                var lengthAsText = new string(raw.Skip(REPLYHEAD.Length + starthead).TakeWhile(x => x != ',').ToArray());
                 int messagelen = 0;
-                if (int.TryParse(LogInLengthAsChar, out messagelen))
+                if (int.TryParse(lengthAsText, out messagelen))
                 {
-                    message = new string(raw.Skip(REPLYHEAD.Length + starthead + LogInLengthAsChar.Length + 1).Take(messagelen).ToArray());
+                    message = new string(raw.Skip(REPLYHEAD.Length + starthead + lengthAsText.Length + 1).Take(messagelen).ToArray());
                     valid = message.Length == messagelen;
                     if (!valid)
                     {
@@ -2262,8 +2260,7 @@ namespace IXNORIAComms
                     if (theMessage is Protocols.DX80MH_ModbusMessage || theMessage is Protocols.DX80ModbusMessage)
                     {
                         localmessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage);
-                        string LogInMsg = "Converted to IXNORIA message: " + localmessage;
-                        CommsBuffer.Add(LogInMsg);
+                        CommsBuffer.Add("Converted to IXNORIA message: " + localmessage);
                     }
                     else
                     {
@@ -2325,8 +2322,8 @@ namespace IXNORIAComms
             // Estimates the time the echo takes on the wire at 8 bits per byte. For example,
             // 115200 baud gives 14400 bytes/s, so 100 bytes take 6 ms. A result that is a multiple
             // of 25, including 0, is raised by 25 ms. The loop then waits at most 5 such periods.
-            var bytesInOneByte = this._CMDPort.BaudRate / 8;
-            var milliseconds = (numBytesSent * 1000) / bytesInOneByte;
+            var bytesPerSecond = this._CMDPort.BaudRate / 8;
+            var milliseconds = (numBytesSent * 1000) / bytesPerSecond;
             if (milliseconds % 25 == 0)
             {
 
@@ -2375,8 +2372,7 @@ namespace IXNORIAComms
                 {
                     int startbytesavailable = 0;
                     int endbytesavailable = 0;
-                    Stopwatch stopwatch = new Stopwatch();
-                    stopwatch = Stopwatch.StartNew();
+                    Stopwatch stopwatch = Stopwatch.StartNew();
                     // Polls every 25 ms until the first byte arrives or Timeout runs out.
                     while (stopwatch.ElapsedMilliseconds < this.Timeout)
                     {
@@ -2559,7 +2555,7 @@ namespace IXNORIAComms
                         }
                         _CMDtcpClient.ReceiveTimeout = this.CommandTimeout;
                         _CMDtcpClient.SendTimeout = this.CommandTimeout;
-                        _CMDtcpClient.Connect(CommandIPAddress, (int)CommandTCPPort);
+                        _CMDtcpClient.Connect(CommandIPAddress, CommandTCPPort);
                         _CMDnetworkStream = _CMDtcpClient.GetStream();
                         _CMDnetworkStream.ReadTimeout = this.CommandTimeout;
                         _CMDnetworkStream.WriteTimeout = this.CommandTimeout;
@@ -2760,8 +2756,8 @@ namespace IXNORIAComms
                     {
                         localmessage = theMessage.TXMessage;
                     }
-                    byte[] bytelog = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
-                    _CMDnetworkStream.Write(bytelog, 0, bytelog.Length);
+                    byte[] outbytes = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
+                    _CMDnetworkStream.Write(outbytes, 0, outbytes.Length);
                     status = Protocols.Errors.Success;
                 }
                 else
@@ -2847,8 +2843,8 @@ namespace IXNORIAComms
                 {
                     localmessage = theMessage.TXMessage;
                 }
-                byte[] bytelog = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
-                _CMDnetworkStream.Write(bytelog, 0, bytelog.Length);
+                byte[] outbytes = System.Text.Encoding.ASCII.GetBytes(localmessage + "\r");
+                _CMDnetworkStream.Write(outbytes, 0, outbytes.Length);
                 if (!StopToken.IsCancellationRequested)
                 {
                     // On VPN every command waits VPN_SLEEP_AFTER_TX (20 s) before reading, unless
@@ -3010,15 +3006,14 @@ namespace IXNORIAComms
             _CMDtcpClient.ReceiveTimeout = this.CommandTimeout;
             _CMDtcpClient.SendTimeout = this.CommandTimeout;
             // Linger is turned off, so Close returns at once instead of waiting to drain.
-            LingerOption lingeropt = new LingerOption(false, 0);
-            _CMDtcpClient.LingerState = lingeropt;
+            _CMDtcpClient.LingerState = new LingerOption(false, 0);
             for (int i = 0; i < retries; i++)
             {
                 try
                 {
                     // One client is reused across all attempts, with a 10 s sleep after each
                     // failed one. After 3 failures the client is left unconnected.
-                    _CMDtcpClient.Connect(CommandIPAddress, (int)CommandTCPPort);
+                    _CMDtcpClient.Connect(CommandIPAddress, CommandTCPPort);
                 }
                 catch (System.Net.Sockets.SocketException)
                 {
