@@ -675,7 +675,7 @@ namespace x86UCT
                         string nMessage = "";
                         if (!(theMessage is Protocols.IXNORIAMessage))
                         {
-                            nMessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru((ISynchronousComms)theMessage);
+                            nMessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage);
                         }
                         else
                         {
@@ -841,7 +841,7 @@ namespace x86UCT
                             {
                                 try
                                 {
-                                    ConvertIXNORIAResponseToMessage((ISynchronousComms)theMessage, nMessage);
+                                    ConvertIXNORIAResponseToMessage(theMessage, nMessage);
                                 }
                                 catch (FormatException)
                                 {
@@ -917,7 +917,7 @@ namespace x86UCT
             {
                 if (!(theMessage is IXNORIAMessage))
                 {
-                    buffer = Encoding.ASCII.GetBytes(ConvertMessageToIXNORIARemoteReadWriteOrPassThru((ISynchronousComms)theMessage));
+                    buffer = Encoding.ASCII.GetBytes(ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage));
                 }
                 else
                 {
@@ -1000,7 +1000,7 @@ namespace x86UCT
                     {
                         try
                         {
-                            ConvertIXNORIAResponseToMessage((ISynchronousComms)theMessage, nMessage);
+                            ConvertIXNORIAResponseToMessage(theMessage, nMessage);
                         }
                         catch (FormatException)
                         {
