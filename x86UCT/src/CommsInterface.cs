@@ -430,8 +430,7 @@ namespace x86UCT
                             throw new FormatException();
                         while (response.Count != 0)
                         {
-                            byte aByte = byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
-                            themessage.RXMessageBin.Add(aByte);
+                            themessage.RXMessageBin.Add(byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber));
                             response.RemoveRange(0, 2);
                         }
                         break;
@@ -776,9 +775,7 @@ namespace x86UCT
                 int bytesToRecieve = 0;
                 int bytesRead = 0; // weird ixnoria bug,
 
-                Stopwatch sw = new Stopwatch();
-
-                sw = Stopwatch.StartNew();
+                Stopwatch sw = Stopwatch.StartNew();
                 // The loop waits for the first byte or until Timeout has passed. Each poll sleeps
                 // 25 ms first, so even an immediate reply costs at least 25 ms.
                 while (sw.ElapsedMilliseconds < _timeOut)
@@ -925,13 +922,12 @@ namespace x86UCT
                 }
                 if (Connection == ConnectionType.VPN_IXNORIA)
                 {
-                    CancellationToken cancel = StopToken;
                     if (!IgnoreCancellation)
                     {
                         // Every IXNORIA send is followed by a VPN_SLEEP_AFTER_TX pause, which defaults
                         // to 20 s, before the data is written. A cancel during the pause ends the
                         // wait, but the write still goes ahead.
-                        if (cancel.WaitHandle.WaitOne(VPN_SLEEP_AFTER_TX))
+                        if (StopToken.WaitHandle.WaitOne(VPN_SLEEP_AFTER_TX))
                         {
                             CommsBuffer.Add("Action cancelled, sleep terminated");
                         }
@@ -1360,8 +1356,7 @@ namespace x86UCT
                 {
                     if (!IgnoreCancellation)
                     {
-                        CancellationToken cancel = StopToken;
-                        if (cancel.IsCancellationRequested)
+                        if (StopToken.IsCancellationRequested)
                         {
                             break;
                         }
@@ -1380,8 +1375,7 @@ namespace x86UCT
 
                         if (!IgnoreCancellation)
                         {
-                            CancellationToken cancel = StopToken;
-                            if (cancel.IsCancellationRequested)
+                            if (StopToken.IsCancellationRequested)
                             {
                                 break;
                             }
@@ -1408,8 +1402,7 @@ namespace x86UCT
                         {
                             if (!IgnoreCancellation)
                             {
-                                CancellationToken cancel = StopToken;
-                                if (cancel.IsCancellationRequested)
+                                if (StopToken.IsCancellationRequested)
                                 {
                                     break;
                                 }
@@ -1418,10 +1411,9 @@ namespace x86UCT
 
 
                             CommsBuffer.Add(String.Format("QFULL - sleep for {0}s", sleepTarget / 1000.0));
-                            CancellationToken sleepToken = StopToken;
                             if (!IgnoreCancellation)
                             {
-                                if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                                if (StopToken.WaitHandle.WaitOne(sleepTarget))
                                 {
                                     CommsBuffer.Add("Action cancelled, sleep terminated");
                                 }
@@ -1463,18 +1455,16 @@ namespace x86UCT
 
                                 if (!IgnoreCancellation)
                                 {
-                                    CancellationToken cancel = StopToken;
-                                    if (cancel.IsCancellationRequested)
+                                    if (StopToken.IsCancellationRequested)
                                     {
                                         break;
                                     }
                                 }
                                 CommsBuffer.Add(String.Format("Timeout, sleeping {0}s", sleepTarget / 1000.0));
 
-                                CancellationToken sleepToken = StopToken;
                                 if (!IgnoreCancellation)
                                 {
-                                    if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                                    if (StopToken.WaitHandle.WaitOne(sleepTarget))
                                     {
                                         CommsBuffer.Add("Action cancelled, sleep terminated");
                                     }
@@ -1510,8 +1500,7 @@ namespace x86UCT
                         Backoff++;
                         if (!IgnoreCancellation)
                         {
-                            CancellationToken cancel = StopToken;
-                            if (cancel.IsCancellationRequested)
+                            if (StopToken.IsCancellationRequested)
                             {
                                 break;
                             }
@@ -1522,10 +1511,9 @@ namespace x86UCT
                         int sleepTarget = (Backoff + 2) * LineSilence;
 
                         CommsBuffer.Add(String.Format("TX Fail sleeping: {0}s", sleepTarget / 1000.0));
-                        CancellationToken sleepToken = StopToken;
                         if (!IgnoreCancellation)
                         {
-                            if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                            if (StopToken.WaitHandle.WaitOne(sleepTarget))
                             {
                                 CommsBuffer.Add("Action cancelled, sleep terminated");
                                 userInput = ConnectionAction.Stop;
@@ -1551,8 +1539,7 @@ namespace x86UCT
 
                     if (!IgnoreCancellation)
                     {
-                        CancellationToken cancel = StopToken;
-                        if (cancel.IsCancellationRequested)
+                        if (StopToken.IsCancellationRequested)
                         {
                             break;
                         }
@@ -1588,8 +1575,7 @@ namespace x86UCT
                 }
                 if (!IgnoreCancellation)
                 {
-                    CancellationToken cancel = StopToken;
-                    if (cancel.IsCancellationRequested)
+                    if (StopToken.IsCancellationRequested)
                     {
                         break;
                     }
@@ -1616,11 +1602,10 @@ namespace x86UCT
                             extraSleep = 25;
                         }
 
-                        CancellationToken cancel = StopToken;
                         if (!IgnoreCancellation)
                         {
 
-                            if (cancel.WaitHandle.WaitOne(extraSleep))
+                            if (StopToken.WaitHandle.WaitOne(extraSleep))
                             {
                                 CommsBuffer.Add("Action cancelled, sleep terminated");
                                 return;
