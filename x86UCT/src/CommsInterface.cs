@@ -55,7 +55,7 @@ namespace x86UCT
             _commPort = "";
             _baudRate = 19200;
             _parity = System.IO.Ports.Parity.None;
-            _isConnected = ConnectionType.Serial;
+            _connection = ConnectionType.Serial;
             _timeOut = SERIAL_TIMEOUT;
             _retries = 4;
             _tcpPort = 8844;
@@ -80,7 +80,7 @@ namespace x86UCT
             // instead of the token's wait handle.
             StopToken = ct ?? new CancellationToken();
             IgnoreCancellation = ct == null;
-            if (_isConnected == ConnectionType.Serial || _isConnected == ConnectionType.VPN)
+            if (_connection == ConnectionType.Serial || _connection == ConnectionType.VPN)
             {
                 // When the named port is not present, nothing is sent and nothing is logged. The
                 // messages keep whatever statuses they already had.
@@ -122,7 +122,7 @@ namespace x86UCT
                     EchoCancellation = false;
                 }
             }
-            else if (_isConnected == ConnectionType.TCP_IP || _isConnected == ConnectionType.TCP_IP_VPN || _isConnected == ConnectionType.VPN_IXNORIA)
+            else if (_connection == ConnectionType.TCP_IP || _connection == ConnectionType.TCP_IP_VPN || _connection == ConnectionType.VPN_IXNORIA)
             {
                 _SendData = TCPTX;
                 _ReceiveData = TCPRX;
@@ -177,7 +177,7 @@ namespace x86UCT
                     }
                 }
             }
-            else if (_isConnected == ConnectionType.None)
+            else if (_connection == ConnectionType.None)
             {
                 CommsBuffer.Add("Connect to a device first!");
             }
@@ -1089,7 +1089,7 @@ namespace x86UCT
 
         public ConnectionType Connection
         {
-            get { return _isConnected; }
+            get { return _connection; }
             set
             {
                 if (_VPNTimer != null && _VPNTimer.IsRunning)
@@ -1097,9 +1097,9 @@ namespace x86UCT
                     _VPNTimer.Stop();
                 }
                 // Switching to a different link while persistent closes the old link first. The
-                // switch on Connection below then sees the old value, because _isConnected has not
+                // switch on Connection below then sees the old value, because _connection has not
                 // been changed yet.
-                if (value != _isConnected && PersistentComms)
+                if (value != _connection && PersistentComms)
                 {
                     // If we've connected to a new device while Persistent Comms is made, something is wrong
                     // We should uncheck Persistent comms and go and reinitialize
@@ -1110,21 +1110,21 @@ namespace x86UCT
                 {
                     case ConnectionType.Serial:
                     case ConnectionType.VPN:
-                        _isConnected = value;
+                        _connection = value;
                         break;
                     case ConnectionType.TCP_IP:
                     case ConnectionType.TCP_IP_VPN:
-                        _isConnected = value;
+                        _connection = value;
                         break;
                     case ConnectionType.VPN_IXNORIA:
-                        _isConnected = value;
+                        _connection = value;
                         // Opening the persistent link happens inside this assignment. If the
                         // connect fails, _Persistent stays false and the connection falls back to
                         // None.
                         PersistentComms = true; // Don't let this be turned off
                         if (!PersistentComms)
                         {
-                            _isConnected = ConnectionType.None; // Persistent didn't activate correctly so we can't connect
+                            _connection = ConnectionType.None; // Persistent didn't activate correctly so we can't connect
                             break;
                         }
 
@@ -1135,7 +1135,7 @@ namespace x86UCT
                         _VPNTimer.Start();
                         break;
                     default:
-                        _isConnected = ConnectionType.None;
+                        _connection = ConnectionType.None;
                         break;
                 }
             }
@@ -1314,7 +1314,7 @@ namespace x86UCT
         private uint _baudRate;
         private int _timeOut;
         private Parity _parity;
-        private ConnectionType _isConnected;
+        private ConnectionType _connection;
         private int _retries;
         private ushort _tcpPort;
         private NetworkStream _networkStream;
