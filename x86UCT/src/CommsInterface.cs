@@ -32,21 +32,21 @@ namespace x86UCT
 
         private static Dictionary<ParityWrapper, Parity> ParityMap { get; set; }
 
-        private static Dictionary<Parity, ParityWrapper> MapToParity { get; set; }
+        private static Dictionary<Parity, ParityWrapper> MapToParityWrapper { get; set; }
         static CommsInterface()
         {
             ParityMap = new Dictionary<ParityWrapper, Parity>();
-            MapToParity = new Dictionary<Parity, ParityWrapper>();
+            MapToParityWrapper = new Dictionary<Parity, ParityWrapper>();
             ParityMap.Add(ParityWrapper.None, System.IO.Ports.Parity.None);
-            MapToParity.Add(System.IO.Ports.Parity.None, ParityWrapper.None);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.None, ParityWrapper.None);
             ParityMap.Add(ParityWrapper.Even, System.IO.Ports.Parity.Even);
-            MapToParity.Add(System.IO.Ports.Parity.Even, ParityWrapper.Even);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Even, ParityWrapper.Even);
             ParityMap.Add(ParityWrapper.Odd, System.IO.Ports.Parity.Odd);
-            MapToParity.Add(System.IO.Ports.Parity.Odd, ParityWrapper.Odd);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Odd, ParityWrapper.Odd);
             ParityMap.Add(ParityWrapper.Space, System.IO.Ports.Parity.Space);
-            MapToParity.Add(System.IO.Ports.Parity.Space, ParityWrapper.Space);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Space, ParityWrapper.Space);
             ParityMap.Add(ParityWrapper.Mark, System.IO.Ports.Parity.Mark);
-            MapToParity.Add(System.IO.Ports.Parity.Mark, ParityWrapper.Mark);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Mark, ParityWrapper.Mark);
         }
         public CommsInterface()
         {
@@ -1081,7 +1081,7 @@ namespace x86UCT
         {
             // Both maps are built in the static constructor with all five parities. A
             // ParityWrapper value outside those five throws KeyNotFoundException.
-            get { return MapToParity[_parity]; }
+            get { return MapToParityWrapper[_parity]; }
             set { _parity = ParityMap[value]; }
         }
 
