@@ -361,17 +361,17 @@ namespace x86UCT
                 if (transaction.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                 {
                     // 6 byte header, 2 bytes CRC, little endian
-                    byte[] myInts = new byte[2];
+                    byte[] registerBytes = new byte[2];
                     // Register values start at byte 5 of the payload and are taken as big-endian
                     // pairs. The loop reads i+1, so it relies on the bytes after the last value,
                     // such as the CRC, being present. For the payload bytes 0x01 0x2C the value
                     // sent is 300.
                     for (int i = 5; i < (transaction.TXPayload.Count); i = i + 2)
                     {
-                        myInts[1] = transaction.TXPayload[i];
-                        myInts[0] = transaction.TXPayload[i + 1];
+                        registerBytes[1] = transaction.TXPayload[i];
+                        registerBytes[0] = transaction.TXPayload[i + 1];
                         sb.Append(',');
-                        sb.Append(BitConverter.ToUInt16(myInts, 0).ToString());
+                        sb.Append(BitConverter.ToUInt16(registerBytes, 0).ToString());
                     }
                 }
             }
@@ -719,16 +719,16 @@ namespace x86UCT
         {
             // This is the time to send the whole echo in ms, counted at 8 bits per byte. For 8
             // bytes at 9600 baud: 8000 / 1200 = 6 ms, rounded up to 25 ms below.
-            int msPerByte = ((numBytesSent * 1000) / (_thePort.BaudRate / 8));
+            int echoTimeMs = ((numBytesSent * 1000) / (_thePort.BaudRate / 8));
 
             //
             // Cast up to nearest multiple of 25
             //
-            if ((msPerByte % 25) != 0 || msPerByte == 0)
+            if ((echoTimeMs % 25) != 0 || echoTimeMs == 0)
             {
                 // The wait is rounded up to a whole multiple of 25 ms, and zero becomes 25: 6
                 // becomes 25 and 30 becomes 50.
-                msPerByte = msPerByte + (25 - (msPerByte % 25));
+                echoTimeMs = echoTimeMs + (25 - (echoTimeMs % 25));
             }
 
 
@@ -737,7 +737,7 @@ namespace x86UCT
             // below can block up to ReadTimeout or fail, and the error is only logged.
             while (_thePort.BytesToRead < numBytesSent) // wait until we can read all the data we've just sent
             {
-                Thread.Sleep(msPerByte);
+                Thread.Sleep(echoTimeMs);
                 count++;
                 if (count == 5)
                 {
