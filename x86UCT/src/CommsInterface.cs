@@ -65,7 +65,7 @@ namespace x86UCT
             LineSilence = 55;
             _BackOff = new Random();
             IgnoreCancellation = false;
-            VPNSleepTime = VPN_SLEEP_AFTER_TX;
+            VPNSleepTime = _VPNSleepAfterTX;
             UseVPNSleep = false;
             TimeoutPolicy = TimeoutPolicy.ExponentialBackOff;
         }
@@ -924,17 +924,17 @@ namespace x86UCT
                 {
                     if (!IgnoreCancellation)
                     {
-                        // Every IXNORIA send is followed by a VPN_SLEEP_AFTER_TX pause, which defaults
+                        // Every IXNORIA send is followed by a _VPNSleepAfterTX pause, which defaults
                         // to 20 s, before the data is written. A cancel during the pause ends the
                         // wait, but the write still goes ahead.
-                        if (StopToken.WaitHandle.WaitOne(VPN_SLEEP_AFTER_TX))
+                        if (StopToken.WaitHandle.WaitOne(_VPNSleepAfterTX))
                         {
                             CommsBuffer.Add("Action cancelled, sleep terminated");
                         }
                     }
                     else
                     {
-                        Thread.Sleep(VPN_SLEEP_AFTER_TX); // Sleep after a transmission for the VPN
+                        Thread.Sleep(_VPNSleepAfterTX); // Sleep after a transmission for the VPN
                     }
                 }
 
@@ -1305,7 +1305,7 @@ namespace x86UCT
         /// A negative value is ignored. TCPTX uses this value for every VPN_IXNORIA send, even though
         /// UseVPNSleep is set.
         /// </summary>
-        public int VPNSleepTime { get => VPN_SLEEP_AFTER_TX; set { if (value >= 0) { VPN_SLEEP_AFTER_TX = value; } } }
+        public int VPNSleepTime { get => _VPNSleepAfterTX; set { if (value >= 0) { _VPNSleepAfterTX = value; } } }
 
         public bool UseVPNSleep { get; set; }
 
@@ -1324,7 +1324,7 @@ namespace x86UCT
         private RecieveFunction _ReceiveData;
         private bool _Persistent;
         private Stopwatch _VPNTimer;
-        private int VPN_SLEEP_AFTER_TX = 20000; // A constant sleep for the VPN after a transaction
+        private int _VPNSleepAfterTX = 20000; // The sleep for the VPN after a transaction, set through VPNSleepTime
         private int _LineSilence;
         private Random _BackOff;
         private Stopwatch _RXProcesingTimer;
