@@ -32,21 +32,21 @@ namespace x86UCT
 
         private static Dictionary<ParityWrapper, Parity> ParityMap { get; set; }
 
-        private static Dictionary<Parity, ParityWrapper> MapToParity { get; set; }
+        private static Dictionary<Parity, ParityWrapper> MapToParityWrapper { get; set; }
         static CommsInterface()
         {
             ParityMap = new Dictionary<ParityWrapper, Parity>();
-            MapToParity = new Dictionary<Parity, ParityWrapper>();
+            MapToParityWrapper = new Dictionary<Parity, ParityWrapper>();
             ParityMap.Add(ParityWrapper.None, System.IO.Ports.Parity.None);
-            MapToParity.Add(System.IO.Ports.Parity.None, ParityWrapper.None);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.None, ParityWrapper.None);
             ParityMap.Add(ParityWrapper.Even, System.IO.Ports.Parity.Even);
-            MapToParity.Add(System.IO.Ports.Parity.Even, ParityWrapper.Even);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Even, ParityWrapper.Even);
             ParityMap.Add(ParityWrapper.Odd, System.IO.Ports.Parity.Odd);
-            MapToParity.Add(System.IO.Ports.Parity.Odd, ParityWrapper.Odd);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Odd, ParityWrapper.Odd);
             ParityMap.Add(ParityWrapper.Space, System.IO.Ports.Parity.Space);
-            MapToParity.Add(System.IO.Ports.Parity.Space, ParityWrapper.Space);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Space, ParityWrapper.Space);
             ParityMap.Add(ParityWrapper.Mark, System.IO.Ports.Parity.Mark);
-            MapToParity.Add(System.IO.Ports.Parity.Mark, ParityWrapper.Mark);
+            MapToParityWrapper.Add(System.IO.Ports.Parity.Mark, ParityWrapper.Mark);
         }
         public CommsInterface()
         {
@@ -55,7 +55,7 @@ namespace x86UCT
             _commPort = "";
             _baudRate = 19200;
             _parity = System.IO.Ports.Parity.None;
-            _isConnected = ConnectionType.Serial;
+            _connection = ConnectionType.Serial;
             _timeOut = SERIAL_TIMEOUT;
             _retries = 4;
             _tcpPort = 8844;
@@ -65,7 +65,7 @@ namespace x86UCT
             LineSilence = 55;
             _BackOff = new Random();
             IgnoreCancellation = false;
-            VPNSleepTime = VPN_SLEEP_AFTER_TX;
+            VPNSleepTime = _VPNSleepAfterTX;
             UseVPNSleep = false;
             TimeoutPolicy = TimeoutPolicy.ExponentialBackOff;
         }
@@ -80,7 +80,7 @@ namespace x86UCT
             // instead of the token's wait handle.
             StopToken = ct ?? new CancellationToken();
             IgnoreCancellation = ct == null;
-            if (_isConnected == ConnectionType.Serial || _isConnected == ConnectionType.VPN)
+            if (_connection == ConnectionType.Serial || _connection == ConnectionType.VPN)
             {
                 // When the named port is not present, nothing is sent and nothing is logged. The
                 // messages keep whatever statuses they already had.
@@ -122,7 +122,7 @@ namespace x86UCT
                     EchoCancellation = false;
                 }
             }
-            else if (_isConnected == ConnectionType.TCP_IP || _isConnected == ConnectionType.TCP_IP_VPN || _isConnected == ConnectionType.VPN_IXNORIA)
+            else if (_connection == ConnectionType.TCP_IP || _connection == ConnectionType.TCP_IP_VPN || _connection == ConnectionType.VPN_IXNORIA)
             {
                 _SendData = TCPTX;
                 _ReceiveData = TCPRX;
@@ -177,7 +177,7 @@ namespace x86UCT
                     }
                 }
             }
-            else if (_isConnected == ConnectionType.None)
+            else if (_connection == ConnectionType.None)
             {
                 CommsBuffer.Add("Connect to a device first!");
             }
@@ -361,17 +361,17 @@ namespace x86UCT
                 if (transaction.TXCommandEnum == Protocols.DX80ModbusMessage.Command.WriteMultiple)
                 {
                     // 6 byte header, 2 bytes CRC, little endian
-                    byte[] myInts = new byte[2];
+                    byte[] registerBytes = new byte[2];
                     // Register values start at byte 5 of the payload and are taken as big-endian
                     // pairs. The loop reads i+1, so it relies on the bytes after the last value,
                     // such as the CRC, being present. For the payload bytes 0x01 0x2C the value
                     // sent is 300.
                     for (int i = 5; i < (transaction.TXPayload.Count); i = i + 2)
                     {
-                        myInts[1] = transaction.TXPayload[i];
-                        myInts[0] = transaction.TXPayload[i + 1];
+                        registerBytes[1] = transaction.TXPayload[i];
+                        registerBytes[0] = transaction.TXPayload[i + 1];
                         sb.Append(',');
-                        sb.Append(BitConverter.ToUInt16(myInts, 0).ToString());
+                        sb.Append(BitConverter.ToUInt16(registerBytes, 0).ToString());
                     }
                 }
             }
@@ -430,8 +430,7 @@ namespace x86UCT
                             throw new FormatException();
                         while (response.Count != 0)
                         {
-                            byte aByte = byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber);
-                            themessage.RXMessageBin.Add(aByte);
+                            themessage.RXMessageBin.Add(byte.Parse(new string(response.Take(2).ToArray()), System.Globalization.NumberStyles.HexNumber));
                             response.RemoveRange(0, 2);
                         }
                         break;
@@ -675,7 +674,7 @@ namespace x86UCT
                         string nMessage = "";
                         if (!(theMessage is Protocols.IXNORIAMessage))
                         {
-                            nMessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru((ISynchronousComms)theMessage);
+                            nMessage = ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage);
                         }
                         else
                         {
@@ -720,16 +719,16 @@ namespace x86UCT
         {
             // This is the time to send the whole echo in ms, counted at 8 bits per byte. For 8
             // bytes at 9600 baud: 8000 / 1200 = 6 ms, rounded up to 25 ms below.
-            int msPerByte = ((numBytesSent * 1000) / (_thePort.BaudRate / 8));
+            int echoTimeMs = ((numBytesSent * 1000) / (_thePort.BaudRate / 8));
 
             //
             // Cast up to nearest multiple of 25
             //
-            if ((msPerByte % 25) != 0 || msPerByte == 0)
+            if ((echoTimeMs % 25) != 0 || echoTimeMs == 0)
             {
                 // The wait is rounded up to a whole multiple of 25 ms, and zero becomes 25: 6
                 // becomes 25 and 30 becomes 50.
-                msPerByte = msPerByte + (25 - (msPerByte % 25));
+                echoTimeMs = echoTimeMs + (25 - (echoTimeMs % 25));
             }
 
 
@@ -738,7 +737,7 @@ namespace x86UCT
             // below can block up to ReadTimeout or fail, and the error is only logged.
             while (_thePort.BytesToRead < numBytesSent) // wait until we can read all the data we've just sent
             {
-                Thread.Sleep(msPerByte);
+                Thread.Sleep(echoTimeMs);
                 count++;
                 if (count == 5)
                 {
@@ -776,9 +775,7 @@ namespace x86UCT
                 int bytesToRecieve = 0;
                 int bytesRead = 0; // weird ixnoria bug,
 
-                Stopwatch sw = new Stopwatch();
-
-                sw = Stopwatch.StartNew();
+                Stopwatch sw = Stopwatch.StartNew();
                 // The loop waits for the first byte or until Timeout has passed. Each poll sleeps
                 // 25 ms first, so even an immediate reply costs at least 25 ms.
                 while (sw.ElapsedMilliseconds < _timeOut)
@@ -841,7 +838,7 @@ namespace x86UCT
                             {
                                 try
                                 {
-                                    ConvertIXNORIAResponseToMessage((ISynchronousComms)theMessage, nMessage);
+                                    ConvertIXNORIAResponseToMessage(theMessage, nMessage);
                                 }
                                 catch (FormatException)
                                 {
@@ -917,7 +914,7 @@ namespace x86UCT
             {
                 if (!(theMessage is IXNORIAMessage))
                 {
-                    buffer = Encoding.ASCII.GetBytes(ConvertMessageToIXNORIARemoteReadWriteOrPassThru((ISynchronousComms)theMessage));
+                    buffer = Encoding.ASCII.GetBytes(ConvertMessageToIXNORIARemoteReadWriteOrPassThru(theMessage));
                 }
                 else
                 {
@@ -925,20 +922,19 @@ namespace x86UCT
                 }
                 if (Connection == ConnectionType.VPN_IXNORIA)
                 {
-                    CancellationToken cancel = StopToken;
                     if (!IgnoreCancellation)
                     {
-                        // Every IXNORIA send is followed by a VPN_SLEEP_AFTER_TX pause, which defaults
+                        // Every IXNORIA send is followed by a _VPNSleepAfterTX pause, which defaults
                         // to 20 s, before the data is written. A cancel during the pause ends the
                         // wait, but the write still goes ahead.
-                        if (cancel.WaitHandle.WaitOne(VPN_SLEEP_AFTER_TX))
+                        if (StopToken.WaitHandle.WaitOne(_VPNSleepAfterTX))
                         {
                             CommsBuffer.Add("Action cancelled, sleep terminated");
                         }
                     }
                     else
                     {
-                        Thread.Sleep(VPN_SLEEP_AFTER_TX); // Sleep after a transmission for the VPN
+                        Thread.Sleep(_VPNSleepAfterTX); // Sleep after a transmission for the VPN
                     }
                 }
 
@@ -1000,7 +996,7 @@ namespace x86UCT
                     {
                         try
                         {
-                            ConvertIXNORIAResponseToMessage((ISynchronousComms)theMessage, nMessage);
+                            ConvertIXNORIAResponseToMessage(theMessage, nMessage);
                         }
                         catch (FormatException)
                         {
@@ -1085,7 +1081,7 @@ namespace x86UCT
         {
             // Both maps are built in the static constructor with all five parities. A
             // ParityWrapper value outside those five throws KeyNotFoundException.
-            get { return MapToParity[_parity]; }
+            get { return MapToParityWrapper[_parity]; }
             set { _parity = ParityMap[value]; }
         }
 
@@ -1093,7 +1089,7 @@ namespace x86UCT
 
         public ConnectionType Connection
         {
-            get { return _isConnected; }
+            get { return _connection; }
             set
             {
                 if (_VPNTimer != null && _VPNTimer.IsRunning)
@@ -1101,9 +1097,9 @@ namespace x86UCT
                     _VPNTimer.Stop();
                 }
                 // Switching to a different link while persistent closes the old link first. The
-                // switch on Connection below then sees the old value, because _isConnected has not
+                // switch on Connection below then sees the old value, because _connection has not
                 // been changed yet.
-                if (value != _isConnected && PersistentComms)
+                if (value != _connection && PersistentComms)
                 {
                     // If we've connected to a new device while Persistent Comms is made, something is wrong
                     // We should uncheck Persistent comms and go and reinitialize
@@ -1114,21 +1110,21 @@ namespace x86UCT
                 {
                     case ConnectionType.Serial:
                     case ConnectionType.VPN:
-                        _isConnected = value;
+                        _connection = value;
                         break;
                     case ConnectionType.TCP_IP:
                     case ConnectionType.TCP_IP_VPN:
-                        _isConnected = value;
+                        _connection = value;
                         break;
                     case ConnectionType.VPN_IXNORIA:
-                        _isConnected = value;
+                        _connection = value;
                         // Opening the persistent link happens inside this assignment. If the
                         // connect fails, _Persistent stays false and the connection falls back to
                         // None.
                         PersistentComms = true; // Don't let this be turned off
                         if (!PersistentComms)
                         {
-                            _isConnected = ConnectionType.None; // Persistent didn't activate correctly so we can't connect
+                            _connection = ConnectionType.None; // Persistent didn't activate correctly so we can't connect
                             break;
                         }
 
@@ -1139,7 +1135,7 @@ namespace x86UCT
                         _VPNTimer.Start();
                         break;
                     default:
-                        _isConnected = ConnectionType.None;
+                        _connection = ConnectionType.None;
                         break;
                 }
             }
@@ -1309,7 +1305,7 @@ namespace x86UCT
         /// A negative value is ignored. TCPTX uses this value for every VPN_IXNORIA send, even though
         /// UseVPNSleep is set.
         /// </summary>
-        public int VPNSleepTime { get => VPN_SLEEP_AFTER_TX; set { if (value >= 0) { VPN_SLEEP_AFTER_TX = value; } } }
+        public int VPNSleepTime { get => _VPNSleepAfterTX; set { if (value >= 0) { _VPNSleepAfterTX = value; } } }
 
         public bool UseVPNSleep { get; set; }
 
@@ -1318,7 +1314,7 @@ namespace x86UCT
         private uint _baudRate;
         private int _timeOut;
         private Parity _parity;
-        private ConnectionType _isConnected;
+        private ConnectionType _connection;
         private int _retries;
         private ushort _tcpPort;
         private NetworkStream _networkStream;
@@ -1328,7 +1324,7 @@ namespace x86UCT
         private RecieveFunction _ReceiveData;
         private bool _Persistent;
         private Stopwatch _VPNTimer;
-        private int VPN_SLEEP_AFTER_TX = 20000; // A constant sleep for the VPN after a transaction
+        private int _VPNSleepAfterTX = 20000; // The sleep for the VPN after a transaction, set through VPNSleepTime
         private int _LineSilence;
         private Random _BackOff;
         private Stopwatch _RXProcesingTimer;
@@ -1360,8 +1356,7 @@ namespace x86UCT
                 {
                     if (!IgnoreCancellation)
                     {
-                        CancellationToken cancel = StopToken;
-                        if (cancel.IsCancellationRequested)
+                        if (StopToken.IsCancellationRequested)
                         {
                             break;
                         }
@@ -1380,8 +1375,7 @@ namespace x86UCT
 
                         if (!IgnoreCancellation)
                         {
-                            CancellationToken cancel = StopToken;
-                            if (cancel.IsCancellationRequested)
+                            if (StopToken.IsCancellationRequested)
                             {
                                 break;
                             }
@@ -1408,8 +1402,7 @@ namespace x86UCT
                         {
                             if (!IgnoreCancellation)
                             {
-                                CancellationToken cancel = StopToken;
-                                if (cancel.IsCancellationRequested)
+                                if (StopToken.IsCancellationRequested)
                                 {
                                     break;
                                 }
@@ -1418,10 +1411,9 @@ namespace x86UCT
 
 
                             CommsBuffer.Add(String.Format("QFULL - sleep for {0}s", sleepTarget / 1000.0));
-                            CancellationToken sleepToken = StopToken;
                             if (!IgnoreCancellation)
                             {
-                                if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                                if (StopToken.WaitHandle.WaitOne(sleepTarget))
                                 {
                                     CommsBuffer.Add("Action cancelled, sleep terminated");
                                 }
@@ -1463,18 +1455,16 @@ namespace x86UCT
 
                                 if (!IgnoreCancellation)
                                 {
-                                    CancellationToken cancel = StopToken;
-                                    if (cancel.IsCancellationRequested)
+                                    if (StopToken.IsCancellationRequested)
                                     {
                                         break;
                                     }
                                 }
                                 CommsBuffer.Add(String.Format("Timeout, sleeping {0}s", sleepTarget / 1000.0));
 
-                                CancellationToken sleepToken = StopToken;
                                 if (!IgnoreCancellation)
                                 {
-                                    if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                                    if (StopToken.WaitHandle.WaitOne(sleepTarget))
                                     {
                                         CommsBuffer.Add("Action cancelled, sleep terminated");
                                     }
@@ -1510,8 +1500,7 @@ namespace x86UCT
                         Backoff++;
                         if (!IgnoreCancellation)
                         {
-                            CancellationToken cancel = StopToken;
-                            if (cancel.IsCancellationRequested)
+                            if (StopToken.IsCancellationRequested)
                             {
                                 break;
                             }
@@ -1522,10 +1511,9 @@ namespace x86UCT
                         int sleepTarget = (Backoff + 2) * LineSilence;
 
                         CommsBuffer.Add(String.Format("TX Fail sleeping: {0}s", sleepTarget / 1000.0));
-                        CancellationToken sleepToken = StopToken;
                         if (!IgnoreCancellation)
                         {
-                            if (sleepToken.WaitHandle.WaitOne(sleepTarget))
+                            if (StopToken.WaitHandle.WaitOne(sleepTarget))
                             {
                                 CommsBuffer.Add("Action cancelled, sleep terminated");
                                 userInput = ConnectionAction.Stop;
@@ -1551,8 +1539,7 @@ namespace x86UCT
 
                     if (!IgnoreCancellation)
                     {
-                        CancellationToken cancel = StopToken;
-                        if (cancel.IsCancellationRequested)
+                        if (StopToken.IsCancellationRequested)
                         {
                             break;
                         }
@@ -1588,8 +1575,7 @@ namespace x86UCT
                 }
                 if (!IgnoreCancellation)
                 {
-                    CancellationToken cancel = StopToken;
-                    if (cancel.IsCancellationRequested)
+                    if (StopToken.IsCancellationRequested)
                     {
                         break;
                     }
@@ -1616,11 +1602,10 @@ namespace x86UCT
                             extraSleep = 25;
                         }
 
-                        CancellationToken cancel = StopToken;
                         if (!IgnoreCancellation)
                         {
 
-                            if (cancel.WaitHandle.WaitOne(extraSleep))
+                            if (StopToken.WaitHandle.WaitOne(extraSleep))
                             {
                                 CommsBuffer.Add("Action cancelled, sleep terminated");
                                 return;
