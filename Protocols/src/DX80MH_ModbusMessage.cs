@@ -116,7 +116,7 @@ namespace Protocols
             set {
                 this._txpayload.Clear ();
                 foreach (byte b in value) {
-                    this._txpayload.Add ((byte) b);
+                    this._txpayload.Add (b);
                 }
             }
         }
@@ -338,7 +338,7 @@ namespace Protocols
                     offset = 2;
                 }
                 // 0=slave address 1=function code
-                if ( Enum.TryParse<Command>(TXmessage[offset].ToString(), out enumCommand)) {
+                if ( Enum.TryParse(TXmessage[offset].ToString(), out enumCommand)) {
                     // slidoffset is the number of routing bytes between the address and the
                     // function code, and it shifts every fixed Modbus index below.
                     int slidoffset = 0;
@@ -470,7 +470,7 @@ namespace Protocols
             // bits processed LSB first.
             ushort crc = 0xFFFF;
             for (int pos = 0; pos < buf.Length; pos++) {
-                crc ^= (ushort) buf [pos]; // XOR byte into least sig. byte of crc
+                crc ^= buf [pos]; // XOR byte into least sig. byte of crc
                 for (int i = 8; i != 0; i--) { // Loop over each bit
                     if ((crc & 0x0001) != 0) { // if the LSB is set
                         crc >>= 1; // Shift right and xor 0xA001
@@ -481,7 +481,7 @@ namespace Protocols
                     }
                 }
             }
-            return (int) crc;
+            return crc;
         }
 
         private static bool ValidateCommandCode (List<byte> TXmessage, List<byte> RXmessage, bool routed)

@@ -117,7 +117,7 @@ namespace Protocols
             set { 
                 this._txpayload.Clear();
                 foreach (byte b in value) {
-                    this._txpayload.Add ((byte) b);
+                    this._txpayload.Add (b);
                 }
             }
         }
@@ -298,7 +298,7 @@ namespace Protocols
                 if (this.RXMessageBin != null && DX80ModbusMessage.ValidateBinary(this.TXMessageBin, this.RXMessageBin) == Errors.Success &&
                     this.RXMessageBin[2] == 2 * this.TXMessageBin[5] ) {
                     // Good command decoding
-                    if ( Enum.TryParse<Command>(this.RXMessageBin[1].ToString(), out oEnumCmd) && oEnumCmd == Command.ReadHolding) {
+                    if ( Enum.TryParse(this.RXMessageBin[1].ToString(), out oEnumCmd) && oEnumCmd == Command.ReadHolding) {
                         // Good return data. Does the ack code match?
                         if ( BitConverter.ToUInt16 (this.RXMessageBin.Skip(3).Take(2).Reverse().ToArray(),0) == this.ExtendedControlAck) {
                             // Reversing in place puts the last bytes first, so Skip(2) reaches the
@@ -358,7 +358,7 @@ namespace Protocols
             if (RXmessage != null && RXmessage.Count >= 4 && TXmessage [0] == RXmessage [0] && ValidateCommandCode (TXmessage [1], RXmessage [1]) && ValidateRXBinChecksum (RXmessage)) {
                 Command enumCommand;
                 // 0=slave address 1=function code
-                if ( Enum.TryParse<Command>(TXmessage[1].ToString(), out enumCommand)) {
+                if ( Enum.TryParse(TXmessage[1].ToString(), out enumCommand)) {
                     switch (enumCommand) {
                         case Command.ReadHolding:
                             int numExpectedBytes = 8, minRcvdBytes = 5;
@@ -493,7 +493,7 @@ namespace Protocols
         {
             ushort crc = 0xFFFF;
             for (int pos = 0; pos < buf.Length; pos++) {
-                crc ^= (ushort)buf [pos]; // XOR byte into least sig. byte of crc
+                crc ^= buf [pos]; // XOR byte into least sig. byte of crc
                 for (int i = 8; i != 0; i--) { // Loop over each bit
                     if ((crc & 0x0001) != 0) { // if the LSB is set
                         crc >>= 1; // Shift right and xor 0xA001
@@ -504,7 +504,7 @@ namespace Protocols
                     }
                 }
             }
-            return (int)crc;
+            return crc;
         }
 
         /// <summary>

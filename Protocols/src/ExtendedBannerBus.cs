@@ -698,14 +698,14 @@ namespace Protocols
 			// Pads the packet with zeros up to the index being written, so the fields can be set
 			// in any order.
 			while ( _TXbinaryCommand.Count < Convert.ToInt32( cid ) + 1 )
-				_TXbinaryCommand.Add( (Byte)0 );
+				_TXbinaryCommand.Add( 0 );
 			_TXbinaryCommand[Convert.ToInt32( cid )] = val;
 		}
 
 		private void LegacyCommandSetter( LegacyCommandIndex cid, byte val )
 		{
 			while ( _TXbinaryCommand.Count < Convert.ToInt32( cid ) + 1 )
-				_TXbinaryCommand.Add( (Byte)0 );
+				_TXbinaryCommand.Add( 0 );
 			_TXbinaryCommand[Convert.ToInt32( cid )] = val;
 		}
 
@@ -744,7 +744,7 @@ namespace Protocols
 			{
 				// The sum wraps at 16 bits. For example, bytes 0xF4, 0x41, 0x3D sum to 0x0172, so
 				// the bytes sent are 0x8D then 0xFE.
-				crc += (UInt16)b;
+				crc += b;
 			}
 			return new List<byte> { (byte)( ~crc & 0xff ), (byte)( ~crc >> 8 ) };
 		}
@@ -758,7 +758,7 @@ namespace Protocols
 			{
 				List<byte> crc = ExtendedBannerBus.CalculateChecksum( message.GetRange( 0, message.Count - 2 ) ); // drop the checksum
 				// The checksum is sent low byte first, so the last byte holds the high byte.
-				if ( crc != null && crc.Count == 2 && crc[1]==( message.Last<byte>() ) && crc[0]== message[message.Count - 2] )
+				if ( crc != null && crc.Count == 2 && crc[1]==( message.Last() ) && crc[0]== message[message.Count - 2] )
 					result = true;
 			}
 			return result;

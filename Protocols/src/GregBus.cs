@@ -235,7 +235,7 @@ namespace Protocols
 		private void CommandSetter( CommandIndex cid, byte val )
 		{
 			while ( _TXbinaryCommand.Count < Convert.ToInt32( cid ) + 1 )
-				_TXbinaryCommand.Add( (Byte)0 );
+				_TXbinaryCommand.Add( 0 );
 			_TXbinaryCommand[Convert.ToInt32( cid )] = val;
 		}
 

@@ -600,7 +600,7 @@ namespace Protocols
 
             for (int pos = 0; pos < buf.Length; pos++)
             {
-                crc = (UInt16)(crc ^ (UInt16)buf[pos]);    // XOR byte into least sig. byte of crc
+                crc = (UInt16)(crc ^ buf[pos]);    // XOR byte into least sig. byte of crc
                 for (int i = 8; i != 0; i--)
                 {              // Loop over each bit
                     if ((crc & 0x0001) != 0)
