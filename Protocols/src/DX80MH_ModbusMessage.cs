@@ -138,8 +138,7 @@ namespace Protocols
             get {
                 StringBuilder result = new StringBuilder ();
                 foreach (byte chr in this.TXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString (HexFMT));
+                    result.Append (chr.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -230,8 +229,7 @@ namespace Protocols
             get { 
                 StringBuilder result = new StringBuilder ();
                 foreach (byte chr in this.RXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString (HexFMT));
+                    result.Append (chr.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -294,7 +292,6 @@ namespace Protocols
             // Provided we need to expect a response, and all goings good so far
             if (this.ExpectsResponse && this.RXStatus == Errors.None) {
                 // Design constraing - currently ASCII nor Binary message formats stolen from MODBUS can be used here.
-                PacketFormat pktfmt = this.MessageFormat;
                 // An object validation call
                 // The gateway routing bytes are in the frame only when a DeviceAddress is set.
                 this.RXStatus = DX80MH_ModbusMessage.ValidateBinary (this.TXMessageBin, this.RXMessageBin, this.DeviceAddress != null);

@@ -139,8 +139,7 @@ namespace Protocols
             get {
                 StringBuilder result = new StringBuilder();
                 foreach (byte chr in this.TXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString(HexFMT));
+                    result.Append (chr.ToString(HexFMT));
                 }
                 return result.ToString();
             }
@@ -177,8 +176,7 @@ namespace Protocols
             get { 
                 StringBuilder result = new StringBuilder();
                 foreach (byte chr in this.RXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString(HexFMT));
+                    result.Append (chr.ToString(HexFMT));
                 }
                 return result.ToString();
             }

@@ -168,8 +168,7 @@ namespace Protocols
 				// always goes at index 4.
 				while ( _TXbinaryCommand.Count < 5 )
 					_TXbinaryCommand.Add( 0 );
-				Byte CRC = CalculateChecksum( _TXbinaryCommand );
-				_TXbinaryCommand[4] = CRC;
+				_TXbinaryCommand[4] = CalculateChecksum( _TXbinaryCommand );
 				// The internal list is returned, not a copy, so changes made by the caller alter
 				// the next packet.
 				return _TXbinaryCommand;

@@ -575,15 +575,13 @@ namespace Protocols
             // encoded as '?', so they all give the same checksum.
             var crcl = CRC(new ASCIIEncoding().GetBytes(command));
 
-            string csum;
             int crclow = (crcl & 0xFF);
             int crchigh = (crcl >> 8);
 
             // The low byte is written first, each byte as two uppercase hex digits. For example, a
             // CRC of 0x1234 gives "3412". ProcessRX compares this string with the upper-cased
             // checksum field of a data reply.
-            csum = crclow.ToString("X").PadLeft(2, '0') + crchigh.ToString("X").PadLeft(2, '0');
-            return csum;
+            return crclow.ToString("X").PadLeft(2, '0') + crchigh.ToString("X").PadLeft(2, '0');
         }
 
         /// <summary>
