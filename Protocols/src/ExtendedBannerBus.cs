@@ -595,7 +595,7 @@ namespace Protocols
 						case Command.WriteAppMem:
 						case Command.WriteAuxNVM:
 							if ( TXAddress == RXAddress && TXCommand == RXCommand &&
-								RXDataLength == 1 && RXData[0] == 6 )
+								RXDataLength == 1 && RXData[0] == Good_ACK )
 								result = ConnectionAction.Proceed;
 							else
 								result = ConnectionAction.Repeat;
