@@ -97,9 +97,9 @@ namespace Protocols
         {
             set {
                 this._txpayload.Clear ();
-                foreach (ushort num in value) {
-                    this._txpayload.Add ((byte) (( num & 0xFF00 ) >> 8));
-                    this._txpayload.Add ((byte) ( num & 0xFF ));
+                foreach (ushort word in value) {
+                    this._txpayload.Add ((byte) (( word & 0xFF00 ) >> 8));
+                    this._txpayload.Add ((byte) ( word & 0xFF ));
                 }
             }
         }
@@ -137,8 +137,8 @@ namespace Protocols
         {
             get {
                 StringBuilder result = new StringBuilder ();
-                foreach (byte chr in this.TXMessageBin) {
-                    result.Append (chr.ToString (HexFMT));
+                foreach (byte b in this.TXMessageBin) {
+                    result.Append (b.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -188,18 +188,18 @@ namespace Protocols
                 // A Master Ping frame carries one extra byte after address 251, the device number.
                 // Any DeviceAddress outside 0..5, or null, is sent as 0 rather than rejected.
                 if (this._address ==  DX80MH_ModbusMessage.MasterPing) {
-                    byte num = 0;
+                    byte deviceNumber = 0;
                     if (this.DeviceAddress != null && this.DeviceAddress >= Min_MasterPingAddress && this.DeviceAddress <= Max_MasterPingAddress) {
-                        num = (byte) this.DeviceAddress.GetValueOrDefault ();
+                        deviceNumber = (byte) this.DeviceAddress.GetValueOrDefault ();
                     }
-                    frame.Add (num);
+                    frame.Add (deviceNumber);
                 }
                 // Gateway address 250 with a DeviceAddress set inserts the device number as two
                 // bytes, high byte first. BitConverter gives little-endian bytes on the usual
                 // platforms, so Reverse makes it big-endian: device 300 (0x012C) becomes 01 2C.
                 if (this._address == DX80MH_ModbusMessage.MHAddress && this.DeviceAddress != null) {
-                    ushort num2 = Convert.ToUInt16 (this.DeviceAddress.GetValueOrDefault ());
-                    frame.AddRange (BitConverter.GetBytes (num2).Reverse ());
+                    ushort deviceNumber = Convert.ToUInt16 (this.DeviceAddress.GetValueOrDefault ());
+                    frame.AddRange (BitConverter.GetBytes (deviceNumber).Reverse ());
                 }
                 // The function code follows the address and any routing bytes, so it sits at index
                 // 1, 2 (Master Ping) or 3 (gateway). ValidateCommandCode and ValidateBinary both
@@ -228,8 +228,8 @@ namespace Protocols
         {
             get { 
                 StringBuilder result = new StringBuilder ();
-                foreach (byte chr in this.RXMessageBin) {
-                    result.Append (chr.ToString (HexFMT));
+                foreach (byte b in this.RXMessageBin) {
+                    result.Append (b.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -356,13 +356,13 @@ namespace Protocols
                             // 1=slave address 2=function code  3=data bytes rcvd  4+ scale factors
                             int bytesidx = 2 + slidoffset;
                             //if we have correct number of elements in return data then mark success
-                            int numRcvdBytes = 5 + slidoffset;
+                            int registerCountIdxLo = 5 + slidoffset;
                             // Only the low byte of the requested register count is compared. The
                             // reply must hold two bytes per register. Plain reading 3 registers:
                             // the byte-count field is 6 and the total is 6 + 5 = 11. Through the
                             // gateway the total is 6 + 2 + 5 = 13.
                             if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && 
-                                   ( RXmessage[bytesidx] == 2 * TXmessage[numRcvdBytes] ) && ( RXmessage.Count == 2 * TXmessage[numRcvdBytes] + slidoffset + 5 ))
+                                   ( RXmessage[bytesidx] == 2 * TXmessage[registerCountIdxLo] ) && ( RXmessage.Count == 2 * TXmessage[registerCountIdxLo] + slidoffset + 5 ))
                             {
                                 result = Errors.Success;
                             }

@@ -138,8 +138,8 @@ namespace Protocols
         public string TXMessage {
             get {
                 StringBuilder result = new StringBuilder();
-                foreach (byte chr in this.TXMessageBin) {
-                    result.Append (chr.ToString(HexFMT));
+                foreach (byte b in this.TXMessageBin) {
+                    result.Append (b.ToString(HexFMT));
                 }
                 return result.ToString();
             }
@@ -175,8 +175,8 @@ namespace Protocols
         public string RXMessage {
             get { 
                 StringBuilder result = new StringBuilder();
-                foreach (byte chr in this.RXMessageBin) {
-                    result.Append (chr.ToString(HexFMT));
+                foreach (byte b in this.RXMessageBin) {
+                    result.Append (b.ToString(HexFMT));
                 }
                 return result.ToString();
             }
@@ -361,9 +361,9 @@ namespace Protocols
                         case Command.ReadHolding:
                             int numExpectedBytes = 8, minRcvdBytes = 5;
                             // 1=slave address 2=function code  3=data bytes rcvd  4+ scale factors
-                            int bytesidx = 2, startregister = 5;
+                            int bytesidx = 2, registerCountIdxLo = 5;
                             //if we have correct number of elements in return data then mark success
-                            if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && ( RXmessage[bytesidx] == 2 * TXmessage[startregister] ) && ( RXmessage.Count == 2 * TXmessage[startregister] + minRcvdBytes ))
+                            if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && ( RXmessage[bytesidx] == 2 * TXmessage[registerCountIdxLo] ) && ( RXmessage.Count == 2 * TXmessage[registerCountIdxLo] + minRcvdBytes ))
                             {
                                 result = Errors.Success;
                             }
