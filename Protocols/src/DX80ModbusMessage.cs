@@ -281,7 +281,7 @@ namespace Protocols
                 else
                 {
                     // With no reply expected the exchange counts as done. RXStatus is set to
-                    // Success here, which the first file's ProcessRX does not do.
+                    // Success here, which DX80MH_ModbusMessage's ProcessRX does not do.
                     result = ConnectionAction.Proceed;
                     this.RXStatus = Errors.Success;
                 }
