@@ -80,11 +80,11 @@ namespace Protocols
         public ushort Address
         {
             get {
-                return Convert.ToUInt16 (this._address);
+                return this._address;
             }
             set {
                 if (value > 0 && value <= 255) {
-                    this._address = Convert.ToUInt16 (value);
+                    this._address = value;
                 }
             }
         }
@@ -198,7 +198,7 @@ namespace Protocols
                 // bytes, high byte first. BitConverter gives little-endian bytes on the usual
                 // platforms, so Reverse makes it big-endian: device 300 (0x012C) becomes 01 2C.
                 if (this._address == DX80MH_ModbusMessage.MHAddress && this.DeviceAddress != null) {
-                    ushort deviceNumber = Convert.ToUInt16 (this.DeviceAddress.GetValueOrDefault ());
+                    ushort deviceNumber = this.DeviceAddress.GetValueOrDefault ();
                     frame.AddRange (BitConverter.GetBytes (deviceNumber).Reverse ());
                 }
                 // The function code follows the address and any routing bytes, so it sits at index
