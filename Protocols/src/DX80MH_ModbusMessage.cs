@@ -80,11 +80,11 @@ namespace Protocols
         public ushort Address
         {
             get {
-                return Convert.ToUInt16 (this._address);
+                return this._address;
             }
             set {
                 if (value > 0 && value <= 255) {
-                    this._address = Convert.ToUInt16 (value);
+                    this._address = value;
                 }
             }
         }
@@ -97,9 +97,9 @@ namespace Protocols
         {
             set {
                 this._txpayload.Clear ();
-                foreach (ushort num in value) {
-                    this._txpayload.Add ((byte) (( num & 0xFF00 ) >> 8));
-                    this._txpayload.Add ((byte) ( num & 0xFF ));
+                foreach (ushort word in value) {
+                    this._txpayload.Add ((byte) (( word & 0xFF00 ) >> 8));
+                    this._txpayload.Add ((byte) ( word & 0xFF ));
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Protocols
             set {
                 this._txpayload.Clear ();
                 foreach (byte b in value) {
-                    this._txpayload.Add ((byte) b);
+                    this._txpayload.Add (b);
                 }
             }
         }
@@ -137,9 +137,8 @@ namespace Protocols
         {
             get {
                 StringBuilder result = new StringBuilder ();
-                foreach (byte chr in this.TXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString (HexFMT));
+                foreach (byte b in this.TXMessageBin) {
+                    result.Append (b.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -189,18 +188,18 @@ namespace Protocols
                 // A Master Ping frame carries one extra byte after address 251, the device number.
                 // Any DeviceAddress outside 0..5, or null, is sent as 0 rather than rejected.
                 if (this._address ==  DX80MH_ModbusMessage.MasterPing) {
-                    byte num = 0;
+                    byte deviceNumber = 0;
                     if (this.DeviceAddress != null && this.DeviceAddress >= Min_MasterPingAddress && this.DeviceAddress <= Max_MasterPingAddress) {
-                        num = (byte) this.DeviceAddress.GetValueOrDefault ();
+                        deviceNumber = (byte) this.DeviceAddress.GetValueOrDefault ();
                     }
-                    frame.Add (num);
+                    frame.Add (deviceNumber);
                 }
                 // Gateway address 250 with a DeviceAddress set inserts the device number as two
                 // bytes, high byte first. BitConverter gives little-endian bytes on the usual
                 // platforms, so Reverse makes it big-endian: device 300 (0x012C) becomes 01 2C.
                 if (this._address == DX80MH_ModbusMessage.MHAddress && this.DeviceAddress != null) {
-                    ushort num2 = Convert.ToUInt16 (this.DeviceAddress.GetValueOrDefault ());
-                    frame.AddRange (BitConverter.GetBytes (num2).Reverse ());
+                    ushort deviceNumber = this.DeviceAddress.GetValueOrDefault ();
+                    frame.AddRange (BitConverter.GetBytes (deviceNumber).Reverse ());
                 }
                 // The function code follows the address and any routing bytes, so it sits at index
                 // 1, 2 (Master Ping) or 3 (gateway). ValidateCommandCode and ValidateBinary both
@@ -229,9 +228,8 @@ namespace Protocols
         {
             get { 
                 StringBuilder result = new StringBuilder ();
-                foreach (byte chr in this.RXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString (HexFMT));
+                foreach (byte b in this.RXMessageBin) {
+                    result.Append (b.ToString (HexFMT));
                 }
                 return result.ToString ();
             }
@@ -294,7 +292,6 @@ namespace Protocols
             // Provided we need to expect a response, and all goings good so far
             if (this.ExpectsResponse && this.RXStatus == Errors.None) {
                 // Design constraing - currently ASCII nor Binary message formats stolen from MODBUS can be used here.
-                PacketFormat pktfmt = this.MessageFormat;
                 // An object validation call
                 // The gateway routing bytes are in the frame only when a DeviceAddress is set.
                 this.RXStatus = DX80MH_ModbusMessage.ValidateBinary (this.TXMessageBin, this.RXMessageBin, this.DeviceAddress != null);
@@ -338,7 +335,7 @@ namespace Protocols
                     offset = 2;
                 }
                 // 0=slave address 1=function code
-                if ( Enum.TryParse<Command>(TXmessage[offset].ToString(), out enumCommand)) {
+                if ( Enum.TryParse(TXmessage[offset].ToString(), out enumCommand)) {
                     // slidoffset is the number of routing bytes between the address and the
                     // function code, and it shifts every fixed Modbus index below.
                     int slidoffset = 0;
@@ -359,13 +356,13 @@ namespace Protocols
                             // 1=slave address 2=function code  3=data bytes rcvd  4+ scale factors
                             int bytesidx = 2 + slidoffset;
                             //if we have correct number of elements in return data then mark success
-                            int numRcvdBytes = 5 + slidoffset;
+                            int registerCountIdxLo = 5 + slidoffset;
                             // Only the low byte of the requested register count is compared. The
                             // reply must hold two bytes per register. Plain reading 3 registers:
                             // the byte-count field is 6 and the total is 6 + 5 = 11. Through the
                             // gateway the total is 6 + 2 + 5 = 13.
                             if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && 
-                                   ( RXmessage[bytesidx] == 2 * TXmessage[numRcvdBytes] ) && ( RXmessage.Count == 2 * TXmessage[numRcvdBytes] + slidoffset + 5 ))
+                                   ( RXmessage[bytesidx] == 2 * TXmessage[registerCountIdxLo] ) && ( RXmessage.Count == 2 * TXmessage[registerCountIdxLo] + slidoffset + 5 ))
                             {
                                 result = Errors.Success;
                             }
@@ -470,7 +467,7 @@ namespace Protocols
             // bits processed LSB first.
             ushort crc = 0xFFFF;
             for (int pos = 0; pos < buf.Length; pos++) {
-                crc ^= (ushort) buf [pos]; // XOR byte into least sig. byte of crc
+                crc ^= buf [pos]; // XOR byte into least sig. byte of crc
                 for (int i = 8; i != 0; i--) { // Loop over each bit
                     if ((crc & 0x0001) != 0) { // if the LSB is set
                         crc >>= 1; // Shift right and xor 0xA001
@@ -481,7 +478,7 @@ namespace Protocols
                     }
                 }
             }
-            return (int) crc;
+            return crc;
         }
 
         private static bool ValidateCommandCode (List<byte> TXmessage, List<byte> RXmessage, bool routed)

@@ -117,7 +117,7 @@ namespace Protocols
             set { 
                 this._txpayload.Clear();
                 foreach (byte b in value) {
-                    this._txpayload.Add ((byte) b);
+                    this._txpayload.Add (b);
                 }
             }
         }
@@ -138,9 +138,8 @@ namespace Protocols
         public string TXMessage {
             get {
                 StringBuilder result = new StringBuilder();
-                foreach (byte chr in this.TXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString(HexFMT));
+                foreach (byte b in this.TXMessageBin) {
+                    result.Append (b.ToString(HexFMT));
                 }
                 return result.ToString();
             }
@@ -176,9 +175,8 @@ namespace Protocols
         public string RXMessage {
             get { 
                 StringBuilder result = new StringBuilder();
-                foreach (byte chr in this.RXMessageBin) {
-                    ushort num = chr;
-                    result.Append (num.ToString(HexFMT));
+                foreach (byte b in this.RXMessageBin) {
+                    result.Append (b.ToString(HexFMT));
                 }
                 return result.ToString();
             }
@@ -283,7 +281,7 @@ namespace Protocols
                 else
                 {
                     // With no reply expected the exchange counts as done. RXStatus is set to
-                    // Success here, which the first file's ProcessRX does not do.
+                    // Success here, which DX80MH_ModbusMessage's ProcessRX does not do.
                     result = ConnectionAction.Proceed;
                     this.RXStatus = Errors.Success;
                 }
@@ -298,7 +296,7 @@ namespace Protocols
                 if (this.RXMessageBin != null && DX80ModbusMessage.ValidateBinary(this.TXMessageBin, this.RXMessageBin) == Errors.Success &&
                     this.RXMessageBin[2] == 2 * this.TXMessageBin[5] ) {
                     // Good command decoding
-                    if ( Enum.TryParse<Command>(this.RXMessageBin[1].ToString(), out oEnumCmd) && oEnumCmd == Command.ReadHolding) {
+                    if ( Enum.TryParse(this.RXMessageBin[1].ToString(), out oEnumCmd) && oEnumCmd == Command.ReadHolding) {
                         // Good return data. Does the ack code match?
                         if ( BitConverter.ToUInt16 (this.RXMessageBin.Skip(3).Take(2).Reverse().ToArray(),0) == this.ExtendedControlAck) {
                             // Reversing in place puts the last bytes first, so Skip(2) reaches the
@@ -358,14 +356,14 @@ namespace Protocols
             if (RXmessage != null && RXmessage.Count >= 4 && TXmessage [0] == RXmessage [0] && ValidateCommandCode (TXmessage [1], RXmessage [1]) && ValidateRXBinChecksum (RXmessage)) {
                 Command enumCommand;
                 // 0=slave address 1=function code
-                if ( Enum.TryParse<Command>(TXmessage[1].ToString(), out enumCommand)) {
+                if ( Enum.TryParse(TXmessage[1].ToString(), out enumCommand)) {
                     switch (enumCommand) {
                         case Command.ReadHolding:
                             int numExpectedBytes = 8, minRcvdBytes = 5;
                             // 1=slave address 2=function code  3=data bytes rcvd  4+ scale factors
-                            int bytesidx = 2, startregister = 5;
+                            int bytesidx = 2, registerCountIdxLo = 5;
                             //if we have correct number of elements in return data then mark success
-                            if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && ( RXmessage[bytesidx] == 2 * TXmessage[startregister] ) && ( RXmessage.Count == 2 * TXmessage[startregister] + minRcvdBytes ))
+                            if ( ( TXmessage.Count == numExpectedBytes ) && ( RXmessage.Count >= minRcvdBytes ) && ( RXmessage[bytesidx] == 2 * TXmessage[registerCountIdxLo] ) && ( RXmessage.Count == 2 * TXmessage[registerCountIdxLo] + minRcvdBytes ))
                             {
                                 result = Errors.Success;
                             }
@@ -493,7 +491,7 @@ namespace Protocols
         {
             ushort crc = 0xFFFF;
             for (int pos = 0; pos < buf.Length; pos++) {
-                crc ^= (ushort)buf [pos]; // XOR byte into least sig. byte of crc
+                crc ^= buf [pos]; // XOR byte into least sig. byte of crc
                 for (int i = 8; i != 0; i--) { // Loop over each bit
                     if ((crc & 0x0001) != 0) { // if the LSB is set
                         crc >>= 1; // Shift right and xor 0xA001
@@ -504,7 +502,7 @@ namespace Protocols
                     }
                 }
             }
-            return (int)crc;
+            return crc;
         }
 
         /// <summary>
