@@ -213,7 +213,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
         /// list order, and the getter-only property means the list is cleared or filled in place,
         /// never replaced.
         /// </summary>
-        [LxElementRef(1, MinOccurs = 0, MaxOccurs = 2147483647)]
+        [LxElementRef(1, MinOccurs = 0, MaxOccurs = int.MaxValue)]
         public List<BusElm> Buses { get; } = new List<BusElm>();
       } // end of Rtu_DeviceElm class definition
 
@@ -357,7 +357,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
         /// Zero or more day elements, kept in list order; an empty list writes no day children. The
         /// list is created once and cannot be reassigned, so edit it with Add, Remove or Clear.
         /// </summary>
-        [LxElementRef(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+        [LxElementRef(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
         public List<DayElm> Days { get; } = new List<DayElm>();
       } // end of Sched_HolidaysElm class definition
 
@@ -409,7 +409,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
         /// Zero or more event elements in list order; the list instance is fixed at construction,
         /// so callers mutate it rather than assign a new one.
         /// </summary>
-        [LxElementRef(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+        [LxElementRef(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
         public List<Event_Elm> Events { get; } = new List<Event_Elm>();
       } // end of Sched_EventsElm class definition
 
@@ -455,7 +455,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
         /// Zero or more cmd elements in list order; like the other schedule lists it is created
         /// once and only its contents change.
         /// </summary>
-        [LxElementRef(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+        [LxElementRef(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
         public List<CmdElm> Cmds { get; } = new List<CmdElm>();
       } // end of Sched_CommandsElm class definition
     } // end of ConfigurationElm class definition

@@ -40,10 +40,10 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
 						public string Mode {get; set;}
 					}
 					/// <summary>
-					/// MaxOccurs of 2147483647 is int.MaxValue, so the number of output elements is
-					/// unbounded and zero outputs is also valid.
+					/// MaxOccurs of int.MaxValue leaves the number of output elements unbounded, and
+					/// zero outputs is also valid.
 					/// </summary>
-					[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+					[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
 					public global::System.Collections.Generic.List<OutputElm> Outputs { get; } = new global::System.Collections.Generic.List<OutputElm>();
 				}
 
@@ -100,7 +100,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
 				/// created up front, so callers add to it rather than replace it, and it is never
 				/// null even when the file has no bus.
 				/// </summary>
-				[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+				[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
 				public global::System.Collections.Generic.List<BusElm> Buses { get; } = new global::System.Collections.Generic.List<BusElm>();
 			}
 
