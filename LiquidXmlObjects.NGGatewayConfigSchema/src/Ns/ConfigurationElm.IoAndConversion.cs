@@ -40,10 +40,10 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
 						public string Mode {get; set;}
 					}
 					/// <summary>
-					/// MaxOccurs of 2147483647 is int.MaxValue, so the number of output elements is
-					/// unbounded and zero outputs is also valid.
+					/// MaxOccurs of int.MaxValue leaves the number of output elements unbounded, and
+					/// zero outputs is also valid.
 					/// </summary>
-					[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+					[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
 					public global::System.Collections.Generic.List<OutputElm> Outputs { get; } = new global::System.Collections.Generic.List<OutputElm>();
 				}
 
@@ -100,7 +100,7 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
 				/// created up front, so callers add to it rather than replace it, and it is never
 				/// null even when the file has no bus.
 				/// </summary>
-				[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = 2147483647)]
+				[global::LiquidTechnologies.XmlObjects.Attribution.LxElementRefAttribute(0, MinOccurs = 0, MaxOccurs = int.MaxValue)]
 				public global::System.Collections.Generic.List<BusElm> Buses { get; } = new global::System.Collections.Generic.List<BusElm>();
 			}
 
@@ -126,28 +126,6 @@ namespace LiquidXmlObjects.NGGatewayConfigSchema
 				public EipElm Eip {get; set;}
 			}
 		}
-
-
-	}
-
-	namespace Xs
-	{
-		
-		/// <summary>
-		/// Maps xs:anyType in the XML Schema namespace onto an XElement, so untyped content is kept
-		/// as raw LINQ to XML.
-		/// </summary>
-		[global::LiquidTechnologies.XmlObjects.Attribution.LxSimpleComplexTypeDefinitionAttribute("anyType", "http://www.w3.org/2001/XMLSchema")]
-		public class AnyTypeCt : global::System.Xml.Linq.XElement
-		{
-			/// <summary>
-			/// The element name is fixed to anyType in the schema namespace. Callers supply the
-			/// content and attributes after construction.
-			/// </summary>
-			public AnyTypeCt()
-				: base(global::System.Xml.Linq.XName.Get("anyType", "http://www.w3.org/2001/XMLSchema")) {}
-		}
-
 
 
 	}
