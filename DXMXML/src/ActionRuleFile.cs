@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
-using DXMXML.Constants;
 using LiquidXmlObjects.NGGatewayConfigSchema.Ns;
 using System.Collections.Specialized;
 

@@ -35,6 +35,3 @@ namespace FirmwareNotification
         Attribute
     }
 }
-// Namespaces that files of this part import without naming a type from them.
-namespace DXMXML.Annotations { }
-namespace DXMXML.Constants { }
