@@ -771,7 +771,7 @@ namespace DXMXML
 
                         // Only registers marked InUse are checked. Either UTC-zero push setting
                         // fails, and every other cloud setting passes.
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -806,9 +806,8 @@ namespace DXMXML
                             return false;
 
                         // A display entry counts only when it points at a non-zero register and
-                        // has a positive display order. Cast throws InvalidCastException if the
-                        // collection holds another element type.
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        // has a positive display order.
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         // Any positive SMS parameter fails.
@@ -862,7 +861,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             // Each in-use register must fall within the target's bounds, have
                             // cloud settings of None and have LCDPermsEnum 0.
@@ -1013,7 +1012,7 @@ namespace DXMXML
 
                         // Only in-use registers are tested; unused ones may lie outside the
                         // target's bounds.
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -1064,7 +1063,7 @@ namespace DXMXML
                 // rules. J1939 rules are not tested for this target.
                 case IXNORIAPrefix.IXNORIA100:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -1121,7 +1120,7 @@ namespace DXMXML
                 // absent.
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -1220,7 +1219,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -1249,7 +1248,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -1297,7 +1296,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -1490,7 +1489,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -1580,7 +1579,7 @@ namespace DXMXML
                         if (configurationManager.MasterMode.Selected43 != MasterMode.Buffer43None)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -1625,7 +1624,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -1727,7 +1726,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -1756,7 +1755,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -1795,7 +1794,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -1953,7 +1952,7 @@ namespace DXMXML
                         if (configurationManager.MasterMode.Selected43 != MasterMode.Buffer43None)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -2003,7 +2002,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -2130,7 +2129,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -2159,7 +2158,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -2211,7 +2210,7 @@ namespace DXMXML
                             if (log.EnabledBool)
                                 return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -2368,7 +2367,7 @@ namespace DXMXML
                         if (configurationManager.MasterMode.Selected43 != MasterMode.Buffer43None)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -2410,7 +2409,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:  //IXNORIA150 can't use the maps or rules that 100 can't.
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -2511,7 +2510,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -2540,7 +2539,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -2582,7 +2581,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -2797,7 +2796,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero || 
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -2826,7 +2825,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -2868,7 +2867,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -2999,7 +2998,7 @@ namespace DXMXML
                         if (configurationManager.MasterMode.Selected43 != MasterMode.Buffer43None)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -3043,7 +3042,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -3123,7 +3122,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -3152,7 +3151,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -3192,7 +3191,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -3350,7 +3349,7 @@ namespace DXMXML
                         if (configurationManager.MasterMode.Selected43 != MasterMode.Buffer43None)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -3394,7 +3393,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -3494,7 +3493,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero ||
                                  localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
@@ -3523,7 +3522,7 @@ namespace DXMXML
                         if (configurationManager.AstroClock.ZoneEnum != 0 || configurationManager.AstroClock.DSTBool)
                             return false;
 
-                        if (registerFile.DisplayRegisterCollection.Cast<RegisterFile.DisplayRegister>().Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
+                        if (registerFile.DisplayRegisterCollection.Where(x => x.LocalRegister != 0 && x.DisplayOrder > 0).Count() > 0)
                             return false;
 
                         if (externalCommsFile.MainServerParams.SMS > 0)
@@ -3563,7 +3562,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -3729,7 +3728,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -3811,7 +3810,7 @@ namespace DXMXML
                         if (rtuMapFile.WriteMaps.Count > 0)
                             return false;
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -3943,7 +3942,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100A1:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -4082,7 +4081,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -4168,7 +4167,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero || localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
 
@@ -4228,7 +4227,7 @@ namespace DXMXML
                                 return false;
                         }
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
@@ -4302,7 +4301,7 @@ namespace DXMXML
                 case IXNORIAPrefix.IXNORIA100:
                 case IXNORIAPrefix.IXNORIA150:
                     {
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID))
                                 return false;
@@ -4388,7 +4387,7 @@ namespace DXMXML
                             if (rtuWrite.Port != configurationManager.AllUARTBuses[0].Port)
                                 return false;
 
-                        foreach (var localReg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var localReg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                             if (localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero || localReg.CloudSettings == LocalRegister.CyclicPushAndPerms.PushAtUTCZero_Write)
                                 return false;
 
@@ -4440,7 +4439,7 @@ namespace DXMXML
                                 return false;
                         }
 
-                        foreach (var reg in registerFile.LocalRegisters.Values.Cast<LocalRegisterPresenter>().Where(x => x.InUse))
+                        foreach (var reg in registerFile.LocalRegisters.Values.Where(x => x.InUse))
                         {
                             if (!ValidRegID(reg.ID) ||  //Not a supported register on this device
                                 reg.CloudSettings != LocalRegister.CyclicPushAndPerms.None ||
