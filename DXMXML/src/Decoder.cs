@@ -141,7 +141,7 @@ namespace DXMXML
                 // Clamped to -31..31. The source start becomes the mask's lowest set bit plus the
                 // shift, held to 0..31. For example, mask 00000F00 (lowest bit 8) with shift 4
                 // gives source bit 12. The destination start is left unchanged.
-                _shift = (sbyte)Math.Max((sbyte)-31, Math.Min((sbyte)31, value));
+                _shift = Math.Max((sbyte)-31, Math.Min((sbyte)31, value));
 
                 byte firstBitSource = 0;
                 for (byte i = 0; i < 32; i++)
@@ -223,7 +223,7 @@ namespace DXMXML
                 // Clamped to 1 through 32 minus the higher starting bit, so the field fits in both
                 // registers. For example, starts 4 and 10 allow at most 22 bits. The mask is then
                 // rebuilt as that many contiguous bits from the destination start.
-                byte theValue = (byte) Math.Max((byte)1, Math.Min((byte) (32-Math.Max(SourceStartingBit, DestinationStartingBit)), value) );
+                byte theValue = Math.Max((byte)1, Math.Min((byte) (32-Math.Max(SourceStartingBit, DestinationStartingBit)), value) );
                 _bitCount = theValue;
                 //No need to check to see if we're going out of bounds, if it's < 32 and starting bits don't change, it won't be
                 uint newMask = 0;
@@ -240,7 +240,7 @@ namespace DXMXML
         {
             get { return _sourceStartingBit; }
             set {
-                byte newShift = (byte) Math.Max((byte)0, Math.Min((byte)31, value));
+                byte newShift = Math.Max((byte)0, Math.Min((byte)31, value));
                 _sourceStartingBit = newShift;
                 // Keeps the shift equal to source start minus destination start.
                 _shift = (sbyte) (newShift - DestinationStartingBit);
@@ -251,7 +251,7 @@ namespace DXMXML
         {
             get { return _destinationStartingBit; }
             set {
-                byte newBit = (byte) Math.Max((byte)0, Math.Min((byte)31, value));
+                byte newBit = Math.Max((byte)0, Math.Min((byte)31, value));
                 // Only the shift follows here. The mask keeps its old position until BitCount is
                 // set again.
                 _destinationStartingBit = newBit;

@@ -74,7 +74,7 @@ namespace DXMXML
             get { return base.SourceStartingBit; }
             set
             {             
-                byte newBitval = (byte) Math.Max((byte)0, Math.Min((byte)31, value));
+                byte newBitval = Math.Max((byte)0, Math.Min((byte)31, value));
                 base.SourceStartingBit = newBitval;
                 // Shrinks the bit count so the field still fits after the move, and setting
                 // BitCount also rebuilds the mask. For example, 16 bits at destination 0 with the
@@ -93,7 +93,7 @@ namespace DXMXML
             get { return base.DestinationStartingBit;  }
             set
             {
-                byte newBitval = (byte) Math.Max( (byte) 0, Math.Min((byte)31,value));
+                byte newBitval = Math.Max( (byte) 0, Math.Min((byte)31,value));
                 base.DestinationStartingBit = newBitval;
                 // Setting BitCount here is what moves the mask to the new destination start. For
                 // example, start 8 with 8 bits gives 0000FF00. BitCount is notified because it may
