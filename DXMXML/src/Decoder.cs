@@ -240,10 +240,10 @@ namespace DXMXML
         {
             get { return _sourceStartingBit; }
             set {
-                byte newShift = Math.Max((byte)0, Math.Min((byte)31, value));
-                _sourceStartingBit = newShift;
+                byte newBit = Math.Max((byte)0, Math.Min((byte)31, value));
+                _sourceStartingBit = newBit;
                 // Keeps the shift equal to source start minus destination start.
-                _shift = (sbyte) (newShift - DestinationStartingBit);
+                _shift = (sbyte) (newBit - DestinationStartingBit);
             }
         }
 
