@@ -237,7 +237,7 @@ namespace DXMXML
                 ConfigurationElm.ThresholdsElm.RuleElm r = new ConfigurationElm.ThresholdsElm.RuleElm()
                 {
                     Test = rule.Test,
-                    Testreg = Convert.ToUInt16((rule as Threshold).TestReg),
+                    Testreg = Convert.ToUInt16(rule.TestReg),
                     Hyst = rule.Hyst,
                     Ontime = rule.OnTimeSeconds,
                     Offtime = rule.OffTimeSeconds,
@@ -1364,11 +1364,11 @@ namespace DXMXML
                 // Rules of all kinds are combined through the shared IMinFirmwareVersion
                 // interface, so every collection is compared on one scale.
                 var query = from x in MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules)
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules)
                                                     .Where (x => x.MinFirmwareVersion > tversion) select x;
 
                 // The query is evaluated again by each ToList call, against the current collection
@@ -1395,11 +1395,11 @@ namespace DXMXML
             {
                 Version tversion = new Version("1.0.0");
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules);
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules);
                 var sortedQuery = from x in setofCollections where x.MinFirmwareVersion > tversion select x;
                 if (sortedQuery.ToList().Count == 0)
                 {
@@ -1428,11 +1428,11 @@ namespace DXMXML
                 Version tversion = new Version("1.0.0");
                 var str = new List<string>();
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules);
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules);
                 var sortedQuery = from x in setofCollections where x.MinFirmwareVersion > tversion select x;
                 if (sortedQuery.ToList().Count == 0)
                 {
@@ -1465,11 +1465,11 @@ namespace DXMXML
                 var values = Enum.GetValues(typeof(FirmwareNotification.IXNORIAPrefix)) as FirmwareNotification.IXNORIAPrefix[];
                 specialOSArray.AddRange(values);
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules)
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules)
                                                     .Where(x => x.FWPartNumberCompatibility.Count < specialOSArray.Count).Select(x => x.FWPartNumberCompatibility);
                 sdsds = specialOSArray;
                 if (setofCollections != null && setofCollections.ToList().Count > 0)
