@@ -363,7 +363,7 @@ namespace DXMXML
                         Unit = Convert.ToByte(rule.Unit),
                         Swapped = Convert.ToByte(rule.Swapped),
                         Scale = rule.Scale,
-                        Remtype = ((RTUBase)rule).RemoteType,
+                        Remtype = rule.RemoteType,
                         Remfmt = rule.RemoteFormat,
                         Remreg = Convert.ToUInt16(rule.RemoteRegister),
                         Offset = rule.Offset,
@@ -1067,7 +1067,7 @@ namespace DXMXML
                                 }
                                 if (rule.Remtype != null)
                                 {
-                                    ((RTUBase)temp).RemoteType = rule.Remtype;
+                                    temp.RemoteType = rule.Remtype;
                                 }
                                 if (rule.Remfmt != null)
                                 {
@@ -1790,7 +1790,7 @@ namespace DXMXML
                                 }
                                 if (rule.Remtype != null)
                                 {
-                                    ((RTUBase)temp).RemoteType = rule.Remtype;
+                                    temp.RemoteType = rule.Remtype;
                                 }
                                 if (rule.Remfmt != null)
                                 {
@@ -2127,11 +2127,11 @@ namespace DXMXML
         public void UpdateMinimumPollTime(double freshPollTime, ushort port = 0)
         {
             //Update write
-            IEnumerable<RTUWrite> intervalWrites = from RTUWrite x in WriteMaps where x.Port == port && x.RuleType == RTUWrite.RTUWriteRuleType.Polling && x.Poll < freshPollTime select x;
+            IEnumerable<RTUWrite> intervalWrites = from x in WriteMaps where x.Port == port && x.RuleType == RTUWrite.RTUWriteRuleType.Polling && x.Poll < freshPollTime select x;
             // A delta rule is picked if either quiet time is below the minimum. The loop below
             // then raises each quiet time on its own.
-            IEnumerable<RTUWrite> qcWrites = from RTUWrite x in WriteMaps where x.Port == port && x.RuleType == RTUWrite.RTUWriteRuleType.Delta && (x.MinQuiet < freshPollTime || x.MaxQuiet < freshPollTime) select x;
-            IEnumerable<RTURead> reads = from RTURead y in ReadMaps where y.Port == port && y.Poll < freshPollTime select y;
+            IEnumerable<RTUWrite> qcWrites = from x in WriteMaps where x.Port == port && x.RuleType == RTUWrite.RTUWriteRuleType.Delta && (x.MinQuiet < freshPollTime || x.MaxQuiet < freshPollTime) select x;
+            IEnumerable<RTURead> reads = from y in ReadMaps where y.Port == port && y.Poll < freshPollTime select y;
 
             // Converts seconds to TimeSpan ticks at 10,000,000 ticks per second, so 0.25 s becomes
             // 2,500,000 ticks. The same value is assigned to every matching rule.
