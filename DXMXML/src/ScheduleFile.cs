@@ -528,7 +528,7 @@ namespace DXMXML
                 if (ruleToDelete == null)
                 {
                     // Remove that event from any holidays
-                    foreach (var evt in this.WeeklyEvents.Cast<WeeklyEventPresenter>().Where(x => x.HolidaysInUse.Contains(this.Holidays.Last())).ToArray())
+                    foreach (var evt in this.WeeklyEvents.Where(x => x.HolidaysInUse.Contains(this.Holidays.Last())).ToArray())
                     {
                         evt.HolidaysInUse.Remove(this.Holidays.Last());
                     }
@@ -541,7 +541,7 @@ namespace DXMXML
                 {
 
                     // Remove that event from any holidays
-                    foreach (var evt in this.WeeklyEvents.Cast<WeeklyEventPresenter>().Where(x => x.HolidaysInUse.Contains(ruleToDelete)).ToArray())
+                    foreach (var evt in this.WeeklyEvents.Where(x => x.HolidaysInUse.Contains(ruleToDelete)).ToArray())
                     {
                         evt.HolidaysInUse.Remove(ruleToDelete);
                     }

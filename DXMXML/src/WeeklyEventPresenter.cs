@@ -403,16 +403,16 @@ namespace DXMXML
 
                             // Each matched index is removed, so anything left over names a holiday
                             // that does not exist.
-                            List<Holiday> xHolidays = (from Holiday xHoliday in Holidays
+                            List<Holiday> xHolidays = (from xHoliday in Holidays
                                                        where xIndexList.Contains(xHoliday.Index) &&
                                                              xIndexList.Remove(xHoliday.Index) == true
-                                                       select xHoliday).ToList<Holiday>();
+                                                       select xHoliday).ToList();
 
                             //throw an exception if there are any left over indexes
                             if (xIndexList != null && xIndexList.Count > 0)
                                 throw new Exception(String.Format("Weekly event rule is referencing a non-existent holiday.  Holiday index(es) {0}", String.Join(", ", xIndexList)));
 
-                            ObservableCollection<Holiday> xObservableHolidays = new ObservableCollection<Holiday>(xHolidays.ToList<Holiday>());
+                            ObservableCollection<Holiday> xObservableHolidays = new ObservableCollection<Holiday>(xHolidays.ToList());
                             // Goes through the HolidaysInUse setter, which merges when holidays
                             // are already set.
                             HolidaysInUse = xObservableHolidays;
