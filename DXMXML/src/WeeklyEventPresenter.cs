@@ -348,7 +348,7 @@ namespace DXMXML
                 }
 
                 // An event with no days falls back to Monday.
-                if ((int)_daysMask == 0)
+                if (_daysMask == WeeklyEventPresenter.DaysValues.None)
                 {
                     _daysMask |= WeeklyEventPresenter.DaysValues.M;
                 }
@@ -566,7 +566,7 @@ namespace DXMXML
         {
             get
             {
-                return base.InUse && (uint)this._daysMask != 0;
+                return base.InUse && this._daysMask != WeeklyEventPresenter.DaysValues.None;
             }
         }
 
@@ -625,7 +625,7 @@ namespace DXMXML
 
             ValidateTOD();
 
-            if ((int)_daysMask == 0)
+            if (_daysMask == WeeklyEventPresenter.DaysValues.None)
             {
                 // The error is put on Monday as the field shown for the day choice.
                 AddError("Monday", ErrorAtLeastOneDay, false);
