@@ -158,7 +158,7 @@ namespace DXMXML
                 ThresholdOperations r;
                 // Parsing ignores case. Enum.TryParse also accepts a numeric string, even one that
                 // matches no defined operator. Anything unparsable falls back to eq.
-                if (Enum.TryParse<ThresholdOperations>(value, ignoreCase: true, result: out r))
+                if (Enum.TryParse(value, ignoreCase: true, result: out r))
                 {
                     _test = r;
                     return;
@@ -400,7 +400,7 @@ namespace DXMXML
                         // The number goes through a decimal string because Enum.TryParse takes
                         // names or numbers. Undefined bits are kept as they are and are not
                         // rejected.
-                        if (Enum.TryParse<EmailOptions>(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out f))
+                        if (Enum.TryParse(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out f))
                         {
                             _email = f;
                         }
@@ -434,7 +434,7 @@ namespace DXMXML
                 {
                     if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCulture.NumberFormat, out r) && r >= 0)
                     {
-                        if (Enum.TryParse<LogValue>(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out l))
+                        if (Enum.TryParse(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out l))
                         {
                             _logFile = l;
                         }
