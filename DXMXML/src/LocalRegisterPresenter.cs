@@ -327,7 +327,7 @@ namespace DXMXML
                 {
                     // 600,000,000 ticks is one minute (100 ns per tick), so 90 minutes gives 1 h
                     // 30 m.
-                    return new TimeSpan(600000000L * _Reset);
+                    return new TimeSpan(TimeSpan.TicksPerMinute * _Reset);
                 }
 
                 return new TimeSpan(0);
@@ -1001,7 +1001,7 @@ namespace DXMXML
                 }else if ((IsResetRegister) && IsReset)
                 {
                     temp.Append("Register that resets every (HH:mm) ");
-                    var tp = new TimeSpan(Reset * 600000000L);
+                    var tp = new TimeSpan(Reset * TimeSpan.TicksPerMinute);
                     // A full day only happens at the 1440 cap, which prints "24:00"; e.g. 90
                     // minutes prints "01:30".
                     if (tp.Days > 0)

@@ -1032,7 +1032,7 @@ namespace DXMXML
                                     // and the TimeSpan is built in ticks, so 1.5 becomes
                                     // 15,000,000 ticks. Having a poll attribute is what makes a
                                     // write rule Polling; without one it is loaded as Delta.
-                                    temp.PollTimeSpan= new System.TimeSpan((long)(10000000 * (double)rule.Poll));
+                                    temp.PollTimeSpan= new System.TimeSpan((long)(TimeSpan.TicksPerSecond * (double)rule.Poll));
                                 }
                                 else
                                 {
@@ -1176,7 +1176,7 @@ namespace DXMXML
                                     {
                                         // Poll seconds are converted to ticks at 10,000,000 per
                                         // second. For example, 2 becomes 20,000,000 ticks.
-                                        temp.PollTimeSpan = new System.TimeSpan((long)(10000000 * (double)rule.Poll));
+                                        temp.PollTimeSpan = new System.TimeSpan((long)(TimeSpan.TicksPerSecond * (double)rule.Poll));
                                     }
                                     if (rule.Scale != null)
                                     {
@@ -1757,7 +1757,7 @@ namespace DXMXML
                                     temp.RuleType= RTUWrite.RTUWriteRuleType.Polling;
                                     // This uses the same seconds-to-ticks conversion as the
                                     // current format: 10,000,000 ticks per second.
-                                    temp.PollTimeSpan= new System.TimeSpan((long)(10000000 * (double)rule.Poll));
+                                    temp.PollTimeSpan= new System.TimeSpan((long)(TimeSpan.TicksPerSecond * (double)rule.Poll));
                                 }
                                 else
                                 {
@@ -1877,7 +1877,7 @@ namespace DXMXML
                                     {
                                         // Seconds are converted to ticks here, 10,000,000 per
                                         // second.
-                                        temp.PollTimeSpan = new System.TimeSpan((long)(10000000 * (double)rule.Poll));
+                                        temp.PollTimeSpan = new System.TimeSpan((long)(TimeSpan.TicksPerSecond * (double)rule.Poll));
                                     }
                                     if (rule.Scale != null)
                                     {
@@ -2135,7 +2135,7 @@ namespace DXMXML
 
             // Converts seconds to TimeSpan ticks at 10,000,000 ticks per second, so 0.25 s becomes
             // 2,500,000 ticks. The same value is assigned to every matching rule.
-            TimeSpan oldTimespan = new TimeSpan((long)(10000000 * freshPollTime));
+            TimeSpan oldTimespan = new TimeSpan((long)(TimeSpan.TicksPerSecond * freshPollTime));
             foreach (RTUWrite rule in intervalWrites.ToList())
             {
                 rule.PollTimeSpan = oldTimespan;

@@ -213,7 +213,7 @@ namespace DXMXML
             // Negative input is taken as its magnitude and converted at 10,000,000 ticks per
             // second. For example, 1.5 becomes 15,000,000 ticks, and any fraction below one tick
             // is cut off.
-            set { this.OnTimeSpan = new TimeSpan((long)(Math.Abs(value) * 10000000)); }
+            set { this.OnTimeSpan = new TimeSpan((long)(Math.Abs(value) * TimeSpan.TicksPerSecond)); }
         }
         /// <summary>
         /// On time as a timespan
@@ -246,7 +246,7 @@ namespace DXMXML
             get { return this.OffTimeSpan.TotalSeconds; }
             // Same conversion as OnTimeSeconds: magnitude only, at 10,000,000 ticks per second,
             // with the one-day clamp applied in OffTimeSpan.
-            set { this.OffTimeSpan = new TimeSpan((long)(Math.Abs(value) * 10000000)); }
+            set { this.OffTimeSpan = new TimeSpan((long)(Math.Abs(value) * TimeSpan.TicksPerSecond)); }
         }
         /// <summary>
         /// Off Time as a TimeSpan
