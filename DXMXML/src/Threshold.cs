@@ -288,11 +288,10 @@ namespace DXMXML
             }
             set
             {
-                // Blank input means no copy (ThreshCopy.none is 0). The true and false states are
-                // left as they are.
+                // Blank input means no copy. The true and false states are left as they are.
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    this._copy = 0;
+                    this._copy = ThreshCopy.none;
                     return;
                 }
                 // Matching ignores case. Choosing a copy mode also switches the matching output
@@ -388,9 +387,9 @@ namespace DXMXML
             {
                 // The flags are cleared first, so blank or unparsable input leaves no recipients
                 // at all.
-                _email = 0;
+                _email = EmailOptions.None;
                 uint r = 0;
-                EmailOptions f = 0;
+                EmailOptions f = EmailOptions.None;
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     // The text is read as hex. For example, "301" is 769, which is NotifyOnTrue |
@@ -501,7 +500,7 @@ namespace DXMXML
             _copy = ThreshCopy.none;
             _trueVal = 0;
             _falseVal = 0;
-            _email = 0;
+            _email = EmailOptions.None;
             _erep = 0;
             _logFile = LogValue.None;
             _condReg = 1;
