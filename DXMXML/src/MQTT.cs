@@ -926,8 +926,7 @@ namespace DXMXML
             {
                 get
                 {
-                    string ret = Timer.ToString(@"hh\:mm\:ss");
-                    return ret;
+                    return Timer.ToString(@"hh\:mm\:ss");
                 }
                 set
                 {

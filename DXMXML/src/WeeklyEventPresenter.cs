@@ -412,10 +412,9 @@ namespace DXMXML
                             if (xIndexList != null && xIndexList.Count > 0)
                                 throw new Exception(String.Format("Weekly event rule is referencing a non-existent holiday.  Holiday index(es) {0}", String.Join(", ", xIndexList)));
 
-                            ObservableCollection<Holiday> xObservableHolidays = new ObservableCollection<Holiday>(xHolidays.ToList());
                             // Goes through the HolidaysInUse setter, which merges when holidays
                             // are already set.
-                            HolidaysInUse = xObservableHolidays;
+                            HolidaysInUse = new ObservableCollection<Holiday>(xHolidays);
                         }
                     }
                 }
