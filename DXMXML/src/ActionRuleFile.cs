@@ -100,10 +100,10 @@ namespace DXMXML
                 // Detach the previous handler from every tracked source before attaching the new
                 // one. Without this, assigning a handler twice would run it twice per change.
                 // Assigning null detaches everything.
-                foreach (var y in fileChangedCollection)
+                foreach (var source in fileChangedCollection)
                 {
-                    if (fileChangedHandler != null) y.FileChanged -= fileChangedHandler;
-                    if (value != null) y.FileChanged += value;
+                    if (fileChangedHandler != null) source.FileChanged -= fileChangedHandler;
+                    if (value != null) source.FileChanged += value;
                 }
                 fileChangedHandler = value;
             }
@@ -656,8 +656,8 @@ namespace DXMXML
                 foreach (var rule in xmlSchema.Thresholds[0].Rules)
                 {
                     rulecounter++;
-                    bool frStatePresent = false;
-                    bool ftStatePresent = false;
+                    bool trueStatePresent = false;
+                    bool falseStatePresent = false;
                     var t = new ThresholdPresenter();
                     if (rule.Condval.HasValue)
                     {
@@ -703,7 +703,7 @@ namespace DXMXML
                         {
                             t.TrueVal = rule.Trueval.GetValueOrDefault();
                             t.TrueState = Threshold.TFState.Value;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         // Truereg is read after Trueval, so when both are present the register
                         // form wins.
@@ -711,7 +711,7 @@ namespace DXMXML
                         {
                             t.TrueReg = rule.Truereg ?? 1;
                             t.TrueState = Threshold.TFState.Register;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         // Whether Copy becomes the true or false case depends on the state the
                         // presenter already holds. After this block, a copy attribute with no true
@@ -722,21 +722,21 @@ namespace DXMXML
                             if (t.TrueState == Threshold.TFState.Copy)
                             {
                                 t.TrueState = Threshold.TFState.Copy;
-                                frStatePresent = true;
+                                trueStatePresent = true;
                             }
                             if (t.FalseState == Threshold.TFState.Copy)
                             {
                                 t.FalseState = Threshold.TFState.Copy;
-                                ftStatePresent = true;
+                                falseStatePresent = true;
                             }
-                            if (!frStatePresent)
+                            if (!trueStatePresent)
                                 throw new Exception("Result register is in use with no true case.");
                         }
                         if (rule.Falseval.HasValue)
                         {
                             t.FalseVal = rule.Falseval.GetValueOrDefault();
                             t.FalseState = Threshold.TFState.Value;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         // Falsereg is read after Falseval, so the register form wins when both are
                         // present.
@@ -744,10 +744,10 @@ namespace DXMXML
                         {
                             t.FalseReg = Convert.ToInt32(rule.Falsereg);
                             t.FalseState = Threshold.TFState.Register;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (t.UseResult)
-                            t.UseFalseCase = ftStatePresent;
+                            t.UseFalseCase = falseStatePresent;
                         // Called after both cases are parsed so the false case reflects
                         // UseFalseCase and the states set above.
                         t.UpdateFalseCase();
@@ -1092,19 +1092,19 @@ namespace DXMXML
                     // Result register present
                     if (t.UseResult)
                     {
-                        bool frStatePresent = false;
-                        bool ftStatePresent = false;
+                        bool trueStatePresent = false;
+                        bool falseStatePresent = false;
                         if (rule.Trueval.HasValue)
                         {
                             t.TrueVal = rule.Trueval.GetValueOrDefault();
                             t.TrueState = Threshold.TFState.Value;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         if (rule.Truereg.HasValue)
                         {
                             t.TrueReg = rule.Truereg ?? 1;
                             t.TrueState = Threshold.TFState.Register;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         if (rule.Copy != null)
                         {
@@ -1112,32 +1112,32 @@ namespace DXMXML
                             if (t.TrueState == Threshold.TFState.Copy)
                             {
                                 t.TrueState = Threshold.TFState.Copy;
-                                frStatePresent = true;
+                                trueStatePresent = true;
                             }
                             if (t.FalseState == Threshold.TFState.Copy)
                             {
                                 t.FalseState = Threshold.TFState.Copy;
-                                ftStatePresent = true;
+                                falseStatePresent = true;
                             }
                             // A copy attribute with no true case throws, as in the new-schema
                             // loader.
-                            if (!frStatePresent)
+                            if (!trueStatePresent)
                                 throw new Exception("Result register is in use with no true case.");
                         }
                         if (rule.Falseval.HasValue)
                         {
                             t.FalseVal = rule.Falseval.GetValueOrDefault();
                             t.FalseState = Threshold.TFState.Value;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (rule.Falsereg.HasValue)
                         {
                             t.FalseReg = Convert.ToInt32(rule.Falsereg);
                             t.FalseState = Threshold.TFState.Register;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (t.UseResult)
-                            t.UseFalseCase = ftStatePresent;
+                            t.UseFalseCase = falseStatePresent;
                         t.UpdateFalseCase();
                     }
 
@@ -1458,20 +1458,20 @@ namespace DXMXML
         {
             get
             {
-                var sdsds = new List<FirmwareNotification.IXNORIAPrefix>();
-                List<FirmwareNotification.IXNORIAPrefix> specialOSArray = new List<FirmwareNotification.IXNORIAPrefix>();
+                var compatibility = new List<FirmwareNotification.IXNORIAPrefix>();
+                List<FirmwareNotification.IXNORIAPrefix> allPrefixes = new List<FirmwareNotification.IXNORIAPrefix>();
                 // Starts from every known prefix. Rules listing all prefixes impose no restriction
                 // and are filtered out below.
                 var values = Enum.GetValues(typeof(FirmwareNotification.IXNORIAPrefix)) as FirmwareNotification.IXNORIAPrefix[];
-                specialOSArray.AddRange(values);
+                allPrefixes.AddRange(values);
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
                                                     .Concat(ThresholdRules)
                                                     .Concat(TrendRules)
                                                     .Concat(TrackerRules)
                                                     .Concat(ControlRules)
                                                     .Concat(DecoderRules)
-                                                    .Where(x => x.FWPartNumberCompatibility.Count < specialOSArray.Count).Select(x => x.FWPartNumberCompatibility);
-                sdsds = specialOSArray;
+                                                    .Where(x => x.FWPartNumberCompatibility.Count < allPrefixes.Count).Select(x => x.FWPartNumberCompatibility);
+                compatibility = allPrefixes;
                 if (setofCollections != null && setofCollections.ToList().Count > 0)
                 {
                     // The shortest restricting list is returned as is, not the intersection of all
@@ -1480,11 +1480,11 @@ namespace DXMXML
                     var ordering = setofCollections.ToList().OrderBy(coll => coll.Count);
                     if (ordering != null && ordering.ToList().Count > 0)
                     {
-                        sdsds = ordering.First();
+                        compatibility = ordering.First();
                     }
                 }
                 // With no restricting rule, the full prefix list is returned.
-                return sdsds;
+                return compatibility;
             }
         }
         #endregion
