@@ -321,10 +321,10 @@ namespace DXMXML
             }
 
             //The remaining ReadMaps in the collection are ignored when the collection is beyond the max count.
-            foreach(ushort parms in overFlowList)
+            foreach(ushort port in overFlowList)
             {
                 // The port is named only on multi-port units, where the limit is per port.
-                string alert = PortCountGreaterThenOne ? " using Port " + parms : "";
+                string alert = PortCountGreaterThenOne ? " using Port " + port : "";
 
                 // Reports the configured limit, not the number of rules dropped.
                 AddToAppWatcherAction?.Report($"\tToo many read rules{alert}.  Saving {MaxReadMapCount} read rules.");
@@ -408,9 +408,9 @@ namespace DXMXML
             }
 
             //The remaining WriteMaps in the collection are ignored when the collection is beyond the max count.
-            foreach (ushort parms in overFlowList)
+            foreach (ushort port in overFlowList)
             {
-                string alert = PortCountGreaterThenOne ? " using Port " + parms : "";
+                string alert = PortCountGreaterThenOne ? " using Port " + port : "";
 
                 AddToAppWatcherAction?.Report($"\tToo many write rules{alert}.  Saving {MaxWriteMapCount} write rules.");
             }
@@ -484,11 +484,11 @@ namespace DXMXML
                 }
 
                 // Read Rules
-                IEnumerable<J1939Read> J1929ReadRules = J1939ReadRules.Take(MaxJ1939ReadCount);
-                if (J1929ReadRules.Count() > 0)
+                IEnumerable<J1939Read> readRules = J1939ReadRules.Take(MaxJ1939ReadCount);
+                if (readRules.Count() > 0)
                 {
-                    AddToAppWatcherAction?.Report($"Add {J1929ReadRules.Count()} J1939 read rules");
-                    foreach (var rule in J1929ReadRules)
+                    AddToAppWatcherAction?.Report($"Add {readRules.Count()} J1939 read rules");
+                    foreach (var rule in readRules)
                     {
                         xmlSchema.Canbuss[0].J1939rxs.Add(new ConfigurationElm.CanbusElm.J1939rxElm()
                         {
@@ -507,11 +507,11 @@ namespace DXMXML
                 }
 
                 // Write Rules
-                IEnumerable<J1939Write> J1929WriteRules = J1939WriteRules.Take(MaxJ1939WriteCount);
-                if (J1929WriteRules.Count() > 0)
+                IEnumerable<J1939Write> writeRules = J1939WriteRules.Take(MaxJ1939WriteCount);
+                if (writeRules.Count() > 0)
                 {
-                    AddToAppWatcherAction?.Report($"Add {J1929WriteRules.Count()} J1939 write rules");
-                    foreach (var rule in J1929WriteRules)
+                    AddToAppWatcherAction?.Report($"Add {writeRules.Count()} J1939 write rules");
+                    foreach (var rule in writeRules)
                     {
                         xmlSchema.Canbuss[0].J1939txs.Add(new ConfigurationElm.CanbusElm.J1939txElm() {
                             Addr = Convert.ToByte(rule.Address),
@@ -1111,9 +1111,9 @@ namespace DXMXML
 
                     // Port numbers appear in the overflow report only on multi-port units.
                     bool PortCountGreaterThenOne = RTUBase.UARTPortOptions.Count > 1;
-                    foreach (ushort parms in overFlowList)
+                    foreach (ushort port in overFlowList)
                     {
-                        string alert = PortCountGreaterThenOne ? " using Port " + parms : "";
+                        string alert = PortCountGreaterThenOne ? " using Port " + port : "";
 
                         AddToAppWatcherAction?.Report($"\tToo many write rules{alert}.  Reading {MaxWriteMapCount} write rules.");
                     }
@@ -1241,9 +1241,9 @@ namespace DXMXML
 
                     // Port numbers appear in the read overflow report only on multi-port units.
                     bool PortCountGreaterThenOne = RTUBase.UARTPortOptions.Count > 1;
-                    foreach (ushort parms in overFlowList)
+                    foreach (ushort port in overFlowList)
                     {
-                        string alert = PortCountGreaterThenOne ? " using Port " + parms : "";
+                        string alert = PortCountGreaterThenOne ? " using Port " + port : "";
 
                         AddToAppWatcherAction?.Report($"\tToo many read rules{alert}.  Reading {MaxReadMapCount} read rules.");
                     }
@@ -2135,17 +2135,17 @@ namespace DXMXML
 
             // Converts seconds to TimeSpan ticks at 10,000,000 ticks per second, so 0.25 s becomes
             // 2,500,000 ticks. The same value is assigned to every matching rule.
-            TimeSpan oldTimespan = new TimeSpan((long)(TimeSpan.TicksPerSecond * freshPollTime));
+            TimeSpan minimumPollTime = new TimeSpan((long)(TimeSpan.TicksPerSecond * freshPollTime));
             foreach (RTUWrite rule in intervalWrites.ToList())
             {
-                rule.PollTimeSpan = oldTimespan;
+                rule.PollTimeSpan = minimumPollTime;
             }
 
             // ToList takes a snapshot of the matches first, so changing PollTimeSpan cannot change
             // the query while it is being enumerated.
             foreach (RTURead rule in reads.ToList())
             {
-                rule.PollTimeSpan = oldTimespan;
+                rule.PollTimeSpan = minimumPollTime;
             }
 
             foreach (RTUWrite rule in qcWrites.ToList())
@@ -2192,26 +2192,26 @@ namespace DXMXML
             {
                 Version tversion = new Version("1.0.0");
                 Version tFWver;
-                List<IMinFirmwareVersion> test = new List<IMinFirmwareVersion>();
+                List<IMinFirmwareVersion> items = new List<IMinFirmwareVersion>();
                 // Serial read and write rules always take part, even if they are not in use.
-                test = test.Concat(ReadMaps).Concat(WriteMaps).ToList();
+                items = items.Concat(ReadMaps).Concat(WriteMaps).ToList();
                 if (J1939Configuration.InUse || J1939ReadRules.Count > 0 || J1939WriteRules.Count > 0)
                 {
-                    test = test.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
-                    test.Add(J1939Configuration);
+                    items = items.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
+                    items.Add(J1939Configuration);
                 }
                 // Keeps only the items that need a version above 1.0.0. If there are none, the
                 // result is 1.0.0.
-                IEnumerable<IMinFirmwareVersion> greater = test.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
+                IEnumerable<IMinFirmwareVersion> greater = items.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
                 if (greater.ToList().Count == 0)
                     tFWver = tversion;
                 else
                 {
-                    List<IMinFirmwareVersion> debug = greater.ToList();
+                    List<IMinFirmwareVersion> sorted = greater.ToList();
                     // The sort is descending, so the first entry is the highest version among the
                     // items. With items needing 1.2 and 1.5, the result is 1.5.
-                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
-                    tFWver = debug.FirstOrDefault().MinFirmwareVersion;
+                    sorted.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
+                    tFWver = sorted.FirstOrDefault().MinFirmwareVersion;
                 }
                 return tFWver;
             }
@@ -2223,28 +2223,28 @@ namespace DXMXML
             {
                 Version tversion = new Version("1.0.0");
                 Reason tReason;
-                List<IMinFirmwareVersion> test = new List<IMinFirmwareVersion>();
-                test = test.Concat(ReadMaps).Concat(WriteMaps).ToList();
+                List<IMinFirmwareVersion> items = new List<IMinFirmwareVersion>();
+                items = items.Concat(ReadMaps).Concat(WriteMaps).ToList();
                 // J1939 items count only when the CAN section would be saved.
                 if (J1939Configuration.InUse || J1939ReadRules.Count > 0 || J1939WriteRules.Count > 0)
                 {
-                    test = test.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
-                    test.Add(J1939Configuration);
+                    items = items.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
+                    items.Add(J1939Configuration);
                 }
-                IEnumerable<IMinFirmwareVersion> greater = test.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
+                IEnumerable<IMinFirmwareVersion> greater = items.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
                 // Empty collections give Reason.Value. When no item needs more than 1.0.0, the
                 // first item's reason is used.
-                if (test.Count == 0)
+                if (items.Count == 0)
                     tReason = Reason.Value;
                 else if (greater.ToList().Count == 0)
-                    tReason = test.FirstOrDefault().SourceOfConcern;
+                    tReason = items.FirstOrDefault().SourceOfConcern;
                 else
                 {
-                    List<IMinFirmwareVersion> debug = greater.ToList();
+                    List<IMinFirmwareVersion> sorted = greater.ToList();
                     // Picks the reason of the same item the version property selects, using the
                     // same descending sort and first entry.
-                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
-                    tReason = debug.FirstOrDefault().SourceOfConcern;
+                    sorted.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
+                    tReason = sorted.FirstOrDefault().SourceOfConcern;
                 }
                 return tReason;
             }
@@ -2256,26 +2256,26 @@ namespace DXMXML
             {
                 Version tversion = new Version("1.0.0");
                 List<string> tverbiage;
-                List<IMinFirmwareVersion> test = new List<IMinFirmwareVersion>();
-                test = test.Concat(ReadMaps).Concat(WriteMaps).ToList();
+                List<IMinFirmwareVersion> items = new List<IMinFirmwareVersion>();
+                items = items.Concat(ReadMaps).Concat(WriteMaps).ToList();
                 // The J1939 inclusion rule here is the same as in MinFirmwareVersion.
                 if (J1939Configuration.InUse || J1939ReadRules.Count > 0 || J1939WriteRules.Count > 0)
                 {
-                    test = test.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
-                    test.Add(J1939Configuration);
+                    items = items.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
+                    items.Add(J1939Configuration);
                 }
-                IEnumerable<IMinFirmwareVersion> greater = test.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
+                IEnumerable<IMinFirmwareVersion> greater = items.Where((IMinFirmwareVersion x) => x.MinFirmwareVersion > tversion);
                 // Empty collections give an empty list. Otherwise the verbiage follows the same
                 // item selection as SourceOfConcern.
-                if (test.Count == 0)
+                if (items.Count == 0)
                     tverbiage = new List<string>();
                 else if (greater.ToList().Count == 0)
-                    tverbiage = test.FirstOrDefault().Verbiage;
+                    tverbiage = items.FirstOrDefault().Verbiage;
                 else
                 {
-                    List<IMinFirmwareVersion> debug = greater.ToList();
-                    debug.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
-                    tverbiage = debug.FirstOrDefault().Verbiage;
+                    List<IMinFirmwareVersion> sorted = greater.ToList();
+                    sorted.Sort((x, y) => y.MinFirmwareVersion.CompareTo(x.MinFirmwareVersion));
+                    tverbiage = sorted.FirstOrDefault().Verbiage;
                 }
                 return tverbiage;
             }
@@ -2290,26 +2290,26 @@ namespace DXMXML
                 // This holds every defined prefix, and it is the result when no item restricts
                 // compatibility.
                 available.AddRange(Enum.GetValues(typeof(IXNORIAPrefix)) as IXNORIAPrefix[]);
-                List<IMinFirmwareVersion> test = new List<IMinFirmwareVersion>();
-                test = test.Concat(ReadMaps).Concat(WriteMaps).ToList();
+                List<IMinFirmwareVersion> items = new List<IMinFirmwareVersion>();
+                items = items.Concat(ReadMaps).Concat(WriteMaps).ToList();
                 // J1939 items are included on the same condition as the version properties.
                 if (J1939Configuration.InUse || J1939ReadRules.Count > 0 || J1939WriteRules.Count > 0)
                 {
-                    test = test.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
-                    test.Add(J1939Configuration);
+                    items = items.Concat(J1939ReadRules).Concat(J1939WriteRules).ToList();
+                    items.Add(J1939Configuration);
                 }
                 // An item restricts compatibility when it lists fewer prefixes than all of them.
                 // The list with the fewest entries is returned. For example, with lists of 3 and 5
                 // entries out of 6, the 3-entry list is returned.
-                IEnumerable<List<IXNORIAPrefix>> possible = test.Where((IMinFirmwareVersion x) => x.FWPartNumberCompatibility.Count < available.Count).Select((IMinFirmwareVersion x) => x.FWPartNumberCompatibility);
+                IEnumerable<List<IXNORIAPrefix>> possible = items.Where((IMinFirmwareVersion x) => x.FWPartNumberCompatibility.Count < available.Count).Select((IMinFirmwareVersion x) => x.FWPartNumberCompatibility);
                 results = available;
                 if (possible != null && possible.ToList().Count > 0)
                 {
                     // OrderBy is stable, so when two lists have equal counts the first in
                     // collection order wins.
-                    IOrderedEnumerable<List<IXNORIAPrefix>> debug = possible.ToList().OrderBy(coll => coll.Count);
-                    if (debug != null && debug.ToList().Count > 0)
-                        results = debug.First();
+                    IOrderedEnumerable<List<IXNORIAPrefix>> sorted = possible.ToList().OrderBy(coll => coll.Count);
+                    if (sorted != null && sorted.ToList().Count > 0)
+                        results = sorted.First();
                 }
                 return results;
             }
