@@ -157,9 +157,9 @@ namespace DXMXML
                 }
                 var OTERules = inuseOTE.Take(MAX_NUM_ONETIME);
                 XElement element = new XElement(ScheduleElements.OneTimeEventElement);
-                foreach (var hday in OTERules)
+                foreach (var ote in OTERules)
                 {
-                    element.Add(hday.XElementOneTimeEventPresenter);
+                    element.Add(ote.XElementOneTimeEventPresenter);
                 }
                 return element;
             }
@@ -168,10 +168,10 @@ namespace DXMXML
             {
                 AddToAppWatcherAction?.Report("Parsing onetime events");
                 int cntr = 0;
-                foreach (XElement hday in value.Elements())
+                foreach (XElement eventElement in value.Elements())
                 {
                     ++cntr;
-                    OneTimeEventPresenter newOTE = new OneTimeEventPresenter(hday);
+                    OneTimeEventPresenter newOTE = new OneTimeEventPresenter(eventElement);
                     if (newOTE.InUse)
                     {
                         this.OneTimeEvents.Add(newOTE);
@@ -210,9 +210,9 @@ namespace DXMXML
                 }
                 var eventRules = inuseevent.Take(MAX_NUM_WEEKLY);
                 XElement element = new XElement(ScheduleElements.WeeklyEventElement);
-                foreach (var hday in eventRules)
+                foreach (var eventRule in eventRules)
                 {
-                    element.Add(hday.XElementWeeklyEventPresenter);
+                    element.Add(eventRule.XElementWeeklyEventPresenter);
                 }
                 return element;
             }
@@ -221,17 +221,17 @@ namespace DXMXML
             {
                 AddToAppWatcherAction?.Report("Parsing weekly events");
                 int cntr = 0;
-                foreach (XElement hday in value.Elements())
+                foreach (XElement eventElement in value.Elements())
                 {
                     ++cntr;
-                    WeeklyEventPresenter newOTE = new WeeklyEventPresenter(hday);
-                    if (newOTE.InUse)
+                    WeeklyEventPresenter newWE = new WeeklyEventPresenter(eventElement);
+                    if (newWE.InUse)
                     {
-                        this.WeeklyEvents.Add(newOTE);
+                        this.WeeklyEvents.Add(newWE);
                     }
                     else
                     {
-                        newOTE.ClearRegisterUsageLists();
+                        newWE.ClearRegisterUsageLists();
                         AddToAppWatcherAction?.Report($"\tWeekly event {cntr} is invalid. ");
                     }
                     if (WeeklyEvents.Count() >= MAX_NUM_WEEKLY)
