@@ -181,17 +181,17 @@ namespace DXMXML
         public void CheckForDuplicatePubTopics()
         {
             bool hasDup = false;
-            Dictionary<string, int> collectingActionDictionary = new Dictionary<string, int>();
+            Dictionary<string, int> topicCounts = new Dictionary<string, int>();
             foreach (var pub in Pubs)
             {
-                if (collectingActionDictionary.ContainsKey(pub.Topic))
+                if (topicCounts.ContainsKey(pub.Topic))
                 {
                     hasDup = true;
                     break;
                 }
                 else
                 {
-                    collectingActionDictionary[pub.Topic] = 1;
+                    topicCounts[pub.Topic] = 1;
                 }
             }
 
@@ -205,21 +205,21 @@ namespace DXMXML
         /// </summary>
         public void CorrectDuplicatePubTopics()
         {
-            Dictionary<string, int> collectingActionDictionary = new Dictionary<string, int>();
+            Dictionary<string, int> topicCounts = new Dictionary<string, int>();
             foreach (var pub in Pubs)
             {
-                if (collectingActionDictionary.ContainsKey(pub.Topic))
+                if (topicCounts.ContainsKey(pub.Topic))
                 {
-                    collectingActionDictionary[pub.Topic]++;
+                    topicCounts[pub.Topic]++;
                     // Both reads on the right use the old topic. The setter runs last and itself
                     // triggers the shared duplicate check.
-                    pub.Topic = pub.Topic + "_duplicate" + collectingActionDictionary[pub.Topic]; 
+                    pub.Topic = pub.Topic + "_duplicate" + topicCounts[pub.Topic]; 
                 }
                 else
                 {
                     // Renamed topics are not entered here, so a new name can still match another
                     // publisher's topic. The final check reports that case.
-                    collectingActionDictionary[pub.Topic] = 1;
+                    topicCounts[pub.Topic] = 1;
                 }
             }
             CheckForDuplicatePubTopics();
