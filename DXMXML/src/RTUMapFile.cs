@@ -823,15 +823,15 @@ namespace DXMXML
                     }
                     if (conf.Id != null)
                     {
-                        J1939Configuration.CanConfiguration.ID= (int?)conf.Id;
+                        J1939Configuration.CanConfiguration.ID= conf.Id;
                     }
                     if (conf.Priority != null)
                     {
-                        J1939Configuration.CanConfiguration.Priority= (int?)conf.Priority;
+                        J1939Configuration.CanConfiguration.Priority= conf.Priority;
                     }
                     if (conf.Length != null)
                     {
-                        J1939Configuration.CanConfiguration.Length = (int?)conf.Length;
+                        J1939Configuration.CanConfiguration.Length = conf.Length;
                     }
                 }
 
@@ -1567,15 +1567,15 @@ namespace DXMXML
                     }
                     if (conf.Id != null)
                     {
-                        J1939Configuration.CanConfiguration.ID= (int?)conf.Id;
+                        J1939Configuration.CanConfiguration.ID= conf.Id;
                     }
                     if (conf.Priority != null)
                     {
-                        J1939Configuration.CanConfiguration.Priority= (int?)conf.Priority;
+                        J1939Configuration.CanConfiguration.Priority= conf.Priority;
                     }
                     if (conf.Length != null)
                     {
-                        J1939Configuration.CanConfiguration.Length = (int?)conf.Length;
+                        J1939Configuration.CanConfiguration.Length = conf.Length;
                     }
                 }
 

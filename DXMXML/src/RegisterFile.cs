@@ -689,7 +689,7 @@ namespace DXMXML
                     // decimal parse succeeds, and group 32 gives 80000000, which fits in a uint.
                     // Group 0 is clamped to a shift of 0 and written as 1. C# uses only the low 5
                     // bits of a shift count, so counts from 32 up wrap.
-                    workingReg.Grp = Convert.ToUInt32((1 << Math.Max(0, (int)Math.Min((uint)int.MaxValue, lreg.GroupDecimal) - 1)).ToString("X"));
+                    workingReg.Grp = Convert.ToUInt32((1 << Math.Max(0, (int)Math.Min(int.MaxValue, lreg.GroupDecimal) - 1)).ToString("X"));
                 }
                 // PushMQTT alone makes the register worth writing, even when no IoT group is set.
                 if (lreg.PushMQTT)
@@ -699,7 +699,7 @@ namespace DXMXML
                     {
                         // This is the same encoding for the IoT group. An IoT group of 0 writes no
                         // Igrp attribute at all.
-                        workingReg.Igrp = Convert.ToUInt32((1 << Math.Max(0, (int)Math.Min((uint)int.MaxValue, lreg.IoTGroupDecimal) - 1)).ToString("X"));
+                        workingReg.Igrp = Convert.ToUInt32((1 << Math.Max(0, (int)Math.Min(int.MaxValue, lreg.IoTGroupDecimal) - 1)).ToString("X"));
                     }
                 }
                 // The flag is set on the register itself, not only on the written element, so it
