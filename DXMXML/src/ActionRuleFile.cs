@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
-using DXMXML.Constants;
 using LiquidXmlObjects.NGGatewayConfigSchema.Ns;
 using System.Collections.Specialized;
 
@@ -101,10 +100,10 @@ namespace DXMXML
                 // Detach the previous handler from every tracked source before attaching the new
                 // one. Without this, assigning a handler twice would run it twice per change.
                 // Assigning null detaches everything.
-                foreach (var y in fileChangedCollection)
+                foreach (var source in fileChangedCollection)
                 {
-                    if (fileChangedHandler != null) y.FileChanged -= fileChangedHandler;
-                    if (value != null) y.FileChanged += value;
+                    if (fileChangedHandler != null) source.FileChanged -= fileChangedHandler;
+                    if (value != null) source.FileChanged += value;
                 }
                 fileChangedHandler = value;
             }
@@ -238,7 +237,7 @@ namespace DXMXML
                 ConfigurationElm.ThresholdsElm.RuleElm r = new ConfigurationElm.ThresholdsElm.RuleElm()
                 {
                     Test = rule.Test,
-                    Testreg = Convert.ToUInt16((rule as Threshold).TestReg),
+                    Testreg = Convert.ToUInt16(rule.TestReg),
                     Hyst = rule.Hyst,
                     Ontime = rule.OnTimeSeconds,
                     Offtime = rule.OffTimeSeconds,
@@ -657,8 +656,8 @@ namespace DXMXML
                 foreach (var rule in xmlSchema.Thresholds[0].Rules)
                 {
                     rulecounter++;
-                    bool frStatePresent = false;
-                    bool ftStatePresent = false;
+                    bool trueStatePresent = false;
+                    bool falseStatePresent = false;
                     var t = new ThresholdPresenter();
                     if (rule.Condval.HasValue)
                     {
@@ -704,7 +703,7 @@ namespace DXMXML
                         {
                             t.TrueVal = rule.Trueval.GetValueOrDefault();
                             t.TrueState = Threshold.TFState.Value;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         // Truereg is read after Trueval, so when both are present the register
                         // form wins.
@@ -712,7 +711,7 @@ namespace DXMXML
                         {
                             t.TrueReg = rule.Truereg ?? 1;
                             t.TrueState = Threshold.TFState.Register;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         // Whether Copy becomes the true or false case depends on the state the
                         // presenter already holds. After this block, a copy attribute with no true
@@ -723,21 +722,21 @@ namespace DXMXML
                             if (t.TrueState == Threshold.TFState.Copy)
                             {
                                 t.TrueState = Threshold.TFState.Copy;
-                                frStatePresent = true;
+                                trueStatePresent = true;
                             }
                             if (t.FalseState == Threshold.TFState.Copy)
                             {
                                 t.FalseState = Threshold.TFState.Copy;
-                                ftStatePresent = true;
+                                falseStatePresent = true;
                             }
-                            if (!frStatePresent)
+                            if (!trueStatePresent)
                                 throw new Exception("Result register is in use with no true case.");
                         }
                         if (rule.Falseval.HasValue)
                         {
                             t.FalseVal = rule.Falseval.GetValueOrDefault();
                             t.FalseState = Threshold.TFState.Value;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         // Falsereg is read after Falseval, so the register form wins when both are
                         // present.
@@ -745,10 +744,10 @@ namespace DXMXML
                         {
                             t.FalseReg = Convert.ToInt32(rule.Falsereg);
                             t.FalseState = Threshold.TFState.Register;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (t.UseResult)
-                            t.UseFalseCase = ftStatePresent;
+                            t.UseFalseCase = falseStatePresent;
                         // Called after both cases are parsed so the false case reflects
                         // UseFalseCase and the states set above.
                         t.UpdateFalseCase();
@@ -1093,19 +1092,19 @@ namespace DXMXML
                     // Result register present
                     if (t.UseResult)
                     {
-                        bool frStatePresent = false;
-                        bool ftStatePresent = false;
+                        bool trueStatePresent = false;
+                        bool falseStatePresent = false;
                         if (rule.Trueval.HasValue)
                         {
                             t.TrueVal = rule.Trueval.GetValueOrDefault();
                             t.TrueState = Threshold.TFState.Value;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         if (rule.Truereg.HasValue)
                         {
                             t.TrueReg = rule.Truereg ?? 1;
                             t.TrueState = Threshold.TFState.Register;
-                            frStatePresent = true;
+                            trueStatePresent = true;
                         }
                         if (rule.Copy != null)
                         {
@@ -1113,32 +1112,32 @@ namespace DXMXML
                             if (t.TrueState == Threshold.TFState.Copy)
                             {
                                 t.TrueState = Threshold.TFState.Copy;
-                                frStatePresent = true;
+                                trueStatePresent = true;
                             }
                             if (t.FalseState == Threshold.TFState.Copy)
                             {
                                 t.FalseState = Threshold.TFState.Copy;
-                                ftStatePresent = true;
+                                falseStatePresent = true;
                             }
                             // A copy attribute with no true case throws, as in the new-schema
                             // loader.
-                            if (!frStatePresent)
+                            if (!trueStatePresent)
                                 throw new Exception("Result register is in use with no true case.");
                         }
                         if (rule.Falseval.HasValue)
                         {
                             t.FalseVal = rule.Falseval.GetValueOrDefault();
                             t.FalseState = Threshold.TFState.Value;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (rule.Falsereg.HasValue)
                         {
                             t.FalseReg = Convert.ToInt32(rule.Falsereg);
                             t.FalseState = Threshold.TFState.Register;
-                            ftStatePresent = true;
+                            falseStatePresent = true;
                         }
                         if (t.UseResult)
-                            t.UseFalseCase = ftStatePresent;
+                            t.UseFalseCase = falseStatePresent;
                         t.UpdateFalseCase();
                     }
 
@@ -1365,11 +1364,11 @@ namespace DXMXML
                 // Rules of all kinds are combined through the shared IMinFirmwareVersion
                 // interface, so every collection is compared on one scale.
                 var query = from x in MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules)
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules)
                                                     .Where (x => x.MinFirmwareVersion > tversion) select x;
 
                 // The query is evaluated again by each ToList call, against the current collection
@@ -1396,11 +1395,11 @@ namespace DXMXML
             {
                 Version tversion = new Version("1.0.0");
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules);
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules);
                 var sortedQuery = from x in setofCollections where x.MinFirmwareVersion > tversion select x;
                 if (sortedQuery.ToList().Count == 0)
                 {
@@ -1429,11 +1428,11 @@ namespace DXMXML
                 Version tversion = new Version("1.0.0");
                 var str = new List<string>();
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules);
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules);
                 var sortedQuery = from x in setofCollections where x.MinFirmwareVersion > tversion select x;
                 if (sortedQuery.ToList().Count == 0)
                 {
@@ -1459,20 +1458,20 @@ namespace DXMXML
         {
             get
             {
-                var sdsds = new List<FirmwareNotification.IXNORIAPrefix>();
-                List<FirmwareNotification.IXNORIAPrefix> specialOSArray = new List<FirmwareNotification.IXNORIAPrefix>();
+                var compatibility = new List<FirmwareNotification.IXNORIAPrefix>();
+                List<FirmwareNotification.IXNORIAPrefix> allPrefixes = new List<FirmwareNotification.IXNORIAPrefix>();
                 // Starts from every known prefix. Rules listing all prefixes impose no restriction
                 // and are filtered out below.
                 var values = Enum.GetValues(typeof(FirmwareNotification.IXNORIAPrefix)) as FirmwareNotification.IXNORIAPrefix[];
-                specialOSArray.AddRange(values);
+                allPrefixes.AddRange(values);
                 var setofCollections = MathLogicRules.Concat<IMinFirmwareVersion>(CopyRules)
-                                                    .Concat<IMinFirmwareVersion>(ThresholdRules)
-                                                    .Concat<IMinFirmwareVersion>(TrendRules)
-                                                    .Concat<IMinFirmwareVersion>(TrackerRules)
-                                                    .Concat<IMinFirmwareVersion>(ControlRules)
-                                                    .Concat<IMinFirmwareVersion>(DecoderRules)
-                                                    .Where(x => x.FWPartNumberCompatibility.Count < specialOSArray.Count).Select(x => x.FWPartNumberCompatibility);
-                sdsds = specialOSArray;
+                                                    .Concat(ThresholdRules)
+                                                    .Concat(TrendRules)
+                                                    .Concat(TrackerRules)
+                                                    .Concat(ControlRules)
+                                                    .Concat(DecoderRules)
+                                                    .Where(x => x.FWPartNumberCompatibility.Count < allPrefixes.Count).Select(x => x.FWPartNumberCompatibility);
+                compatibility = allPrefixes;
                 if (setofCollections != null && setofCollections.ToList().Count > 0)
                 {
                     // The shortest restricting list is returned as is, not the intersection of all
@@ -1481,11 +1480,11 @@ namespace DXMXML
                     var ordering = setofCollections.ToList().OrderBy(coll => coll.Count);
                     if (ordering != null && ordering.ToList().Count > 0)
                     {
-                        sdsds = ordering.First();
+                        compatibility = ordering.First();
                     }
                 }
                 // With no restricting rule, the full prefix list is returned.
-                return sdsds;
+                return compatibility;
             }
         }
         #endregion

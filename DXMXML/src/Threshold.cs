@@ -158,7 +158,7 @@ namespace DXMXML
                 ThresholdOperations r;
                 // Parsing ignores case. Enum.TryParse also accepts a numeric string, even one that
                 // matches no defined operator. Anything unparsable falls back to eq.
-                if (Enum.TryParse<ThresholdOperations>(value, ignoreCase: true, result: out r))
+                if (Enum.TryParse(value, ignoreCase: true, result: out r))
                 {
                     _test = r;
                     return;
@@ -213,7 +213,7 @@ namespace DXMXML
             // Negative input is taken as its magnitude and converted at 10,000,000 ticks per
             // second. For example, 1.5 becomes 15,000,000 ticks, and any fraction below one tick
             // is cut off.
-            set { this.OnTimeSpan = new TimeSpan((long)(Math.Abs(value) * 10000000)); }
+            set { this.OnTimeSpan = new TimeSpan((long)(Math.Abs(value) * TimeSpan.TicksPerSecond)); }
         }
         /// <summary>
         /// On time as a timespan
@@ -246,7 +246,7 @@ namespace DXMXML
             get { return this.OffTimeSpan.TotalSeconds; }
             // Same conversion as OnTimeSeconds: magnitude only, at 10,000,000 ticks per second,
             // with the one-day clamp applied in OffTimeSpan.
-            set { this.OffTimeSpan = new TimeSpan((long)(Math.Abs(value) * 10000000)); }
+            set { this.OffTimeSpan = new TimeSpan((long)(Math.Abs(value) * TimeSpan.TicksPerSecond)); }
         }
         /// <summary>
         /// Off Time as a TimeSpan
@@ -288,11 +288,10 @@ namespace DXMXML
             }
             set
             {
-                // Blank input means no copy (ThreshCopy.none is 0). The true and false states are
-                // left as they are.
+                // Blank input means no copy. The true and false states are left as they are.
                 if (string.IsNullOrWhiteSpace(value))
                 {
-                    this._copy = 0;
+                    this._copy = ThreshCopy.none;
                     return;
                 }
                 // Matching ignores case. Choosing a copy mode also switches the matching output
@@ -388,9 +387,9 @@ namespace DXMXML
             {
                 // The flags are cleared first, so blank or unparsable input leaves no recipients
                 // at all.
-                _email = 0;
+                _email = EmailOptions.None;
                 uint r = 0;
-                EmailOptions f = 0;
+                EmailOptions f = EmailOptions.None;
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     // The text is read as hex. For example, "301" is 769, which is NotifyOnTrue |
@@ -400,7 +399,7 @@ namespace DXMXML
                         // The number goes through a decimal string because Enum.TryParse takes
                         // names or numbers. Undefined bits are kept as they are and are not
                         // rejected.
-                        if (Enum.TryParse<EmailOptions>(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out f))
+                        if (Enum.TryParse(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out f))
                         {
                             _email = f;
                         }
@@ -434,7 +433,7 @@ namespace DXMXML
                 {
                     if (uint.TryParse(value, NumberStyles.HexNumber, IXNORIAConfigUtilities.ApplicationOutputCulture.NumberFormat, out r) && r >= 0)
                     {
-                        if (Enum.TryParse<LogValue>(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out l))
+                        if (Enum.TryParse(r.ToString(CultureInfo.InvariantCulture.NumberFormat), out l))
                         {
                             _logFile = l;
                         }
@@ -501,7 +500,7 @@ namespace DXMXML
             _copy = ThreshCopy.none;
             _trueVal = 0;
             _falseVal = 0;
-            _email = 0;
+            _email = EmailOptions.None;
             _erep = 0;
             _logFile = LogValue.None;
             _condReg = 1;

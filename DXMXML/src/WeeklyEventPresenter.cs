@@ -348,7 +348,7 @@ namespace DXMXML
                 }
 
                 // An event with no days falls back to Monday.
-                if ((int)_daysMask == 0)
+                if (_daysMask == WeeklyEventPresenter.DaysValues.None)
                 {
                     _daysMask |= WeeklyEventPresenter.DaysValues.M;
                 }
@@ -403,19 +403,18 @@ namespace DXMXML
 
                             // Each matched index is removed, so anything left over names a holiday
                             // that does not exist.
-                            List<Holiday> xHolidays = (from Holiday xHoliday in Holidays
+                            List<Holiday> xHolidays = (from xHoliday in Holidays
                                                        where xIndexList.Contains(xHoliday.Index) &&
                                                              xIndexList.Remove(xHoliday.Index) == true
-                                                       select xHoliday).ToList<Holiday>();
+                                                       select xHoliday).ToList();
 
                             //throw an exception if there are any left over indexes
                             if (xIndexList != null && xIndexList.Count > 0)
                                 throw new Exception(String.Format("Weekly event rule is referencing a non-existent holiday.  Holiday index(es) {0}", String.Join(", ", xIndexList)));
 
-                            ObservableCollection<Holiday> xObservableHolidays = new ObservableCollection<Holiday>(xHolidays.ToList<Holiday>());
                             // Goes through the HolidaysInUse setter, which merges when holidays
                             // are already set.
-                            HolidaysInUse = xObservableHolidays;
+                            HolidaysInUse = new ObservableCollection<Holiday>(xHolidays);
                         }
                     }
                 }
@@ -566,7 +565,7 @@ namespace DXMXML
         {
             get
             {
-                return base.InUse && (uint)this._daysMask != 0;
+                return base.InUse && this._daysMask != WeeklyEventPresenter.DaysValues.None;
             }
         }
 
@@ -625,7 +624,7 @@ namespace DXMXML
 
             ValidateTOD();
 
-            if ((int)_daysMask == 0)
+            if (_daysMask == WeeklyEventPresenter.DaysValues.None)
             {
                 // The error is put on Monday as the field shown for the day choice.
                 AddError("Monday", ErrorAtLeastOneDay, false);
